@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no fields or behaviour.
+/// </summary>
+public class GameCenter : MonoBehaviour { }

@@ -1,0 +1,82 @@
+using UnityEngine;
+
+namespace HutongGames.PlayMaker.Actions
+
+{
+	/// <summary>
+	/// Each elapsed delay, sells fuel for gold up to the upgrade's capacity, then finishes.
+	/// </summary>
+	[ActionCategory("IDigIt")]
+	[Tooltip("Apply One Tick of Fuel to the digger")]
+	public class TickGasStation : FsmStateAction
+	{
+        [Tooltip("Amount of Gold this tick of fuel cost.")]
+        public FsmInt CostThisTick;
+        [Tooltip("Event sent if fuel was purchased this tick.")]
+        public FsmEvent PurchaseEvent;
+
+        private FsmFloat AmountOfFuelPerTick = 40.0f;
+        private FsmFloat FuelUnitCost = 0.5f;
+
+        /// <summary>
+        /// The delay is not reset anywhere shown, so after the first tick it stays at or below
+        /// zero.
+        /// </summary>
+        private float delay = 1.0f;
+
+		public override void Reset()
+		{
+            AmountOfFuelPerTick = 40.0f;
+            FuelUnitCost = 0.5f;
+            CostThisTick = 0;
+            PurchaseEvent = null;
+        }
+		
+		public override void OnUpdate()
+		{
+            GameObject player = GameObject.FindGameObjectWithTag("Player");
+
+			PlayerController controller = player.GetComponent<PlayerController>();
+
+			Inventory inventory = controller.GetInventory();
+
+			double currFuel = inventory["digger_fuel"];
+
+			double maxFuel = DiggerUpgrades.GetUpgradeValueByItem("digger_fuel_upgrade");
+            double fuelLevel = inventory["digger_fuel_upgrade"];
+
+            delay -= Time.deltaTime;
+
+            if(currFuel < maxFuel && delay <= 0 )
+			{
+				// Fuel per tick grows with the upgrade level but never exceeds the space left,
+				// e.g. 40 × 2 = 80 capped to 30 if 30 remain.
+				double amountOfFuelToGet = Mathf.Min(AmountOfFuelPerTick.Value * (float)fuelLevel, (float)(maxFuel - currFuel));
+				float totalCost = (float)amountOfFuelToGet * FuelUnitCost.Value;
+				double gold =inventory["digger_gold"];
+
+				// Cost is capped by the gold held, but the fuel amount is not reduced to match.
+				totalCost = Mathf.Min((float)gold,totalCost);
+
+				if(totalCost > 0.0f)
+				{
+					// Rounded up so a fractional cost such as 2.1 takes 3 gold.
+					CostThisTick = (int)Mathf.Ceil(totalCost);
+					inventory["digger_gold"] -= CostThisTick.Value;
+
+					currFuel +=  amountOfFuelToGet;
+
+                    //Spawn Text Flair
+                    player.GetComponentInChildren<FlairTextSpawner>().SpawnFuelTextFlair(CostThisTick.Value);
+
+					Fsm.Event(PurchaseEvent);
+				}
+
+                Finish();
+			}
+
+			// Written back every frame, clamped so fuel never exceeds the maximum.
+			inventory["digger_fuel"] = Mathf.Min((float)currFuel,(float)maxFuel);
+		}
+	}
+}

@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Keeps one instance across scene loads and fills the shared static table on first wake.
+/// </summary>
+public class LocalizationData : MonoBehaviour
+{
+	public enum kContryCode
+	{
+		English,
+		French,
+		Italian,
+		German,
+		Spanish,
+		Russian,
+		Ukrainian
+	}
+
+	public static LocalizationData instance = null;
+
+	public static kContryCode ContryCode = kContryCode.English;
+
+	public static bool m_bUpgradeDataLoaded = false;
+
+	public static string FileToLoad = "localizationTable";
+
+	public static Dictionary<string, LocalizationItem> m_Data = new Dictionary<string, LocalizationItem>();
+
+	private void Awake()
+	{
+		Debug.Log("LocalizationData");
+		if (instance == null)
+		{
+			instance = this;
+		}
+		else if (instance != this)
+		{
+			UnityEngine.Object.Destroy(base.gameObject);
+			return;
+		}
+		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+		// Only Ukrainian, German and Russian device languages are picked up; any other setting
+		// uses English.
+		switch (Application.systemLanguage)
+		{
+		case SystemLanguage.Ukrainian:
+			ContryCode = kContryCode.Ukrainian;
+			break;
+		case SystemLanguage.German:
+			ContryCode = kContryCode.German;
+			break;
+		case SystemLanguage.Russian:
+			ContryCode = kContryCode.Russian;
+			break;
+		default:
+			ContryCode = kContryCode.English;
+			break;
+		}
+		Debug.Log("Contry Code " + ContryCodeToString(ContryCode));
+		LoadData();
+	}
+
+	private static void LoadData()
+	{
+		// Loads once per run. A failed read leaves the flag false.
+		if (m_bUpgradeDataLoaded)
+		{
+			return;
+		}
+		List<Dictionary<string, object>> list = CSVReader.Read(FileToLoad);
+		if (list == null)
+		{
+			Debug.LogError("Error loading localizationTable.csv");
+			return;
+		}
+		for (int i = 0; i < list.Count; i++)
+		{
+			LocalizationItem localizationItem = new LocalizationItem();
+			if (localizationItem != null)
+			{
+				// Every row needs an ID column and all seven language columns, or the lookup
+				// throws.
+				localizationItem.m_ID = (string)list[i]["ID"];
+				string text = (string)list[i]["english"];
+				localizationItem.m_Text.Add("eng", text);
+				string text2 = (string)list[i]["french"];
+				localizationItem.m_Text.Add("fre", text2);
+				string text3 = (string)list[i]["italian"];
+				localizationItem.m_Text.Add("ita", text3);
+				string text4 = (string)list[i]["german"];
+				localizationItem.m_Text.Add("ger", text4);
+				string text5 = (string)list[i]["spanish"];
+				localizationItem.m_Text.Add("spa", text5);
+				string text6 = (string)list[i]["russian"];
+				localizationItem.m_Text.Add("rus", text6);
+				string text7 = (string)list[i]["ukrainian"];
+				localizationItem.m_Text.Add("ukr", text7);
+				// With duplicate IDs the first row wins; later rows are logged and dropped.
+				if (m_Data.ContainsKey(localizationItem.m_ID))
+				{
+					Debug.LogError(localizationItem.m_ID + " Already in Local Table!");
+				}
+				else
+				{
+					m_Data.Add(localizationItem.m_ID, localizationItem);
+				}
+			}
+			else
+			{
+				Debug.LogError("Error");
+			}
+		}
+		m_bUpgradeDataLoaded = true;
+	}
+
+	public static void ChangeContry(kContryCode contryCode)
+	{
+		ContryCode = contryCode;
+	}
+
+	/// <summary>
+	/// These codes must match the keys added in LoadData.
+	/// </summary>
+	private static string ContryCodeToString(kContryCode code)
+	{
+		switch (code)
+		{
+		case kContryCode.English:
+			return "eng";
+		case kContryCode.French:
+			return "fre";
+		case kContryCode.Italian:
+			return "ita";
+		case kContryCode.German:
+			return "ger";
+		case kContryCode.Spanish:
+			return "spa";
+		case kContryCode.Russian:
+			return "rus";
+		case kContryCode.Ukrainian:
+			return "ukr";
+		default:
+			return "eng";
+		}
+	}
+
+	/// <summary>
+	/// An unknown id comes back unchanged, so a label still shows its key. A null id throws.
+	/// </summary>
+	public static string Localize(string id)
+	{
+		if (m_Data.ContainsKey(id))
+		{
+			// Reads the language at call time, so ChangeContry affects only later lookups.
+			return m_Data[id].m_Text[ContryCodeToString(ContryCode)];
+		}
+		return id;
+	}
+}
