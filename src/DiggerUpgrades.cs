@@ -133,7 +133,7 @@ public class DiggerUpgrades : MonoBehaviour
 
 	}
 
-	public static DiggerUpgrade GetUpgradeByItem(string inv_id, bool bNextUpgrade)
+	public static DiggerUpgrade GetUpgradeByItem(string inv_id, bool bNextUpgrade = false)
 	{
 		GameObject inventoryObj = GameObject.FindGameObjectWithTag("Inventory");
 		Inventory inventory = inventoryObj.GetComponent<Inventory>();

@@ -505,14 +505,14 @@ public class DigginData  : MonoBehaviour
 		if(z >= 0.0)
 		{
 			K = 1.0 / (1.0 + ax * z);
-			ExpValue = Mathf.Exp((float)(-z * z / 2 * ((((K * axx + axxx) * K + axxxx) * K + axxxxx) * K + axxxxxx)));
+			ExpValue = Mathf.Exp((float)(-z * z / 2)) * ((((K * axx + axxx) * K + axxxx) * K + axxxxx) * K + axxxxxx);
 
 			return 1.0 - 0.39894228 * ExpValue * K;
 		}
 
 		// Negative z uses the symmetry of the normal curve, returning the lower tail directly.
 		K = 1.0 / (1.0 - ax * z);
-		ExpValue = Mathf.Exp((float)(-z * z / 2 * ((((K * axx + axxx) * K + axxxx) * K + axxxxx) * K + axxxxxx)));
+		ExpValue = Mathf.Exp((float)(-z * z / 2)) * ((((K * axx + axxx) * K + axxxx) * K + axxxxx) * K + axxxxxx);
 
 		return 0.39894228 * ExpValue * K;
 	}

@@ -87,6 +87,10 @@ public class LoadingController : MonoBehaviour
         Debug.Log("Scene " + m_SceneToLoad + " Loaded");
         m_SceneToLoad = string.Empty;
 
+        yield return null;
+        foreach (GameObject go in FindObjectsOfType(typeof(GameObject)))
+            go.SendMessage("OnLoadingFinished", SendMessageOptions.DontRequireReceiver);
+
     }
 
     #endregion

@@ -44,9 +44,9 @@ public class RadarComponent : MonoBehaviour
 		float percent = Mathf.Clamp((curr - m_Min) / (m_Max - m_Min), 0, 1);
 		m_Material.SetFloat("_Vision", Mathf.Max(m_Cap, 1.0f - percent));
 		// The radar tutorial is sent once, when vision first reaches its floor.
-		if (percent >= 1 && m_Inventory["show_drill_tutorial"] == 0)
+		if (percent >= 1 && m_Inventory["show_radar_tutorial"] == 0)
 		{
-			m_Inventory["show_drill_tutorial"] = 1;
+			m_Inventory["show_radar_tutorial"] = 1;
 			Object[] go = GameObject.FindObjectsOfType(typeof(GameObject));
 			foreach (GameObject g in go)
 			{

@@ -53,8 +53,7 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				DisplayName.Value = diggerUpgrade.m_Name;
 				UpgradeValue.Value = diggerUpgrade.m_Value;
-				// Cost is the upgrade value truncated to an int, e.g. 12.7 gives 12.
-				Cost.Value = (int)diggerUpgrade.m_Value;
+				Cost.Value = diggerUpgrade.m_Cost;
 				UpgradeIndex.Value = diggerUpgrade.m_UpgradeIndex;
 			}
 							

@@ -1,0 +1,29 @@
+// Stand-in for Unity Analytics (not the real service): custom events are written to the log, nothing is sent.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult
+    {
+        Ok,
+        NotInitialized,
+        AnalyticsDisabled,
+        TooManyItems,
+        SizeLimitReached,
+        TooManyRequests,
+        InvalidData,
+        UnsupportedPlatform
+    }
+
+    public static class Analytics
+    {
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData = null)
+        {
+            if (string.IsNullOrEmpty(customEventName)) return AnalyticsResult.InvalidData;
+            string data = eventData == null ? "" : string.Join(", ", eventData.Select(kv => kv.Key + "=" + kv.Value));
+            Debug.Log("Analytics event " + customEventName + " {" + data + "}");
+            return AnalyticsResult.Ok;
+        }
+    }
+}

@@ -1,0 +1,89 @@
+// Stand-in for UnityEngine.ParticleSystem (not the real engine): no particles are simulated; the system keeps
+// its play state and playback time (advanced each frame in scaled time), and the main/emission modules are
+// views onto its settings, as the engine's module structs are.
+using System;
+
+namespace UnityEngine
+{
+	public class ParticleSystem : Component
+	{
+		[Serializable]
+		public struct MinMaxCurve
+		{
+			public float constant;
+			public MinMaxCurve(float constant) { this.constant = constant; }
+			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
+		}
+
+		public struct MainModule
+		{
+			readonly ParticleSystem m_PS;
+			internal MainModule(ParticleSystem ps) { m_PS = ps; }
+			public float duration { get { return m_PS.m_Duration; } set { m_PS.m_Duration = value; } }
+			public bool loop { get { return m_PS.m_Loop; } set { m_PS.m_Loop = value; } }
+			public bool playOnAwake { get { return m_PS.m_PlayOnAwake; } set { m_PS.m_PlayOnAwake = value; } }
+			public float simulationSpeed { get { return m_PS.m_SimulationSpeed; } set { m_PS.m_SimulationSpeed = value; } }
+			public MinMaxCurve startLifetime { get { return m_PS.m_StartLifetime; } set { m_PS.m_StartLifetime = value; } }
+			public MinMaxCurve startSpeed { get { return m_PS.m_StartSpeed; } set { m_PS.m_StartSpeed = value; } }
+			public MinMaxCurve startSize { get { return m_PS.m_StartSize; } set { m_PS.m_StartSize = value; } }
+			public Color startColor { get { return m_PS.m_StartColor; } set { m_PS.m_StartColor = value; } }
+		}
+
+		public struct EmissionModule
+		{
+			readonly ParticleSystem m_PS;
+			internal EmissionModule(ParticleSystem ps) { m_PS = ps; }
+			public bool enabled { get { return m_PS.m_EmissionEnabled; } set { m_PS.m_EmissionEnabled = value; } }
+			public MinMaxCurve rateOverTime { get { return m_PS.m_RateOverTime; } set { m_PS.m_RateOverTime = value; } }
+		}
+
+		[SerializeField] float m_Duration = 5f;
+		[SerializeField] bool m_Loop = true;
+		[SerializeField] bool m_PlayOnAwake = true;
+		[SerializeField] float m_SimulationSpeed = 1f;
+		[SerializeField] MinMaxCurve m_StartLifetime = 5f;
+		[SerializeField] MinMaxCurve m_StartSpeed = 5f;
+		[SerializeField] MinMaxCurve m_StartSize = 1f;
+		[SerializeField] Color m_StartColor = Color.white;
+		[SerializeField] bool m_EmissionEnabled = true;
+		[SerializeField] MinMaxCurve m_RateOverTime = 10f;
+		bool m_Playing, m_Paused;
+		float m_Time;
+
+		public MainModule main { get { return new MainModule(this); } }
+		public EmissionModule emission { get { return new EmissionModule(this); } }
+		public bool isPlaying { get { return m_Playing && !m_Paused; } }
+		public bool isPaused { get { return m_Paused; } }
+		public bool isStopped { get { return !m_Playing && !m_Paused; } }
+		public bool isEmitting { get { return isPlaying && m_EmissionEnabled && (m_Loop || m_Time < m_Duration); } }
+		public float time { get { return m_Time; } set { m_Time = Math.Max(0f, value); } }
+
+		ParticleSystem[] Targets(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
+		public void Play() { Play(true); }
+		public void Play(bool withChildren)
+		{
+			foreach (ParticleSystem ps in Targets(withChildren))
+			{
+				if (!ps.m_Playing) ps.m_Time = 0f;
+				ps.m_Playing = true;
+				ps.m_Paused = false;
+			}
+		}
+		public void Stop() { Stop(true); }
+		public void Stop(bool withChildren) { foreach (ParticleSystem ps in Targets(withChildren)) { ps.m_Playing = ps.m_Paused = false; ps.m_Time = 0f; } }
+		public void Pause() { Pause(true); }
+		public void Pause(bool withChildren) { foreach (ParticleSystem ps in Targets(withChildren)) { ps.m_Playing = true; ps.m_Paused = true; } }
+
+		// Play On Awake: plays when it comes to life or its object is activated again; deactivating stops it.
+		protected internal override void EngineAwake() { if (m_PlayOnAwake && !m_Playing) Play(false); }
+		protected internal override void EngineEnable(bool on) { if (on) EngineAwake(); else Stop(false); }
+		protected internal override void EngineUpdate()
+		{
+			if (!m_Playing || m_Paused) return;
+			m_Time += Time.deltaTime * m_SimulationSpeed;
+			// A one-shot system ends when its last particle (emitted up to duration) has lived its lifetime.
+			if (m_Loop) { if (m_Duration > 0f && m_Time >= m_Duration) m_Time %= m_Duration; }
+			else if (m_Time >= m_Duration + m_StartLifetime.constant) { m_Playing = false; m_Time = 0f; }
+		}
+	}
+}

@@ -1,0 +1,41 @@
+// Stand-in for UnityEngine.Renderer, SpriteRenderer and MeshRenderer (not the real engine): what a renderer
+// shows (sprite, colour, flip, material, sorting) held as state; nothing is drawn.
+namespace UnityEngine
+{
+	public class Renderer : Component
+	{
+		[SerializeField] bool m_Enabled = true;
+		[SerializeField] Material m_SharedMaterial;
+		bool m_Instanced;
+		public int sortingOrder;
+		public string sortingLayerName = "Default";
+
+		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+		public bool isVisible { get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; } }
+		public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; m_Instanced = false; } }
+		// As in the engine, reading material gives this renderer its own copy of the shared material.
+		public Material material
+		{
+			get
+			{
+				if (!m_Instanced)
+				{
+					m_SharedMaterial = m_SharedMaterial != null ? new Material(m_SharedMaterial) { name = m_SharedMaterial.name + " (Instance)" } : new Material((Shader)null);
+					m_Instanced = true;
+				}
+				return m_SharedMaterial;
+			}
+			set { m_SharedMaterial = value; m_Instanced = true; }
+		}
+	}
+
+	public class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+		public Color color = Color.white;
+		public bool flipX;
+		public bool flipY;
+	}
+
+	public class MeshRenderer : Renderer { }
+}

@@ -1,0 +1,656 @@
+// Stand-in for the engine's 2D physics (not the real engine / Box2D): Rigidbody2D integration with gravity,
+// forces and drag; dynamic bodies pushed out of static solid colliders axis by axis; BoxCollider2D and
+// EdgeCollider2D (edges are one-way, solid from above); collision and trigger messages; raycasts; LayerMask.
+// Static colliders live in a spatial hash grid so thousands of blocks stay cheap.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum ForceMode2D { Force = 0, Impulse = 1 }
+    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
+    [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7 }
+    public enum RigidbodyInterpolation2D { None = 0, Interpolate = 1, Extrapolate = 2 }
+    public enum CollisionDetectionMode2D { Discrete = 0, Continuous = 1 }
+    public enum RigidbodySleepMode2D { NeverSleep = 0, StartAwake = 1, StartAsleep = 2 }
+
+    public struct LayerMask
+    {
+        int m_Mask;
+        public int value { get { return m_Mask; } set { m_Mask = value; } }
+        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+        public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
+        public static int NameToLayer(string layerName) { return Host.LayerIndex(layerName); }
+        public static string LayerToName(int layer) { return Host.LayerName(layer); }
+        public static int GetMask(params string[] layerNames)
+        {
+            int mask = 0;
+            foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
+            return mask;
+        }
+    }
+
+    public class Rigidbody2D : Component
+    {
+        public Vector2 velocity;
+        public float angularVelocity;
+        public float mass = 1f;
+        public float drag;
+        public float angularDrag = 0.05f;
+        public float gravityScale = 1f;
+        public float inertia;
+        public bool simulated = true;
+        public bool useAutoMass;
+        public RigidbodyType2D bodyType;
+        public RigidbodyConstraints2D constraints;
+        public RigidbodyInterpolation2D interpolation;
+        public CollisionDetectionMode2D collisionDetectionMode;
+        public RigidbodySleepMode2D sleepMode = RigidbodySleepMode2D.StartAwake;
+        internal Vector2 m_Force;
+        internal bool m_Registered;
+        internal readonly List<Collider2D> m_Colliders = new List<Collider2D>();
+
+        public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
+        public bool freezeRotation
+        {
+            get { return (constraints & RigidbodyConstraints2D.FreezeRotation) != 0; }
+            set { constraints = value ? constraints | RigidbodyConstraints2D.FreezeRotation : constraints & ~RigidbodyConstraints2D.FreezeRotation; }
+        }
+        public Vector2 position
+        {
+            get { Vector3 p = transform.position; return new Vector2(p.x, p.y); }
+            set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
+        }
+        public float rotation { get { return transform.eulerAngles.z; } set { transform.rotation = Quaternion.Euler(0f, 0f, value); } }
+        public Vector2 worldCenterOfMass { get { return position; } }
+
+        public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
+        public void AddForce(Vector2 force, ForceMode2D mode)
+        {
+            if (mode == ForceMode2D.Impulse) velocity += force / Mathf.Max(mass, 1e-4f);
+            else m_Force += force;
+        }
+        public void AddRelativeForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        {
+            Vector3 f = transform.TransformDirection(new Vector3(force.x, force.y, 0f));
+            AddForce(new Vector2(f.x, f.y), mode);
+        }
+        public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force) { }
+        public void MovePosition(Vector2 p) { position = p; }
+        public void MoveRotation(float angle) { rotation = angle; }
+        public void Sleep() { velocity = Vector2.zero; }
+        public void WakeUp() { }
+        public bool IsSleeping() { return false; }
+        public bool IsAwake() { return true; }
+
+        protected internal override void EngineAwake() { Physics2D.AddBody(this); }
+        protected internal override void EngineDestroy() { Physics2D.RemoveBody(this); }
+        internal bool Live { get { return !m_Destroyed && simulated && m_Registered && m_GameObject.m_InScene && m_GameObject.activeInHierarchy; } }
+    }
+
+    public abstract class Collider2D : Behaviour
+    {
+        [SerializeField] bool m_IsTrigger;
+        [SerializeField] Vector2 m_Offset;
+        internal Rigidbody2D m_Body;
+        internal bool m_Registered, m_InGrid;
+        internal float m_MinX, m_MinY, m_MaxX, m_MaxY;   // cached world box (static colliders)
+        internal int m_C0, m_C1, m_R0, m_R1;             // grid cells covered
+        internal int m_Stamp;
+
+        public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
+        public Vector2 offset { get { return m_Offset; } set { m_Offset = value; Changed(); } }
+        public bool usedByEffector { get; set; }
+        public Rigidbody2D attachedRigidbody { get { return m_Body != null ? m_Body : (m_GameObject == null ? null : m_GameObject.GetComponentInParent<Rigidbody2D>()); } }
+        public bool IsTouching(Collider2D other) { return Physics2D.Touching(this, other); }
+        public bool OverlapPoint(Vector2 p)
+        {
+            float a, b, c, d; WorldBox(out a, out b, out c, out d);
+            return p.x >= a && p.x <= c && p.y >= b && p.y <= d;
+        }
+
+        internal void Changed() { if (m_InGrid) Physics2D.MarkDirty(this); }
+        internal bool Live { get { return !m_Destroyed && m_Enabled && m_Registered && m_GameObject.m_InScene && m_GameObject.activeInHierarchy; } }
+        internal abstract void WorldBox(out float minX, out float minY, out float maxX, out float maxY);
+        /// <summary>Ray entry distance along the unit direction, or -1.</summary>
+        internal abstract float RayCast(Vector2 o, Vector2 d, float max, out Vector2 normal);
+
+        protected internal override void EngineAwake() { m_GameObject.m_ColliderCount++; Physics2D.AddCollider(this); }
+        protected internal override void EngineDestroy() { if (m_Registered) { m_GameObject.m_ColliderCount--; Physics2D.RemoveCollider(this); } }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        [SerializeField] Vector2 m_Size = Vector2.one;
+        public Vector2 size { get { return m_Size; } set { m_Size = value; Changed(); } }
+        public float edgeRadius { get; set; }
+        public bool autoTiling { get; set; }
+
+        internal override void WorldBox(out float minX, out float minY, out float maxX, out float maxY)
+        {
+            Transform t = transform;
+            Vector3 c = t.TransformPoint(new Vector3(offset.x, offset.y, 0f));
+            Vector3 s = t.lossyScale;
+            float hx = Math.Abs(m_Size.x * s.x) * 0.5f, hy = Math.Abs(m_Size.y * s.y) * 0.5f;
+            float z = t.eulerAngles.z;
+            if (Math.Abs(Mathf.DeltaAngle(z, 90f)) < 45f || Math.Abs(Mathf.DeltaAngle(z, 270f)) < 45f) { float k = hx; hx = hy; hy = k; }
+            minX = c.x - hx; maxX = c.x + hx; minY = c.y - hy; maxY = c.y + hy;
+        }
+        internal override float RayCast(Vector2 o, Vector2 d, float max, out Vector2 normal)
+        {
+            float x0, y0, x1, y1; WorldBox(out x0, out y0, out x1, out y1);
+            normal = Vector2.zero;
+            float tmin = 0f, tmax = max;
+            bool inside = o.x >= x0 && o.x <= x1 && o.y >= y0 && o.y <= y1;
+            if (inside) { normal = -d; return 0f; }
+            if (!Slab(o.x, d.x, x0, x1, ref tmin, ref tmax, new Vector2(-1f, 0f), ref normal)) return -1f;
+            if (!Slab(o.y, d.y, y0, y1, ref tmin, ref tmax, new Vector2(0f, -1f), ref normal)) return -1f;
+            return tmin;
+        }
+        static bool Slab(float o, float d, float lo, float hi, ref float tmin, ref float tmax, Vector2 n, ref Vector2 normal)
+        {
+            if (Math.Abs(d) < 1e-9f) return o >= lo && o <= hi;
+            float t1 = (lo - o) / d, t2 = (hi - o) / d;
+            Vector2 n1 = n;
+            if (t1 > t2) { float k = t1; t1 = t2; t2 = k; n1 = -n; }
+            if (t1 > tmin) { tmin = t1; normal = n1; }
+            if (t2 < tmax) tmax = t2;
+            return tmin <= tmax;
+        }
+    }
+
+    public class EdgeCollider2D : Collider2D
+    {
+        [SerializeField] Vector2[] m_Points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
+        public Vector2[] points { get { return (Vector2[])m_Points.Clone(); } set { m_Points = value ?? new Vector2[0]; Changed(); } }
+        public int pointCount { get { return m_Points.Length; } }
+        public int edgeCount { get { return Math.Max(0, m_Points.Length - 1); } }
+        public float edgeRadius { get; set; }
+
+        internal Vector2 WorldPoint(int i)
+        {
+            Vector3 p = transform.TransformPoint(new Vector3(m_Points[i].x + offset.x, m_Points[i].y + offset.y, 0f));
+            return new Vector2(p.x, p.y);
+        }
+        internal override void WorldBox(out float minX, out float minY, out float maxX, out float maxY)
+        {
+            minX = minY = float.MaxValue; maxX = maxY = float.MinValue;
+            for (int i = 0; i < m_Points.Length; i++)
+            {
+                Vector2 p = WorldPoint(i);
+                minX = Math.Min(minX, p.x); maxX = Math.Max(maxX, p.x); minY = Math.Min(minY, p.y); maxY = Math.Max(maxY, p.y);
+            }
+        }
+        /// <summary>Height of the edge at x (highest segment spanning x), or NaN.</summary>
+        internal float HeightAt(float xa, float xb)
+        {
+            float best = float.NaN;
+            for (int i = 0; i + 1 < m_Points.Length; i++)
+            {
+                Vector2 a = WorldPoint(i), b = WorldPoint(i + 1);
+                float lo = Math.Min(a.x, b.x), hi = Math.Max(a.x, b.x);
+                if (hi < xa || lo > xb) continue;
+                float x = Math.Max(lo, Math.Min(hi, (xa + xb) * 0.5f));
+                float y = Math.Abs(b.x - a.x) < 1e-6f ? Math.Max(a.y, b.y) : a.y + (b.y - a.y) * (x - a.x) / (b.x - a.x);
+                if (float.IsNaN(best) || y > best) best = y;
+            }
+            return best;
+        }
+        internal override float RayCast(Vector2 o, Vector2 d, float max, out Vector2 normal)
+        {
+            float best = -1f; normal = Vector2.zero;
+            for (int i = 0; i + 1 < m_Points.Length; i++)
+            {
+                Vector2 a = WorldPoint(i), b = WorldPoint(i + 1), e = b - a;
+                float den = d.x * e.y - d.y * e.x;
+                if (Math.Abs(den) < 1e-9f) continue;
+                Vector2 ao = a - o;
+                float t = (ao.x * e.y - ao.y * e.x) / den, u = (ao.x * d.y - ao.y * d.x) / den;
+                if (t < 0f || t > max || u < 0f || u > 1f || (best >= 0f && t >= best)) continue;
+                best = t;
+                Vector2 n = new Vector2(-e.y, e.x).normalized;
+                normal = Vector2.Dot(n, d) > 0f ? -n : n;
+            }
+            return best;
+        }
+        internal bool Overlaps(float x0, float y0, float x1, float y1)
+        {
+            for (int i = 0; i + 1 < m_Points.Length; i++)
+            {
+                Vector2 a = WorldPoint(i), b = WorldPoint(i + 1);
+                // clip the segment against the box (Liang-Barsky)
+                float t0 = 0f, t1 = 1f, dx = b.x - a.x, dy = b.y - a.y;
+                if (Clip(-dx, a.x - x0, ref t0, ref t1) && Clip(dx, x1 - a.x, ref t0, ref t1) && Clip(-dy, a.y - y0, ref t0, ref t1) && Clip(dy, y1 - a.y, ref t0, ref t1)) return true;
+            }
+            return false;
+        }
+        static bool Clip(float p, float q, ref float t0, ref float t1)
+        {
+            if (Math.Abs(p) < 1e-9f) return q >= 0f;
+            float r = q / p;
+            if (p < 0f) { if (r > t1) return false; if (r > t0) t0 = r; }
+            else { if (r < t0) return false; if (r < t1) t1 = r; }
+            return true;
+        }
+    }
+
+    public struct ContactPoint2D
+    {
+        public Vector2 point { get; internal set; }
+        public Vector2 normal { get; internal set; }
+        public Vector2 relativeVelocity { get; internal set; }
+        public float separation { get; internal set; }
+        public Collider2D collider { get; internal set; }
+        public Collider2D otherCollider { get; internal set; }
+        public Rigidbody2D rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+        public Rigidbody2D otherRigidbody { get { return otherCollider == null ? null : otherCollider.attachedRigidbody; } }
+    }
+
+    public class Collision2D
+    {
+        internal ContactPoint2D[] m_Contacts = new ContactPoint2D[0];
+        /// <summary>The other collider.</summary>
+        public Collider2D collider { get; internal set; }
+        /// <summary>This object's own collider.</summary>
+        public Collider2D otherCollider { get; internal set; }
+        public Rigidbody2D rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+        public Rigidbody2D otherRigidbody { get { return otherCollider == null ? null : otherCollider.attachedRigidbody; } }
+        public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
+        public Transform transform { get { return collider == null ? null : collider.transform; } }
+        /// <summary>This side's velocity minus the other side's velocity at impact.</summary>
+        public Vector2 relativeVelocity { get; internal set; }
+        public bool enabled { get { return true; } }
+        public ContactPoint2D[] contacts { get { return m_Contacts; } }
+        public int contactCount { get { return m_Contacts.Length; } }
+        public ContactPoint2D GetContact(int index) { return m_Contacts[index]; }
+    }
+
+    public struct RaycastHit2D
+    {
+        public Collider2D collider { get; internal set; }
+        public Vector2 point { get; internal set; }
+        public Vector2 normal { get; internal set; }
+        public Vector2 centroid { get; internal set; }
+        public float distance { get; internal set; }
+        public float fraction { get; internal set; }
+        public Transform transform { get { return collider == null ? null : collider.transform; } }
+        public Rigidbody2D rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
+    }
+
+    public static class Physics2D
+    {
+        public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+        public static Vector2 gravity = new Vector2(0f, -9.81f);
+        public static bool queriesHitTriggers = true;
+        public static bool queriesStartInColliders = true;
+
+        const float kCell = 2f, kEps = 1e-4f;
+        static readonly Dictionary<long, List<Collider2D>> s_Grid = new Dictionary<long, List<Collider2D>>();
+        static readonly List<Collider2D> s_Static = new List<Collider2D>();
+        static readonly List<Rigidbody2D> s_Bodies = new List<Rigidbody2D>();
+        static readonly HashSet<Collider2D> s_Dirty = new HashSet<Collider2D>();
+        static readonly Dictionary<(Collider2D, Collider2D), Collision2D> s_Contacts = new Dictionary<(Collider2D, Collider2D), Collision2D>();
+        static readonly HashSet<(Collider2D, Collider2D)> s_Triggers = new HashSet<(Collider2D, Collider2D)>();
+        static readonly HashSet<(Collider2D, Collider2D)> s_Ignored = new HashSet<(Collider2D, Collider2D)>();
+        static int s_Stamp;
+
+        // ---- registration ----
+        internal static void AddBody(Rigidbody2D b)
+        {
+            if (b.m_Registered) return;
+            b.m_Registered = true;
+            s_Bodies.Add(b);
+            foreach (Collider2D c in b.m_GameObject.GetComponentsInChildren<Collider2D>(true))
+                if (c.m_Registered && c.m_Body == null) { Unbin(c); c.m_Body = b; b.m_Colliders.Add(c); }
+        }
+        internal static void RemoveBody(Rigidbody2D b)
+        {
+            if (!b.m_Registered) return;
+            b.m_Registered = false;
+            s_Bodies.Remove(b);
+            foreach (Collider2D c in b.m_Colliders.ToArray()) { c.m_Body = null; if (!c.m_Destroyed) Bin(c); }
+            b.m_Colliders.Clear();
+        }
+        internal static void AddCollider(Collider2D c)
+        {
+            if (c.m_Registered) return;
+            c.m_Registered = true;
+            Rigidbody2D b = c.m_GameObject.GetComponentInParent<Rigidbody2D>();
+            if (b != null && b.m_Registered) { c.m_Body = b; b.m_Colliders.Add(c); }
+            else Bin(c);
+        }
+        internal static void RemoveCollider(Collider2D c)
+        {
+            c.m_Registered = false;
+            if (c.m_Body != null) { c.m_Body.m_Colliders.Remove(c); c.m_Body = null; }
+            Unbin(c);
+        }
+        static long Key(int cx, int cy) { return ((long)cx << 32) ^ (uint)cy; }
+        static int Cell(float v) { return (int)Math.Floor(v / kCell); }
+        static void Bin(Collider2D c)
+        {
+            if (c.m_InGrid) Unbin(c);
+            c.WorldBox(out c.m_MinX, out c.m_MinY, out c.m_MaxX, out c.m_MaxY);
+            c.m_C0 = Cell(c.m_MinX); c.m_C1 = Cell(c.m_MaxX); c.m_R0 = Cell(c.m_MinY); c.m_R1 = Cell(c.m_MaxY);
+            for (int x = c.m_C0; x <= c.m_C1; x++)
+                for (int y = c.m_R0; y <= c.m_R1; y++)
+                {
+                    List<Collider2D> l;
+                    if (!s_Grid.TryGetValue(Key(x, y), out l)) s_Grid[Key(x, y)] = l = new List<Collider2D>();
+                    l.Add(c);
+                }
+            c.m_InGrid = true;
+            s_Static.Add(c);
+        }
+        static void Unbin(Collider2D c)
+        {
+            if (!c.m_InGrid) return;
+            for (int x = c.m_C0; x <= c.m_C1; x++)
+                for (int y = c.m_R0; y <= c.m_R1; y++)
+                {
+                    List<Collider2D> l;
+                    if (s_Grid.TryGetValue(Key(x, y), out l)) { l.Remove(c); if (l.Count == 0) s_Grid.Remove(Key(x, y)); }
+                }
+            c.m_InGrid = false;
+            s_Static.Remove(c);
+            s_Dirty.Remove(c);
+        }
+        internal static void MarkDirty(Collider2D c) { if (c.m_InGrid) s_Dirty.Add(c); }
+        internal static void OnTransformChanged(GameObject go)
+        {
+            foreach (Component c in go.m_Components) if (c is Collider2D col && col.m_InGrid) s_Dirty.Add(col);
+        }
+        static void Refresh()
+        {
+            if (s_Dirty.Count == 0) return;
+            var list = new List<Collider2D>(s_Dirty);
+            s_Dirty.Clear();
+            foreach (Collider2D c in list) if (c.m_InGrid && !c.m_Destroyed) Bin(c);
+        }
+        internal static void Prune()
+        {
+            s_Bodies.RemoveAll(b => b.m_Destroyed);
+            foreach (var k in new List<(Collider2D, Collider2D)>(s_Contacts.Keys)) if (k.Item1.m_Destroyed || k.Item2.m_Destroyed) s_Contacts.Remove(k);
+            s_Triggers.RemoveWhere(k => k.Item1.m_Destroyed || k.Item2.m_Destroyed);
+            s_Ignored.RemoveWhere(k => k.Item1.m_Destroyed || k.Item2.m_Destroyed);
+        }
+        internal static void ResetAll()
+        {
+            s_Grid.Clear(); s_Static.Clear(); s_Bodies.Clear(); s_Dirty.Clear(); s_Contacts.Clear(); s_Triggers.Clear(); s_Ignored.Clear();
+            gravity = new Vector2(0f, -9.81f); queriesHitTriggers = true; queriesStartInColliders = true;
+        }
+
+        public static void IgnoreCollision(Collider2D a, Collider2D b, bool ignore = true)
+        {
+            if (ignore) { s_Ignored.Add((a, b)); s_Ignored.Add((b, a)); } else { s_Ignored.Remove((a, b)); s_Ignored.Remove((b, a)); }
+        }
+        public static bool GetIgnoreCollision(Collider2D a, Collider2D b) { return s_Ignored.Contains((a, b)); }
+
+        /// <summary>Live static colliders whose box overlaps the given box (deduplicated).</summary>
+        static void Query(float x0, float y0, float x1, float y1, List<Collider2D> into)
+        {
+            into.Clear();
+            int stamp = ++s_Stamp;
+            int c0 = Cell(x0), c1 = Cell(x1), r0 = Cell(y0), r1 = Cell(y1);
+            if ((long)(c1 - c0 + 1) * (r1 - r0 + 1) > 1024)
+            {
+                foreach (Collider2D c in s_Static)
+                    if (c.Live && c.m_MaxX >= x0 && c.m_MinX <= x1 && c.m_MaxY >= y0 && c.m_MinY <= y1) into.Add(c);
+                return;
+            }
+            for (int x = c0; x <= c1; x++)
+                for (int y = r0; y <= r1; y++)
+                {
+                    List<Collider2D> l;
+                    if (!s_Grid.TryGetValue(Key(x, y), out l)) continue;
+                    foreach (Collider2D c in l)
+                    {
+                        if (c.m_Stamp == stamp) continue;
+                        c.m_Stamp = stamp;
+                        if (c.Live && c.m_MaxX >= x0 && c.m_MinX <= x1 && c.m_MaxY >= y0 && c.m_MinY <= y1) into.Add(c);
+                    }
+                }
+        }
+        static void Box(Collider2D c, out float x0, out float y0, out float x1, out float y1)
+        {
+            if (c.m_InGrid) { x0 = c.m_MinX; y0 = c.m_MinY; x1 = c.m_MaxX; y1 = c.m_MaxY; }
+            else c.WorldBox(out x0, out y0, out x1, out y1);
+        }
+
+        // ---- simulation ----
+        sealed class Hit { public Collider2D Mine, Other; public Vector2 Normal, Point, RelVel; }
+
+        internal static void Step(float dt)
+        {
+            Refresh();
+            var hits = new List<Hit>();
+            var cand = new List<Collider2D>();
+            foreach (Rigidbody2D b in s_Bodies.ToArray())
+            {
+                if (!b.Live || b.bodyType == RigidbodyType2D.Static) continue;
+                if (b.bodyType == RigidbodyType2D.Kinematic) { if (b.velocity != Vector2.zero) b.position += b.velocity * dt; continue; }
+                Vector2 v = b.velocity + gravity * (b.gravityScale * dt) + b.m_Force * (dt / Mathf.Max(b.mass, 1e-4f));
+                b.m_Force = Vector2.zero;
+                if (b.drag > 0f) v *= 1f / (1f + b.drag * dt);
+                if ((b.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0f;
+                if ((b.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0f;
+                Vector2 impact = v;
+                Vector3 p3 = b.transform.position;
+                Vector2 pos = new Vector2(p3.x, p3.y);
+                if (MoveAxis(b, ref pos, v.x * dt, true, impact, hits, cand)) v.x = 0f;
+                if (MoveAxis(b, ref pos, v.y * dt, false, impact, hits, cand)) v.y = 0f;
+                b.velocity = v;
+                if (pos.x != p3.x || pos.y != p3.y) b.transform.position = new Vector3(pos.x, pos.y, p3.z);
+            }
+            Dispatch(hits, cand);
+        }
+
+        static IEnumerable<Collider2D> Solids(Rigidbody2D b)
+        {
+            foreach (Collider2D c in b.m_Colliders) if (c.Live && !c.isTrigger) yield return c;
+        }
+        static IEnumerable<Collider2D> KinematicColliders(Rigidbody2D self)
+        {
+            foreach (Rigidbody2D o in s_Bodies)
+                if (o != self && o.Live && o.bodyType != RigidbodyType2D.Dynamic)
+                    foreach (Collider2D c in o.m_Colliders) if (c.Live) yield return c;
+        }
+
+        /// <summary>Moves the body along one axis and pushes it out of static solids; true when it hit one.</summary>
+        static bool MoveAxis(Rigidbody2D b, ref Vector2 pos, float delta, bool xAxis, Vector2 impact, List<Hit> hits, List<Collider2D> cand)
+        {
+            if (delta == 0f) return false;
+            Vector2 start = pos;
+            if (xAxis) pos.x += delta; else pos.y += delta;
+            Vector2 shift = pos - start;
+            bool any = false;
+            foreach (Collider2D mine in Solids(b))
+            {
+                float ax0, ay0, ax1, ay1; mine.WorldBox(out ax0, out ay0, out ax1, out ay1);
+                Vector2 pre = new Vector2(ax0, ay0);
+                ax0 += shift.x; ax1 += shift.x; ay0 += shift.y; ay1 += shift.y;
+                Query(Math.Min(ax0, pre.x) - kEps, Math.Min(ay0, pre.y) - kEps, ax1 + Math.Abs(shift.x) + kEps, ay1 + Math.Abs(shift.y) + kEps, cand);
+                foreach (Collider2D k in KinematicColliders(b)) cand.Add(k);
+                float push = 0f;
+                Collider2D hitCol = null;
+                foreach (Collider2D o in cand)
+                {
+                    if (o.isTrigger || o.m_GameObject == b.m_GameObject || s_Ignored.Contains((mine, o))) continue;
+                    float bx0, by0, bx1, by1; Box(o, out bx0, out by0, out bx1, out by1);
+                    float p;
+                    if (o is EdgeCollider2D edge)
+                    {
+                        if (xAxis || delta > 0f) continue;
+                        float h = edge.HeightAt(ax0, ax1);
+                        if (float.IsNaN(h) || pre.y < h - 0.05f || ay0 >= h) continue;
+                        p = h - ay0;
+                    }
+                    else
+                    {
+                        if (ax1 - bx0 <= kEps || bx1 - ax0 <= kEps || ay1 - by0 <= kEps || by1 - ay0 <= kEps) continue;
+                        if (xAxis) p = delta > 0f ? bx0 - ax1 : bx1 - ax0;
+                        else p = delta > 0f ? by0 - ay1 : by1 - ay0;
+                        if (Math.Sign(p) == Math.Sign(delta) || Math.Abs(p) > Math.Abs(delta) + 0.5f) continue;
+                    }
+                    if (hitCol == null || Math.Abs(p) > Math.Abs(push)) push = p;
+                    hitCol = o;
+                    var normal = xAxis ? new Vector2(delta > 0f ? -1f : 1f, 0f) : new Vector2(0f, delta > 0f ? -1f : 1f);
+                    Rigidbody2D ob = o.m_Body;
+                    hits.Add(new Hit { Mine = mine, Other = o, Normal = normal, RelVel = impact - (ob != null ? ob.velocity : Vector2.zero),
+                        Point = xAxis ? new Vector2(delta > 0f ? ax1 : ax0, (Math.Max(ay0, by0) + Math.Min(ay1, by1)) * 0.5f)
+                                      : new Vector2((Math.Max(ax0, bx0) + Math.Min(ax1, bx1)) * 0.5f, delta > 0f ? ay1 : ay0) });
+                }
+                if (hitCol != null)
+                {
+                    any = true;
+                    if (xAxis) { pos.x += push; shift.x += push; } else { pos.y += push; shift.y += push; }
+                }
+            }
+            return any;
+        }
+
+        static void Dispatch(List<Hit> hits, List<Collider2D> cand)
+        {
+            // collisions
+            var now = new Dictionary<(Collider2D, Collider2D), Collision2D>();
+            foreach (Hit h in hits)
+            {
+                var key = (h.Mine, h.Other);
+                Collision2D col;
+                if (!now.TryGetValue(key, out col))
+                {
+                    col = new Collision2D { collider = h.Other, otherCollider = h.Mine, relativeVelocity = h.RelVel };
+                    now[key] = col;
+                }
+                var cp = new ContactPoint2D { point = h.Point, normal = h.Normal, collider = h.Other, otherCollider = h.Mine, relativeVelocity = h.RelVel };
+                var arr = new ContactPoint2D[col.m_Contacts.Length + 1];
+                col.m_Contacts.CopyTo(arr, 0); arr[arr.Length - 1] = cp;
+                col.m_Contacts = arr;
+            }
+            var events = new List<Action>();
+            foreach (var kv in now)
+            {
+                string msg = s_Contacts.ContainsKey(kv.Key) ? "OnCollisionStay2D" : "OnCollisionEnter2D";
+                Collision2D c = kv.Value;
+                events.Add(() => SendCollision(msg, c));
+            }
+            foreach (var kv in s_Contacts)
+                if (!now.ContainsKey(kv.Key)) { Collision2D c = kv.Value; events.Add(() => SendCollision("OnCollisionExit2D", c)); }
+            s_Contacts.Clear();
+            foreach (var kv in now) s_Contacts[kv.Key] = kv.Value;
+
+            // triggers
+            var trig = new HashSet<(Collider2D, Collider2D)>();
+            foreach (Rigidbody2D b in s_Bodies)
+            {
+                if (!b.Live) continue;
+                foreach (Collider2D mine in b.m_Colliders)
+                {
+                    if (!mine.Live) continue;
+                    float x0, y0, x1, y1; mine.WorldBox(out x0, out y0, out x1, out y1);
+                    Query(x0, y0, x1, y1, cand);
+                    foreach (Rigidbody2D ob in s_Bodies)
+                        if (ob != b && ob.Live && ob.GetInstanceID() < b.GetInstanceID()) foreach (Collider2D c in ob.m_Colliders) if (c.Live) cand.Add(c);
+                    foreach (Collider2D o in cand)
+                    {
+                        if (!(mine.isTrigger || o.isTrigger) || o.m_GameObject == mine.m_GameObject || s_Ignored.Contains((mine, o))) continue;
+                        float bx0, by0, bx1, by1; Box(o, out bx0, out by0, out bx1, out by1);
+                        if (x1 < bx0 || bx1 < x0 || y1 < by0 || by1 < y0) continue;
+                        if (o is EdgeCollider2D e && !e.Overlaps(x0, y0, x1, y1)) continue;
+                        if (mine is EdgeCollider2D me && !me.Overlaps(bx0, by0, bx1, by1)) continue;
+                        trig.Add((mine, o));
+                    }
+                }
+            }
+            foreach (var p in trig)
+            {
+                var q = p;
+                string msg = s_Triggers.Contains(p) ? "OnTriggerStay2D" : "OnTriggerEnter2D";
+                events.Add(() => SendTrigger(msg, q.Item1, q.Item2));
+            }
+            foreach (var p in s_Triggers)
+                if (!trig.Contains(p)) { var q = p; events.Add(() => SendTrigger("OnTriggerExit2D", q.Item1, q.Item2)); }
+            s_Triggers.Clear();
+            s_Triggers.UnionWith(trig);
+            foreach (Action a in events) a();
+        }
+
+        static void SendTo(Collider2D self, string msg, object arg)
+        {
+            if (self == null || self.m_GameObject == null) return;
+            self.m_GameObject.SendMessage(msg, arg, SendMessageOptions.DontRequireReceiver);
+            Rigidbody2D b = self.m_Body;
+            if (b != null && b.m_GameObject != self.m_GameObject) b.m_GameObject.SendMessage(msg, arg, SendMessageOptions.DontRequireReceiver);
+        }
+        static void SendCollision(string msg, Collision2D c)
+        {
+            SendTo(c.otherCollider, msg, c);
+            var back = new Collision2D { collider = c.otherCollider, otherCollider = c.collider, relativeVelocity = -c.relativeVelocity };
+            var arr = new ContactPoint2D[c.m_Contacts.Length];
+            for (int i = 0; i < arr.Length; i++)
+            {
+                ContactPoint2D k = c.m_Contacts[i];
+                arr[i] = new ContactPoint2D { point = k.point, normal = -k.normal, collider = k.otherCollider, otherCollider = k.collider, relativeVelocity = -k.relativeVelocity };
+            }
+            back.m_Contacts = arr;
+            SendTo(c.collider, msg, back);
+        }
+        static void SendTrigger(string msg, Collider2D a, Collider2D b)
+        {
+            SendTo(a, msg, b);
+            SendTo(b, msg, a);
+        }
+        internal static bool Touching(Collider2D a, Collider2D b)
+        {
+            return s_Contacts.ContainsKey((a, b)) || s_Contacts.ContainsKey((b, a)) || s_Triggers.Contains((a, b)) || s_Triggers.Contains((b, a));
+        }
+
+        // ---- queries ----
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers); }
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction, distance, DefaultRaycastLayers); }
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        {
+            RaycastHit2D[] all = RaycastAll(origin, direction, distance, layerMask, minDepth, maxDepth);
+            return all.Length > 0 ? all[0] : default(RaycastHit2D);
+        }
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction) { return RaycastAll(origin, direction, float.PositiveInfinity, DefaultRaycastLayers); }
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance) { return RaycastAll(origin, direction, distance, DefaultRaycastLayers); }
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        {
+            Refresh();
+            var result = new List<RaycastHit2D>();
+            float len = direction.magnitude;
+            if (len < 1e-9f) return result.ToArray();
+            Vector2 d = direction / len;
+            float max = float.IsInfinity(distance) ? 1e5f : Math.Max(0f, distance);
+            Vector2 end = origin + d * max;
+            var cand = new List<Collider2D>();
+            Query(Math.Min(origin.x, end.x), Math.Min(origin.y, end.y), Math.Max(origin.x, end.x), Math.Max(origin.y, end.y), cand);
+            foreach (Rigidbody2D b in s_Bodies) if (b.Live) foreach (Collider2D c in b.m_Colliders) if (c.Live) cand.Add(c);
+            foreach (Collider2D c in cand)
+            {
+                if (((layerMask >> c.m_GameObject.layer) & 1) == 0) continue;
+                if (c.isTrigger && !queriesHitTriggers) continue;
+                float z = c.transform.position.z;
+                if (z < minDepth || z > maxDepth) continue;
+                Vector2 n;
+                float t = c.RayCast(origin, d, max, out n);
+                if (t < 0f || (t == 0f && !queriesStartInColliders && c is BoxCollider2D)) continue;
+                result.Add(new RaycastHit2D { collider = c, distance = t, point = origin + d * t, normal = n, centroid = origin + d * t, fraction = max > 0f ? t / max : 0f });
+            }
+            result.Sort((a, b) => a.distance.CompareTo(b.distance));
+            return result.ToArray();
+        }
+        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
+        {
+            Refresh();
+            var cand = new List<Collider2D>();
+            Query(point.x, point.y, point.x, point.y, cand);
+            foreach (Rigidbody2D b in s_Bodies) if (b.Live) foreach (Collider2D c in b.m_Colliders) if (c.Live) cand.Add(c);
+            foreach (Collider2D c in cand)
+                if (((layerMask >> c.m_GameObject.layer) & 1) != 0 && !(c is EdgeCollider2D) && c.OverlapPoint(point)) return c;
+            return null;
+        }
+    }
+}

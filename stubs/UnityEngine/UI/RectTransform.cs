@@ -1,0 +1,46 @@
+// Stand-in for UnityEngine.RectTransform (not the real engine): a Transform with UI layout values; rect is
+// worked out as the engine does (parent's rect scaled by the anchors, plus sizeDelta, placed by the pivot).
+// A root with a screen-space Canvas spans the screen; another root has no parent area (size = sizeDelta).
+namespace UnityEngine
+{
+	public class RectTransform : Transform
+	{
+		public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
+		public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
+		public Vector2 sizeDelta = new Vector2(100f, 100f);
+		public Vector2 pivot = new Vector2(0.5f, 0.5f);
+
+		Rect ParentRect()
+		{
+			RectTransform p = parent as RectTransform;
+			if (p != null) return p.rect;
+			return Rect.zero;
+		}
+
+		public Rect rect
+		{
+			get
+			{
+				Canvas c = GetComponent<Canvas>();
+				if (c != null && c.renderMode != RenderMode.WorldSpace && !(parent is RectTransform))
+					return new Rect(-pivot.x * Screen.width, -pivot.y * Screen.height, Screen.width, Screen.height);
+				Vector2 ps = ParentRect().size;
+				Vector2 size = Vector2.Scale(ps, anchorMax - anchorMin) + sizeDelta;
+				return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
+			}
+		}
+
+		// The pivot's position relative to the anchors' reference point in the parent's rect.
+		public Vector2 anchoredPosition
+		{
+			get { return (Vector2)localPosition - AnchorReference(); }
+			set { Vector2 p = AnchorReference() + value; localPosition = new Vector3(p.x, p.y, localPosition.z); }
+		}
+		Vector2 AnchorReference()
+		{
+			Rect pr = ParentRect();
+			Vector2 a = new Vector2(Mathf.Lerp(anchorMin.x, anchorMax.x, pivot.x), Mathf.Lerp(anchorMin.y, anchorMax.y, pivot.y));
+			return pr.position + Vector2.Scale(pr.size, a);
+		}
+	}
+}
