@@ -76,9 +76,9 @@ public class CommandConsole
             case "hold": return Hold(p);
             case "call": return Call(p);
             case "show": return Show(p.Skip(1).ToArray());
-            case "text": return Need(p) ?? Text(Find(p[1]), p[1]);
-            case "pos": return Need(p) ?? Pos(Find(p[1]), p[1]);
-            case "vars": return Need(p) ?? Vars(Find(p[1]), p[1]);
+            case "text": return Need(p) ?? Text(Find(Rest(p, 1)), Rest(p, 1));
+            case "pos": return Need(p) ?? Pos(Find(Rest(p, 1)), Rest(p, 1));
+            case "vars": return Need(p) ?? Vars(Find(Rest(p, 1)), Rest(p, 1));
             case "scene": return SceneManager.GetActiveScene().name;
             case "focus":
                 Host.SendToAll("OnApplicationFocus", false);
@@ -92,9 +92,11 @@ public class CommandConsole
         }
         catch (Exception e)
         {
-            return "error: " + e.GetBaseException().Message;
+            return "error: " + e.GetBaseException().Message + (Environment.GetEnvironmentVariable("EXAMPLE_TRACE") != null ? "\n" + e : "");
         }
     }
+
+    static string Rest(string[] p, int from) { return string.Join(" ", p.Skip(from)); }
 
     static string Need(string[] p) { return p.Length < 2 ? "usage: " + p[0] + " OBJECT" : null; }
 
@@ -135,27 +137,33 @@ public class CommandConsole
     {
         if (p.Length < 3)
             return "usage: call OBJECT METHOD [ARG]";
-        GameObject go = GameObject.Find(p[1]);
+        // The object's name may hold spaces ("_Main Camera"): the longest leading words naming an active object.
+        GameObject go = null;
+        for (int n = p.Length - 2; n >= 1 && go == null; n--)
+        {
+            go = GameObject.Find(string.Join(" ", p.Skip(1).Take(n)));
+            if (go != null)
+                p = new[] { p[0], go.name }.Concat(p.Skip(1 + n)).ToArray();
+        }
         if (go == null)
             return "no active object " + p[1];
+        List<MethodInfo> methods = new List<MethodInfo>();
+        foreach (Component c in go.GetComponents<Component>())
+            methods.AddRange(c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(mi => mi.Name == p[2]));
+        MethodInfo one = methods.FirstOrDefault(mi => mi.GetParameters().Length == 1);
         if (p.Length == 3)
         {
-            go.SendMessage(p[2]);
+            // A button with an empty string argument sends "" (unless a method takes no argument).
+            if (one != null && one.GetParameters()[0].ParameterType == typeof(string) && !methods.Any(mi => mi.GetParameters().Length == 0))
+                go.SendMessage(p[2], "");
+            else
+                go.SendMessage(p[2]);
             return "";
         }
         string arg = string.Join(" ", p.Skip(3));
-        object value = arg;
-        foreach (Component c in go.GetComponents<Component>())
-        {
-            MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .FirstOrDefault(mi => mi.Name == p[2] && mi.GetParameters().Length == 1);
-            if (m != null)
-            {
-                value = Convert(arg, m.GetParameters()[0].ParameterType);
-                break;
-            }
-        }
-        go.SendMessage(p[2], value);
+        if (arg == "\"\"")
+            arg = "";
+        go.SendMessage(p[2], one == null ? arg : Convert(arg, one.GetParameters()[0].ParameterType));
         return "";
     }
 
@@ -199,13 +207,7 @@ public class CommandConsole
         return AllObjects().FirstOrDefault(o => o != null && o.name == name);
     }
 
-    static IEnumerable<GameObject> AllObjects()
-    {
-        Type engine = typeof(GameObject).Assembly.GetType("UnityEngine.Engine");
-        FieldInfo f = engine == null ? null : engine.GetField("s_Objects", BindingFlags.Static | BindingFlags.NonPublic);
-        List<GameObject> list = f == null ? null : f.GetValue(null) as List<GameObject>;
-        return list == null ? new GameObject[0] : list.ToArray();
-    }
+    static IEnumerable<GameObject> AllObjects() { return Host.SceneObjects(); }
 
     static string Text(GameObject go, string name)
     {
@@ -219,6 +221,12 @@ public class CommandConsole
                 text = ((TMPro.TMP_Text)c).text;
             else if (c is UnityEngine.UI.Text)
                 text = ((UnityEngine.UI.Text)c).text;
+            else if (c is UnityEngine.UI.Image)
+            {
+                UnityEngine.UI.Image img = (UnityEngine.UI.Image)c;
+                Color col = img.color;
+                text = string.Format(Inv, "[image {0}] color {1:0.##},{2:0.##},{3:0.##},{4:0.##}", img.sprite == null ? "None" : img.sprite.name, col.r, col.g, col.b, col.a);
+            }
             if (text != null)
                 sb.Append(Path(c.transform, go.transform)).Append(c.gameObject.activeInHierarchy ? "" : " (inactive)").Append(": ").Append(text).Append('\n');
         }

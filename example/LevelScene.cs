@@ -47,7 +47,7 @@ public static class LevelScene
     };
 
     public const int Width = 32, Depth = 200;
-    public static readonly Vector3 SpawnPoint = new Vector3(6.5f, 0.5f, 0f);
+    public static readonly Vector3 SpawnPoint = new Vector3(5.5f, 0.5f, 0f);
 
     public static void Register()
     {
@@ -61,6 +61,8 @@ public static class LevelScene
     public static void Build(Level level)
     {
         Managers.Ensure();
+        // The finds table (a restored level does not regenerate, so it needs this loaded).
+        Make.Obj("_DigginData").AddComponent<DigginData>();
 
         // Cameras first: the scripts below find MainCamera in their Awake.
         GameObject cam = Make.Obj("_Main Camera", null, 16f, -2f, "MainCamera");
@@ -122,7 +124,22 @@ public static class LevelScene
         GameObject pool = Make.Obj("_Pool");
         pool.AddComponent<TrashMan>().m_Prefabs = new List<GameObject> { Prefabs.TextFlair, Prefabs.WarningText, Prefabs.Coin };
 
-        // The scene's PlayMaker FSM holding the game controller (the digger carries one reading its state).
+        // A PlayMaker FSM reading the digger's state (`vars DiggerStatus`), re-entered every other frame,
+        // started once the digger is there.
+        PlayMakerFSM status = Make.Obj("DiggerStatus").AddComponent<PlayMakerFSM>();
+        status.FsmName = "DiggerStatus";
+        status.m_Loop = true;
+        status.m_Actions = new List<FsmStateAction> {
+            new DiggerIsDigging { result = new FsmBool() },
+            new DiggerOnGround { result = new FsmBool() },
+            new GetDiggerSpeed { result = new FsmFloat() },
+            new GetDiggerUpgrade { InventoryKey = "digger_drill_upgrade", DisplayName = new FsmString(), UpgradeValue = new FsmFloat(), Cost = new FsmInt(), UpgradeIndex = new FsmInt() },
+            new GetDigginData { DigginID = "kd_GoldSM", DisplayName = new FsmString(), Value = new FsmInt(), Info = new FsmString(), Diggable = new FsmBool() },
+            new GetInventoryValue { inventoryItem = "digger_gold", result = new FsmFloat() },
+        };
+        status.enabled = false;
+        status.gameObject.AddComponent<StartWithPlayer>();
+        // The scene's PlayMaker FSM holding the game controller.
         PlayMakerFSM gcFsm = Make.Obj("GameControllerFSM").AddComponent<PlayMakerFSM>();
         gcFsm.FsmName = "GameController";
         gcFsm.m_Actions = new List<FsmStateAction> { new GetGameController { result = new FsmObject() } };
@@ -147,12 +164,12 @@ public static class LevelScene
         Make.Box("RightWall", world.transform, Width + 0.5f, -85f, 1f, 230f);
         Make.Box("Ceiling", world.transform, Width * 0.5f, 20.5f, Width + 2f, 1f);
 
-        GameObject barn = Make.Box("Barn", null, 2.25f, 1.5f, 4.5f, 3f, true).gameObject;
+        GameObject barn = Make.Box("Barn", null, 2f, 1.5f, 4f, 3f, true).gameObject;
         barn.AddComponent<BarnController>().m_GameController = gc;
         Make.Renderer(barn, "barn");
         Make.Renderer(Make.Obj("Windmill", barn.transform, 0f, 3f), "windmill").gameObject.AddComponent<SimpleRotation>();
 
-        GameObject gas = Make.Box("GasStation", null, Width - 2.25f, 1.5f, 4.5f, 3f, true).gameObject;
+        GameObject gas = Make.Box("GasStation", null, Width - 2f, 1.5f, 4f, 3f, true).gameObject;
         Make.Renderer(gas, "gasstation");
         PlayMakerFSM fsm = gas.AddComponent<PlayMakerFSM>();
         fsm.FsmName = "GasStation";
@@ -262,7 +279,10 @@ public static class LevelScene
             sr.m_AnimationDurations.Add(1f);
             g.AddComponent<VELLENOSpineGauge>().fillAnimationName = "fill";
         }
-        Make.Text("Text", Make.Anchored("ItemPanel", hud.transform, 0.5f, 0.85f, "ItemText").transform);
+        // Two ItemText objects: WinConditionController's Start hides the first (the panel's backdrop); in item mode
+        // its Update finds the other (the count) by tag and shows "found/needed" on it.
+        Make.Renderer(Make.Anchored("ItemPanel", hud.transform, 0.5f, 0.85f, "ItemText"), "itempanel");
+        Make.Text("Text", Make.Anchored("ItemCount", hud.transform, 0.5f, 0.85f, "ItemText").transform);
         Make.Text("Text", Make.Anchored("TimerPanel", hud.transform, 0.5f, 0.9f, "TimerText").transform);
         Make.Obj("_FPSCounter", hud.transform).AddComponent<_FPSCounter>();
 
@@ -391,6 +411,23 @@ public class GasStationPump : MonoBehaviour
         {
             m_Wait = 0f;
             m_Fsm.Restart();
+        }
+    }
+}
+
+/// <summary>
+/// Enables this object's FSM once the digger has spawned and run its first frame (its graph waits for the Player).
+/// </summary>
+public class StartWithPlayer : MonoBehaviour
+{
+    int m_Seen;
+
+    void Update()
+    {
+        if (GameObject.FindGameObjectWithTag("Player") != null && ++m_Seen > 1)
+        {
+            GetComponent<PlayMakerFSM>().enabled = true;
+            enabled = false;
         }
     }
 }

@@ -90,7 +90,7 @@ public static class MenuScenes
 		GameObject cam = MenuCamera();
 		MainMenuCameraControl mc = cam.AddComponent<MainMenuCameraControl>();
 
-		// The panels on a 20-unit grid the camera eases between; each has a localized title.
+		// The thirteen panels on a 20-unit grid the camera eases between, most with a localized title.
 		GameObject Panel(string name, float x, float y, string title)
 		{
 			GameObject p = Obj(name, null, x * 20f, y * 20f);

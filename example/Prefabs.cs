@@ -4,8 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using HutongGames.PlayMaker;
-using HutongGames.PlayMaker.Actions;
 using TMPro;
 using UnityEngine;
 
@@ -78,7 +76,10 @@ public static class Prefabs
         }, false);
         SoldText = Make.Prefab("SoldDigginText", go => {
             go.AddComponent<TextMeshPro>();
-            go.AddComponent<ContainInsideCamera>().m_Position = new Vector3(0.5f, 0.3f, 10f);
+            // Placed every frame by itself (not as a camera listener, which would outlive it once destroyed).
+            ContainInsideCamera cic = go.AddComponent<ContainInsideCamera>();
+            cic.m_Position = new Vector3(0.5f, 0.3f, 10f);
+            cic.m_UseCameraUpdate = false;
             go.AddComponent<DigginSoldText>();
             Make.Renderer(Make.Obj("Icon", go.transform, 0f, 0.5f));
         }, false);
@@ -110,8 +111,8 @@ public static class Prefabs
         Make.Renderer(go, "digger");
         Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
         rb.mass = 1f;
-        rb.gravityScale = 0.5f;
-        rb.drag = 2.5f;
+        rb.gravityScale = 0.6f;
+        rb.drag = 1.5f;
         rb.freezeRotation = true;
         go.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.6f);
         go.AddComponent<Animator>().runtimeAnimatorController = DiggerController();
@@ -159,18 +160,6 @@ public static class Prefabs
         Make.Renderer(fog, "fog");
         fog.AddComponent<RadarComponent>();
 
-        // A PlayMaker FSM reading the digger's state (`vars DiggerStatus`), re-entered every other frame.
-        PlayMakerFSM status = Make.Obj("DiggerStatus", go.transform).AddComponent<PlayMakerFSM>();
-        status.FsmName = "DiggerStatus";
-        status.m_Loop = true;
-        status.m_Actions = new List<FsmStateAction> {
-            new DiggerIsDigging { result = new FsmBool() },
-            new DiggerOnGround { result = new FsmBool() },
-            new GetDiggerSpeed { result = new FsmFloat() },
-            new GetDiggerUpgrade { InventoryKey = "digger_drill_upgrade", DisplayName = new FsmString(), UpgradeValue = new FsmFloat(), Cost = new FsmInt(), UpgradeIndex = new FsmInt() },
-            new GetDigginData { DigginID = "kd_GoldSM", DisplayName = new FsmString(), Value = new FsmInt(), Info = new FsmString(), Diggable = new FsmBool() },
-            new GetInventoryValue { inventoryItem = "digger_gold", result = new FsmFloat() },
-        };
     }
 
     /// <summary>
@@ -201,16 +190,18 @@ public static class Prefabs
             return "Win";
         if (a.GetBool("Digging"))
             return a.GetBool("DiggingDown") ? "DigDown" : "DigLeft";
-        if ((current == "Turn_L2R" || current == "Turn_R2L") && a.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
+        // A turn plays to its end; it flips the digger as it leaves, so the next state is never a turn again.
+        bool turning = current == "Turn_L2R" || current == "Turn_R2L";
+        if (turning && a.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
             return current;
         float inputX = a.GetFloat("InputX");
         float inputY = a.GetFloat("InputY");
         if (!a.GetBool("OnGround") || inputY > 0.1f)
             return (inputY > 0.1f || a.GetFloat("ySpeed") > 0.1f) ? "Fly" : "Fall";
         bool faceLeft = a.GetBool("bFaceLeft");
-        if (inputX > 0.1f && faceLeft)
+        if (inputX > 0.1f && faceLeft && !turning)
             return "Turn_L2R";
-        if (inputX < -0.1f && !faceLeft)
+        if (inputX < -0.1f && !faceLeft && !turning)
             return "Turn_R2L";
         if (Mathf.Abs(inputX) > 0.1f || a.GetFloat("Speed") > 0.1f)
             return "Drive";

@@ -2,11 +2,12 @@
 // plays it from commands read one a line from standard input (see CommandConsole).
 using UnityEngine;
 
+// Log lines reach the console through the engine stand-in (Host.EchoToConsole).
+
 public static class Program
 {
     public static int Main(string[] args)
     {
-        Host.Log += line => System.Console.WriteLine(line);
         CommandConsole console = new CommandConsole();
         console.Start(args.Length > 0 ? args[0] : "MainMenuV2");
         string line;
