@@ -107,6 +107,8 @@ public class FuelComponent : MonoBehaviour
 
         //Clamp fuel and handle death
         float fuelClamped = Mathf.Max((float)fuel, 0);
+        // Stored before the death check, so a revive's refill is not overwritten with 0.
+        m_Inventory["digger_fuel"] = fuelClamped;
 
         // Death fires only on the frame fuel goes from positive to zero. The stored value is
         // clamped at 0, so prevFuel is 0 on later frames and death does not fire again.
@@ -119,6 +121,5 @@ public class FuelComponent : MonoBehaviour
                 gameControllerComponent.TriggerOnDeath("Fuel");
             }
         }
-        m_Inventory["digger_fuel"] = fuelClamped;
     }
 }

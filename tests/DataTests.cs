@@ -1,0 +1,197 @@
+// The data files and the project's mended gaps (issues 4 and 5), through the loaders and the levels that use them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+public class DataTests
+{
+    static string Csv(string name) { return Path.Combine(AppContext.BaseDirectory, "Resources", name + ".csv"); }
+
+    static string Src(string file)
+    {
+        string dir = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(dir, "Game.csproj")))
+            dir = Path.GetDirectoryName(dir);
+        return File.ReadAllText(Path.Combine(dir, "src", file));
+    }
+
+    // Jobs 1, 8, 29 (issue 4, CSVReader): values come boxed as int, float or string as the loaders cast them (quoted
+    // commas kept), so every row loads; a missing file reads as null and leaves the data unloaded.
+    [Fact]
+    public void CsvValuesTypedForTheLoaders()
+    {
+        using (Play p = new Play("Warehouse"))
+        {
+            Assert.Equal(File.ReadLines(Csv("diggins")).Count(l => l.StartsWith("kd_")), DigginData.GetDigginCount());
+            Diggin dev = DigginData.GetDigginByName("kd_DevAlpha");
+            Assert.Contains(", ", dev.m_Info);
+            Assert.Equal(30f, dev.m_Mean);
+            Assert.Equal(48, DiggerUpgrades.m_UpgradeData.Count);
+            Assert.Equal(2.75f, DiggerUpgrades.m_UpgradeData["digger_drill_upgrade_1"].m_Value);
+            Dictionary<string, object> row = CSVReader.Read("upgrades").First(r => (string)r["ID"] == "up_drill_1");
+            Assert.IsType<int>(row["cost"]);
+            Assert.IsType<float>(row["value"]);
+            Assert.IsType<string>(row["name"]);
+            Assert.Equal(File.ReadLines(Csv("localizationTable")).Count(l => l.Length > 0) - 1, LocalizationData.m_Data.Count);
+
+            Assert.Null(CSVReader.Read("no_such_file"));
+            DigginData.LoadDataFile("no_such_file");
+            Assert.False(DigginData.IsLoaded());
+            Assert.True(p.Logged("Error loading [no_such_file].csv"));
+            DigginData.LoadDataFile("diggins");
+        }
+    }
+
+    // Job 17 (issue 4, diggins.csv): every find an achievement asks for is a diggable diggin that the levels place
+    // (dirt is dug, not placed).
+    [Fact]
+    public void AchievementFindsAreDiggins()
+    {
+        string[] ids = Regex.Matches(Src("AchievementController.cs"), "\"(kd_\\w+)\"").Select(m => m.Groups[1].Value).Distinct().ToArray();
+        Assert.True(ids.Length > 40);
+        using (new Play("Warehouse"))
+        {
+            foreach (string id in ids)
+            {
+                Assert.True(DigginData.m_DigginData.ContainsKey(id), id);
+                Diggin d = DigginData.m_DigginData[id];
+                Assert.True(d.m_bDiggable && (d.m_Max > 0 || id == "kd_Dirt") && d.m_LevelName == "All", id);
+            }
+        }
+    }
+
+    // Job 8 (issue 4, upgrades.csv): the garage shows each part's current and next name and the next level's price up to level 7,
+    // then "Max".
+    [Fact]
+    public void GarageShowsUpgradeNamesAndPricesToMax()
+    {
+        Dictionary<string, string[]> up = File.ReadLines(Csv("upgrades")).Skip(1).Select(l => l.Split(',')).ToDictionary(c => c[3] + "_" + c[4]);
+        using (Play p = new Play("Level_Farm"))
+        {
+            p["digger_gold"] = 1000000;
+            p.Do("call GameController OnEnterGarage");
+            p.Hold("-", 1.5f);
+            Assert.True(Play.Obj("MainGarageCamera").activeInHierarchy);
+            Transform garage = Play.Obj("Garage").transform;
+            foreach (string[] part in new[] { new[] { "cargo", "cargo", "Cargo" }, new[] { "fuel", "fuel", "Fuel" }, new[] { "coolant", "temp", "Coolant" },
+                new[] { "hull", "hull", "Hull" }, new[] { "drill", "drill", "Drill" }, new[] { "radar", "radar", "Radar" } })
+            {
+                string key = "digger_" + part[1] + "_upgrade_";
+                for (int level = 1; level <= 7; level++)
+                {
+                    Assert.Equal(level, p["digger_" + part[1] + "_upgrade"]);
+                    Assert.Equal("Current:\n" + up[key + level][1] + "\nNext:\n" + up[key + (level + 1)][1],
+                        garage.Find(part[2] + "/Note").GetComponent<TextMeshPro>().text);
+                    Assert.Equal(level < 7 ? "$" + up[key + (level + 1)][5] : "Max", garage.Find(part[2] + "/Cost").GetComponent<TextMeshPro>().text);
+                    p.Do("call MainGarageCamera OnBuy " + part[0]);
+                    p.Hold("-", 0.02f);
+                }
+                Assert.Equal(7, p["digger_" + part[1] + "_upgrade"]);
+            }
+        }
+    }
+
+    // Job 1 (issue 5.3): the normal CDF is 0.5 at 0 and 0.841 at 1, so a level's finds lie around their Mean depth, about two
+    // thirds within one SD and few beyond two (the wrong CDF put three times as many there).
+    [Fact]
+    public void FindsPlacedByNormalDistribution()
+    {
+        Assert.Equal(0.5, DigginData.CumNormalDist(0), 3);
+        Assert.Equal(0.841, DigginData.CumNormalDist(1), 3);
+        Assert.Equal(0.159, DigginData.CumNormalDist(-1), 3);
+        Assert.Equal(60, DigginData.InverseCumNormalDist(0.8413, 50, 10), 1);
+        UnityEngine.Random.InitState(1);
+        using (Play p = new Play("Level_Farm"))
+        {
+            Dictionary<int, string> placed = (Dictionary<int, string>)typeof(BlockController)
+                .GetField("m_diggins", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Play.Find<BlockController>());
+            List<double> z = new List<double>();
+            foreach (KeyValuePair<int, string> kv in placed)
+            {
+                Diggin d = DigginData.GetDigginByName(kv.Value);
+                if (d.m_Stdv > 0 && d.m_Mean - 2 * d.m_Stdv >= 1 && d.m_Mean + 2 * d.m_Stdv < 199)
+                    z.Add((kv.Key / 32 - d.m_Mean) / d.m_Stdv);
+            }
+            Assert.InRange(z.Average(), -0.15, 0.15);
+            Assert.InRange(z.Count(v => Math.Abs(v) <= 1) / (double)z.Count, 0.6, 0.8);
+            Assert.InRange(z.Count(v => Math.Abs(v) > 2) / (double)z.Count, 0.0, 0.08);
+        }
+    }
+
+    // Job 33 (issue 5.4): the PlayMaker action GetDiggerUpgrade gives the upgrade's name, value, index and cost (m_Cost).
+    [Fact]
+    public void GetDiggerUpgradeGivesCost()
+    {
+        using (Play p = new Play("Level_Farm"))
+        {
+            p["digger_drill_upgrade"] = 3;
+            p.Hold("-", 0.2f);
+            string v = p.Do("vars DiggerStatus");
+            Assert.Contains("GetDiggerUpgrade.DisplayName=Improved\nGetDiggerUpgrade.UpgradeValue=1.5\nGetDiggerUpgrade.Cost=600\nGetDiggerUpgrade.UpgradeIndex=3", v);
+        }
+    }
+
+    // Jobs 18, 22 (issue 5.5): the radar tutorial (vision at its floor, depth 10) and the drill tutorial (slow dig) both show in one round.
+    [Fact]
+    public void RadarAndDrillTutorialsBothShow()
+    {
+        using (Play p = new Play("Level_Farm"))
+        {
+            PlayfieldController field = Play.Find<PlayfieldController>();
+            // A shaft down to row 12: the digger falls past depth 10, then digs where a dig takes 3 s or more.
+            for (int row = 0; row < 13; row++)
+                field.DestroyTilesAtLocation(new Vector3(5.5f, -row - 0.5f, 0f));
+            p.Hold("-", 4.5f);
+            Assert.Contains("You havin' some trouble seein'", p.Do("text MrFarmer"));
+            p.Hold("S", 0.5f);
+            Assert.Contains("We got some parts to upgrade your Drill", p.Do("text MrFarmer"));
+            Assert.Equal(1, p["show_radar_tutorial"]);
+            Assert.Equal(1, p["show_drill_tutorial"]);
+        }
+    }
+
+    // Jobs 10, 14 (issue 5.1, one-argument GetUpgradeByItem): the fuel can adds 250; an extra life revives at the spawn
+    // with half fuel and hull.
+    [Fact]
+    public void FuelCanAndRevive()
+    {
+        using (Play p = new Play("Level_Farm"))
+        {
+            p["digger_extrafuel"] = 1;
+            p["digger_fuel"] = 100;
+            p.Do("call GameController OnClick 1");
+            Assert.Equal(350, p["digger_fuel"], 3);
+            Assert.Equal(0, p["digger_extrafuel"]);
+            p["digger_extra_life"] = 1;
+            p["digger_temp"] = 40;
+            p.Hold("D", 0.5f);
+            Assert.NotEqual("5.5 0.5 -2", p.Do("pos Digger(Clone)"));
+            p.Do("call GameController TriggerOnDeath Hull");
+            Assert.Equal(new[] { 300.0, 50, 0, 0 }, new[] { p["digger_fuel"], p["digger_hull"], p["digger_temp"], p["digger_extra_life"] });
+            Assert.Equal("5.5 0.5 -2", p.Do("pos Digger(Clone)"));
+            Assert.False(p.Logged("*** Death by"));
+        }
+    }
+
+    // Jobs 15, 21 (issue 5.2): loading ends with OnLoadingFinished, so a loaded level's clock counts and its win condition fires.
+    [Fact]
+    public void LoadedLevelClockRunsAndWinFires()
+    {
+        ClockController.PauseGameTime();
+        using (Play p = new Play("Level_Farm"))
+        {
+            p.Hold("-", 1.2f);
+            Assert.InRange(p["game_time"], 1.0, 1.5);
+            Assert.Equal("TimerPanel/Text: 00:00:01", p.Do("text TimerPanel"));
+            p["digger_gold"] = 10000;
+            p.Hold("-", 0.1f);
+            Assert.True(p.Logged("You WIN!"));
+            Assert.Equal(1, p["Level_Farm"]);
+        }
+    }
+}
