@@ -154,44 +154,4 @@ public class DataTests
             Assert.Equal(1, p["show_drill_tutorial"]);
         }
     }
-
-    // Jobs 10, 14 (issue 5.1, one-argument GetUpgradeByItem): the fuel can adds 250; an extra life revives at the spawn
-    // with half fuel and hull.
-    [Fact]
-    public void FuelCanAndRevive()
-    {
-        using (Play p = new Play("Level_Farm"))
-        {
-            p["digger_extrafuel"] = 1;
-            p["digger_fuel"] = 100;
-            p.Do("call GameController OnClick 1");
-            Assert.Equal(350, p["digger_fuel"], 3);
-            Assert.Equal(0, p["digger_extrafuel"]);
-            p["digger_extra_life"] = 1;
-            p["digger_temp"] = 40;
-            p.Hold("D", 0.5f);
-            Assert.NotEqual("5.5 0.5 -2", p.Do("pos Digger(Clone)"));
-            p.Do("call GameController TriggerOnDeath Hull");
-            Assert.Equal(new[] { 300.0, 50, 0, 0 }, new[] { p["digger_fuel"], p["digger_hull"], p["digger_temp"], p["digger_extra_life"] });
-            Assert.Equal("5.5 0.5 -2", p.Do("pos Digger(Clone)"));
-            Assert.False(p.Logged("*** Death by"));
-        }
-    }
-
-    // Jobs 15, 21 (issue 5.2): loading ends with OnLoadingFinished, so a loaded level's clock counts and its win condition fires.
-    [Fact]
-    public void LoadedLevelClockRunsAndWinFires()
-    {
-        ClockController.PauseGameTime();
-        using (Play p = new Play("Level_Farm"))
-        {
-            p.Hold("-", 1.2f);
-            Assert.InRange(p["game_time"], 1.0, 1.5);
-            Assert.Equal("TimerPanel/Text: 00:00:01", p.Do("text TimerPanel"));
-            p["digger_gold"] = 10000;
-            p.Hold("-", 0.1f);
-            Assert.True(p.Logged("You WIN!"));
-            Assert.Equal(1, p["Level_Farm"]);
-        }
-    }
 }

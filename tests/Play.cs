@@ -25,6 +25,8 @@ public sealed class Play : IDisposable
         Host.SystemLanguage = language;
         Host.EchoToConsole = false;
         Host.Log += OnLog;
+        // As in a new process: game time waits until a level has loaded.
+        ClockController.PauseGameTime();
         Console.Start(scene);
     }
 

@@ -35,12 +35,6 @@ namespace DG.Tweening
             Goto(m_Duration);
         }
 
-        public void Kill(bool complete = false)
-        {
-            if (complete) Complete();
-            m_Killed = true;
-        }
-
         /// <summary>
         /// Moves to a time (clamped to the duration); completes when it reaches the end.
         /// </summary>

@@ -61,7 +61,6 @@ namespace InControl
 
         public bool IsPressed { get { return Value != 0f; } }
         public bool WasPressed { get { return Value != 0f && LastValue == 0f; } }
-        public bool WasReleased { get { return Value == 0f && LastValue != 0f; } }
 
         internal void Set(float value)
         {

@@ -15,8 +15,6 @@ namespace InControl
         static InputDevice s_ActiveDevice;
         static int s_UpdatedFrame = -1;
 
-        public static List<InputDevice> Devices { get { return s_Devices; } }
-
         /// <summary>
         /// The device last used, else the first attached, else InputDevice.Null.
         /// </summary>

@@ -10,7 +10,6 @@ namespace HutongGames.PlayMaker
     public abstract class FsmStateAction
     {
         public Fsm Fsm { get; internal set; }
-        public GameObject Owner { get { return Fsm == null ? null : Fsm.GameObject; } }
         public bool Finished { get; internal set; }
 
         public virtual void Reset() { }

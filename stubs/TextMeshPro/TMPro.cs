@@ -1,22 +1,17 @@
 // Stand-in for TextMeshPro (TMPro, not the real package): text components as state holders (text, colour,
-// alpha, font size); nothing is laid out or drawn.
+// alpha); nothing is laid out or drawn.
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace TMPro
 {
-	public class TMP_FontAsset : ScriptableObject { }
-
 	public class TMP_Text : MaskableGraphic
 	{
 		[SerializeField] protected string m_text = "";
-		public float fontSize = 36f;
-		public TMP_FontAsset font;
 
 		// As the package's: null is stored as an empty string.
 		public virtual string text { get { return m_text; } set { m_text = value ?? ""; } }
 		public float alpha { get { return color.a; } set { Color c = color; c.a = value; color = c; } }
-		public void SetText(string sourceText) { text = sourceText; }
 	}
 
 	// World-space text (drawn by a mesh renderer in the package).

@@ -13,22 +13,11 @@ namespace UnityEngine
         public string DefaultState = "Idle";
         public Dictionary<string, List<StateMachineBehaviour>> Behaviours = new Dictionary<string, List<StateMachineBehaviour>>();
         public Dictionary<string, float> ClipLengths = new Dictionary<string, float>();
-        public AnimationClip[] animationClips
-        {
-            get
-            {
-                var l = new List<AnimationClip>();
-                foreach (var kv in ClipLengths) l.Add(new AnimationClip { name = kv.Key, length = kv.Value });
-                return l.ToArray();
-            }
-        }
     }
 
     public class AnimationClip : Object
     {
         public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 60f;
-        public bool isLooping { get; set; } = true;
     }
 
     public struct AnimatorStateInfo
@@ -36,21 +25,15 @@ namespace UnityEngine
         internal string m_Name;
         internal float m_Time, m_Length, m_Speed;
         public bool IsName(string name) { return name == m_Name || name == "Base." + m_Name || name == "Base Layer." + m_Name; }
-        public int fullPathHash { get { return Animator.StringToHash("Base." + m_Name); } }
-        public int shortNameHash { get { return Animator.StringToHash(m_Name); } }
-        [Obsolete] public int nameHash { get { return fullPathHash; } }
         public float normalizedTime { get { return m_Length > 0f ? m_Time / m_Length : 0f; } }
         public float length { get { return m_Length; } }
         public float speed { get { return m_Speed; } }
-        public float speedMultiplier { get { return 1f; } }
         public bool loop { get { return true; } }
-        public bool IsTag(string tag) { return false; }
     }
 
     public struct AnimatorClipInfo
     {
         public AnimationClip clip { get; internal set; }
-        public float weight { get; internal set; }
     }
 
     public class StateMachineBehaviour : ScriptableObject
@@ -58,16 +41,12 @@ namespace UnityEngine
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
-
-    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
-        public bool applyRootMotion;
         readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
         readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
@@ -76,27 +55,15 @@ namespace UnityEngine
         float m_StateTime;
         readonly Dictionary<string, AnimationClip> m_Clips = new Dictionary<string, AnimationClip>();
 
-        public static int StringToHash(string name) { unchecked { int h = 17; foreach (char c in name ?? "") h = h * 31 + c; return h; } }
-
         public void SetBool(string name, bool value) { m_Bools[name] = value; }
         public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
         public void SetFloat(string name, float value, float dampTime, float deltaTime) { m_Floats[name] = value; }
         public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
-        public void SetInteger(string name, int value) { m_Ints[name] = value; }
-        public int GetInteger(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : 0; }
-        public void SetTrigger(string name) { m_Triggers.Add(name); }
-        public void ResetTrigger(string name) { m_Triggers.Remove(name); }
-        /// <summary>For the controller function: true once per SetTrigger (consumes it).</summary>
-        public bool ConsumeTrigger(string name) { return m_Triggers.Remove(name); }
-        public bool HasTrigger(string name) { return m_Triggers.Contains(name); }
 
         public string CurrentState { get { return m_State ?? (runtimeAnimatorController != null ? runtimeAnimatorController.DefaultState : ""); } }
         public bool IsInTransition(int layerIndex) { return false; }
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { ChangeState(stateName); m_StateTime = normalizedTime * Length(stateName); }
-        public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = 0f) { Play(stateName, layer, normalizedTime); }
-        public void Rebind() { m_State = null; m_StateTime = 0f; }
-        public bool isInitialized { get { return runtimeAnimatorController != null; } }
 
         float Length(string state)
         {
@@ -108,16 +75,14 @@ namespace UnityEngine
             return new AnimatorStateInfo { m_Name = state ?? "", m_Time = m_StateTime, m_Length = Length(state), m_Speed = speed };
         }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return Info(CurrentState); }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return default(AnimatorStateInfo); }
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
             string s = CurrentState;
             if (string.IsNullOrEmpty(s)) return new AnimatorClipInfo[0];
             AnimationClip clip;
             if (!m_Clips.TryGetValue(s, out clip)) m_Clips[s] = clip = new AnimationClip { name = s, length = Length(s) };
-            return new[] { new AnimatorClipInfo { clip = clip, weight = 1f } };
+            return new[] { new AnimatorClipInfo { clip = clip } };
         }
-        public int layerCount { get { return 1; } }
 
         List<StateMachineBehaviour> Behaviours(string state)
         {

@@ -67,8 +67,6 @@ namespace UnityEngine
         }
         public static void LoadScene(string name) { SceneManagement.SceneManager.LoadScene(name); }
         public static void RegisterPrefab(string name, GameObject prefab) { s_Resources[name] = prefab; }
-        /// <summary>Any other asset Resources.Load should find (sprites, clips...).</summary>
-        public static void RegisterResource(string name, Object asset) { s_Resources[name] = asset; }
 
         /// <summary>GameObjects created inside the scope are prefabs: outside the scene, no lifecycle, never found.</summary>
         public static IDisposable PrefabScope() { Engine.s_PrefabScope++; return new Scope(); }
@@ -84,7 +82,6 @@ namespace UnityEngine
         };
         public static void SetLayer(int index, string name) { s_Layers[index] = name; }
         internal static int LayerIndex(string name) { foreach (var kv in s_Layers) if (kv.Value == name) return kv.Key; return -1; }
-        internal static string LayerName(int index) { string n; return s_Layers.TryGetValue(index, out n) ? n : ""; }
 
         public static void SetKeys(IEnumerable<KeyCode> held)
         {

@@ -10,9 +10,6 @@ namespace UnityEngine
     public enum ForceMode2D { Force = 0, Impulse = 1 }
     public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
     [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7 }
-    public enum RigidbodyInterpolation2D { None = 0, Interpolate = 1, Extrapolate = 2 }
-    public enum CollisionDetectionMode2D { Discrete = 0, Continuous = 1 }
-    public enum RigidbodySleepMode2D { NeverSleep = 0, StartAwake = 1, StartAsleep = 2 }
 
     public struct LayerMask
     {
@@ -21,7 +18,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
         public static int NameToLayer(string layerName) { return Host.LayerIndex(layerName); }
-        public static string LayerToName(int layer) { return Host.LayerName(layer); }
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
@@ -33,19 +29,13 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float angularVelocity;
         public float mass = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
         public float gravityScale = 1f;
         public float inertia;
         public bool simulated = true;
-        public bool useAutoMass;
         public RigidbodyType2D bodyType;
         public RigidbodyConstraints2D constraints;
-        public RigidbodyInterpolation2D interpolation;
-        public CollisionDetectionMode2D collisionDetectionMode;
-        public RigidbodySleepMode2D sleepMode = RigidbodySleepMode2D.StartAwake;
         internal Vector2 m_Force;
         internal bool m_Registered;
         internal readonly List<Collider2D> m_Colliders = new List<Collider2D>();
@@ -62,7 +52,6 @@ namespace UnityEngine
             set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
         }
         public float rotation { get { return transform.eulerAngles.z; } set { transform.rotation = Quaternion.Euler(0f, 0f, value); } }
-        public Vector2 worldCenterOfMass { get { return position; } }
 
         public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
         public void AddForce(Vector2 force, ForceMode2D mode)
@@ -70,18 +59,6 @@ namespace UnityEngine
             if (mode == ForceMode2D.Impulse) velocity += force / Mathf.Max(mass, 1e-4f);
             else m_Force += force;
         }
-        public void AddRelativeForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
-        {
-            Vector3 f = transform.TransformDirection(new Vector3(force.x, force.y, 0f));
-            AddForce(new Vector2(f.x, f.y), mode);
-        }
-        public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force) { }
-        public void MovePosition(Vector2 p) { position = p; }
-        public void MoveRotation(float angle) { rotation = angle; }
-        public void Sleep() { velocity = Vector2.zero; }
-        public void WakeUp() { }
-        public bool IsSleeping() { return false; }
-        public bool IsAwake() { return true; }
 
         protected internal override void EngineAwake() { Physics2D.AddBody(this); }
         protected internal override void EngineDestroy() { Physics2D.RemoveBody(this); }
@@ -100,14 +77,7 @@ namespace UnityEngine
 
         public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
         public Vector2 offset { get { return m_Offset; } set { m_Offset = value; Changed(); } }
-        public bool usedByEffector { get; set; }
         public Rigidbody2D attachedRigidbody { get { return m_Body != null ? m_Body : (m_GameObject == null ? null : m_GameObject.GetComponentInParent<Rigidbody2D>()); } }
-        public bool IsTouching(Collider2D other) { return Physics2D.Touching(this, other); }
-        public bool OverlapPoint(Vector2 p)
-        {
-            float a, b, c, d; WorldBox(out a, out b, out c, out d);
-            return p.x >= a && p.x <= c && p.y >= b && p.y <= d;
-        }
 
         internal void Changed() { if (m_InGrid) Physics2D.MarkDirty(this); }
         internal bool Live { get { return !m_Destroyed && m_Enabled && m_Registered && m_GameObject.m_InScene && m_GameObject.activeInHierarchy; } }
@@ -123,8 +93,6 @@ namespace UnityEngine
     {
         [SerializeField] Vector2 m_Size = Vector2.one;
         public Vector2 size { get { return m_Size; } set { m_Size = value; Changed(); } }
-        public float edgeRadius { get; set; }
-        public bool autoTiling { get; set; }
 
         internal override void WorldBox(out float minX, out float minY, out float maxX, out float maxY)
         {
@@ -163,9 +131,6 @@ namespace UnityEngine
     {
         [SerializeField] Vector2[] m_Points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
         public Vector2[] points { get { return (Vector2[])m_Points.Clone(); } set { m_Points = value ?? new Vector2[0]; Changed(); } }
-        public int pointCount { get { return m_Points.Length; } }
-        public int edgeCount { get { return Math.Max(0, m_Points.Length - 1); } }
-        public float edgeRadius { get; set; }
 
         internal Vector2 WorldPoint(int i)
         {
@@ -234,35 +199,17 @@ namespace UnityEngine
         }
     }
 
-    public struct ContactPoint2D
-    {
-        public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
-        public Vector2 relativeVelocity { get; internal set; }
-        public float separation { get; internal set; }
-        public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
-        public Rigidbody2D otherRigidbody { get { return otherCollider == null ? null : otherCollider.attachedRigidbody; } }
-    }
-
     public class Collision2D
     {
-        internal ContactPoint2D[] m_Contacts = new ContactPoint2D[0];
         /// <summary>The other collider.</summary>
         public Collider2D collider { get; internal set; }
         /// <summary>This object's own collider.</summary>
         public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
-        public Rigidbody2D otherRigidbody { get { return otherCollider == null ? null : otherCollider.attachedRigidbody; } }
         public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
         /// <summary>This side's velocity minus the other side's velocity at impact.</summary>
         public Vector2 relativeVelocity { get; internal set; }
         public bool enabled { get { return true; } }
-        public ContactPoint2D[] contacts { get { return m_Contacts; } }
-        public int contactCount { get { return m_Contacts.Length; } }
-        public ContactPoint2D GetContact(int index) { return m_Contacts[index]; }
     }
 
     public struct RaycastHit2D
@@ -270,17 +217,15 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         public Vector2 point { get; internal set; }
         public Vector2 normal { get; internal set; }
-        public Vector2 centroid { get; internal set; }
         public float distance { get; internal set; }
         public float fraction { get; internal set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Rigidbody2D rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public static class Physics2D
     {
-        public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+        public const int DefaultRaycastLayers = -5;
         public static Vector2 gravity = new Vector2(0f, -9.81f);
         public static bool queriesHitTriggers = true;
         public static bool queriesStartInColliders = true;
@@ -292,7 +237,6 @@ namespace UnityEngine
         static readonly HashSet<Collider2D> s_Dirty = new HashSet<Collider2D>();
         static readonly Dictionary<(Collider2D, Collider2D), Collision2D> s_Contacts = new Dictionary<(Collider2D, Collider2D), Collision2D>();
         static readonly HashSet<(Collider2D, Collider2D)> s_Triggers = new HashSet<(Collider2D, Collider2D)>();
-        static readonly HashSet<(Collider2D, Collider2D)> s_Ignored = new HashSet<(Collider2D, Collider2D)>();
         static int s_Stamp;
 
         // ---- registration ----
@@ -373,19 +317,12 @@ namespace UnityEngine
             s_Bodies.RemoveAll(b => b.m_Destroyed);
             foreach (var k in new List<(Collider2D, Collider2D)>(s_Contacts.Keys)) if (k.Item1.m_Destroyed || k.Item2.m_Destroyed) s_Contacts.Remove(k);
             s_Triggers.RemoveWhere(k => k.Item1.m_Destroyed || k.Item2.m_Destroyed);
-            s_Ignored.RemoveWhere(k => k.Item1.m_Destroyed || k.Item2.m_Destroyed);
         }
         internal static void ResetAll()
         {
-            s_Grid.Clear(); s_Static.Clear(); s_Bodies.Clear(); s_Dirty.Clear(); s_Contacts.Clear(); s_Triggers.Clear(); s_Ignored.Clear();
+            s_Grid.Clear(); s_Static.Clear(); s_Bodies.Clear(); s_Dirty.Clear(); s_Contacts.Clear(); s_Triggers.Clear();
             gravity = new Vector2(0f, -9.81f); queriesHitTriggers = true; queriesStartInColliders = true;
         }
-
-        public static void IgnoreCollision(Collider2D a, Collider2D b, bool ignore = true)
-        {
-            if (ignore) { s_Ignored.Add((a, b)); s_Ignored.Add((b, a)); } else { s_Ignored.Remove((a, b)); s_Ignored.Remove((b, a)); }
-        }
-        public static bool GetIgnoreCollision(Collider2D a, Collider2D b) { return s_Ignored.Contains((a, b)); }
 
         /// <summary>Live static colliders whose box overlaps the given box (deduplicated).</summary>
         static void Query(float x0, float y0, float x1, float y1, List<Collider2D> into)
@@ -419,7 +356,7 @@ namespace UnityEngine
         }
 
         // ---- simulation ----
-        sealed class Hit { public Collider2D Mine, Other; public Vector2 Normal, Point, RelVel; }
+        sealed class Hit { public Collider2D Mine, Other; public Vector2 RelVel; }
 
         internal static void Step(float dt)
         {
@@ -476,7 +413,7 @@ namespace UnityEngine
                 Collider2D hitCol = null;
                 foreach (Collider2D o in cand)
                 {
-                    if (o.isTrigger || o.m_GameObject == b.m_GameObject || s_Ignored.Contains((mine, o))) continue;
+                    if (o.isTrigger || o.m_GameObject == b.m_GameObject) continue;
                     float bx0, by0, bx1, by1; Box(o, out bx0, out by0, out bx1, out by1);
                     float p;
                     if (o is EdgeCollider2D edge)
@@ -495,11 +432,8 @@ namespace UnityEngine
                     }
                     if (hitCol == null || Math.Abs(p) > Math.Abs(push)) push = p;
                     hitCol = o;
-                    var normal = xAxis ? new Vector2(delta > 0f ? -1f : 1f, 0f) : new Vector2(0f, delta > 0f ? -1f : 1f);
                     Rigidbody2D ob = o.m_Body;
-                    hits.Add(new Hit { Mine = mine, Other = o, Normal = normal, RelVel = impact - (ob != null ? ob.velocity : Vector2.zero),
-                        Point = xAxis ? new Vector2(delta > 0f ? ax1 : ax0, (Math.Max(ay0, by0) + Math.Min(ay1, by1)) * 0.5f)
-                                      : new Vector2((Math.Max(ax0, bx0) + Math.Min(ax1, bx1)) * 0.5f, delta > 0f ? ay1 : ay0) });
+                    hits.Add(new Hit { Mine = mine, Other = o, RelVel = impact - (ob != null ? ob.velocity : Vector2.zero) });
                 }
                 if (hitCol != null)
                 {
@@ -523,10 +457,6 @@ namespace UnityEngine
                     col = new Collision2D { collider = h.Other, otherCollider = h.Mine, relativeVelocity = h.RelVel };
                     now[key] = col;
                 }
-                var cp = new ContactPoint2D { point = h.Point, normal = h.Normal, collider = h.Other, otherCollider = h.Mine, relativeVelocity = h.RelVel };
-                var arr = new ContactPoint2D[col.m_Contacts.Length + 1];
-                col.m_Contacts.CopyTo(arr, 0); arr[arr.Length - 1] = cp;
-                col.m_Contacts = arr;
             }
             var events = new List<Action>();
             foreach (var kv in now)
@@ -554,7 +484,7 @@ namespace UnityEngine
                         if (ob != b && ob.Live && ob.GetInstanceID() < b.GetInstanceID()) foreach (Collider2D c in ob.m_Colliders) if (c.Live) cand.Add(c);
                     foreach (Collider2D o in cand)
                     {
-                        if (!(mine.isTrigger || o.isTrigger) || o.m_GameObject == mine.m_GameObject || s_Ignored.Contains((mine, o))) continue;
+                        if (!(mine.isTrigger || o.isTrigger) || o.m_GameObject == mine.m_GameObject) continue;
                         float bx0, by0, bx1, by1; Box(o, out bx0, out by0, out bx1, out by1);
                         if (x1 < bx0 || bx1 < x0 || y1 < by0 || by1 < y0) continue;
                         if (o is EdgeCollider2D e && !e.Overlaps(x0, y0, x1, y1)) continue;
@@ -587,23 +517,12 @@ namespace UnityEngine
         {
             SendTo(c.otherCollider, msg, c);
             var back = new Collision2D { collider = c.otherCollider, otherCollider = c.collider, relativeVelocity = -c.relativeVelocity };
-            var arr = new ContactPoint2D[c.m_Contacts.Length];
-            for (int i = 0; i < arr.Length; i++)
-            {
-                ContactPoint2D k = c.m_Contacts[i];
-                arr[i] = new ContactPoint2D { point = k.point, normal = -k.normal, collider = k.otherCollider, otherCollider = k.collider, relativeVelocity = -k.relativeVelocity };
-            }
-            back.m_Contacts = arr;
             SendTo(c.collider, msg, back);
         }
         static void SendTrigger(string msg, Collider2D a, Collider2D b)
         {
             SendTo(a, msg, b);
             SendTo(b, msg, a);
-        }
-        internal static bool Touching(Collider2D a, Collider2D b)
-        {
-            return s_Contacts.ContainsKey((a, b)) || s_Contacts.ContainsKey((b, a)) || s_Triggers.Contains((a, b)) || s_Triggers.Contains((b, a));
         }
 
         // ---- queries ----
@@ -637,20 +556,10 @@ namespace UnityEngine
                 Vector2 n;
                 float t = c.RayCast(origin, d, max, out n);
                 if (t < 0f || (t == 0f && !queriesStartInColliders && c is BoxCollider2D)) continue;
-                result.Add(new RaycastHit2D { collider = c, distance = t, point = origin + d * t, normal = n, centroid = origin + d * t, fraction = max > 0f ? t / max : 0f });
+                result.Add(new RaycastHit2D { collider = c, distance = t, point = origin + d * t, normal = n, fraction = max > 0f ? t / max : 0f });
             }
             result.Sort((a, b) => a.distance.CompareTo(b.distance));
             return result.ToArray();
-        }
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-        {
-            Refresh();
-            var cand = new List<Collider2D>();
-            Query(point.x, point.y, point.x, point.y, cand);
-            foreach (Rigidbody2D b in s_Bodies) if (b.Live) foreach (Collider2D c in b.m_Colliders) if (c.Live) cand.Add(c);
-            foreach (Collider2D c in cand)
-                if (((layerMask >> c.m_GameObject.layer) & 1) != 0 && !(c is EdgeCollider2D) && c.OverlapPoint(point)) return c;
-            return null;
         }
     }
 }

@@ -10,9 +10,6 @@ namespace UnityEngine
 		int m_Samples, m_Channels = 1, m_Frequency = 44100;
 
 		public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
-		public int samples { get { return m_Samples; } }
-		public int channels { get { return m_Channels; } }
-		public int frequency { get { return m_Frequency; } }
 
 		// As the engine's: lengthSamples per channel, so length = lengthSamples / frequency seconds.
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
@@ -32,7 +29,6 @@ namespace UnityEngine
 		public bool loop;
 		public bool mute;
 		public bool playOnAwake = true;
-		public float spatialBlend;
 
 		bool m_Playing, m_Paused;
 		float m_Time, m_OneShotLeft;
@@ -51,7 +47,6 @@ namespace UnityEngine
 		}
 		public void Stop() { m_Playing = m_Paused = false; m_Time = 0f; m_OneShotLeft = 0f; }
 		public void Pause() { if (m_Playing) m_Paused = true; }
-		public void UnPause() { m_Paused = false; }
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{

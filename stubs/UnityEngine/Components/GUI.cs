@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Screen, GUI and Gizmos (not the real engine): the screen size (the host may change it
-// with Screen.SetResolution), the immediate-mode GUI tint, and editor gizmo calls (nothing is drawn).
+// Stand-in for UnityEngine.Screen, GUI and Gizmos (not the real engine): the screen size, the immediate-mode
+// GUI tint, and editor gizmo calls (nothing is drawn).
 namespace UnityEngine
 {
 	public static class Screen
@@ -7,9 +7,6 @@ namespace UnityEngine
 		static int s_Width = 1920, s_Height = 1080;
 		public static int width { get { return s_Width; } }
 		public static int height { get { return s_Height; } }
-		public static float dpi { get; set; } = 96f;
-		public static bool fullScreen { get; set; }
-		public static void SetResolution(int width, int height, bool fullscreen) { s_Width = width; s_Height = height; fullScreen = fullscreen; }
 	}
 
 	public static class GUI
@@ -26,11 +23,8 @@ namespace UnityEngine
 	{
 		public static Color color = Color.white;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawRay(Vector3 from, Vector3 direction) { }
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
 		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
 		public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
 	}
 }

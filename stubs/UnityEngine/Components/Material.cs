@@ -7,7 +7,6 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		public static Shader Find(string name) { return new Shader { name = name }; }
-		public static int PropertyToID(string name) { return name.GetHashCode(); }
 	}
 
 	public class Material : Object
@@ -24,24 +23,13 @@ namespace UnityEngine
 
 		public Shader shader { get; set; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset
-		{
-			get { return GetVector("_MainTex_ST_Offset"); }
-			set { SetVector("_MainTex_ST_Offset", value); }
-		}
 
 		T Get<T>(string n, T fallback) { return m_Props.TryGetValue(n, out object v) && v is T t ? t : fallback; }
-		public bool HasProperty(string name) { return m_Props.ContainsKey(name); }
 		public void SetFloat(string name, float value) { m_Props[name] = value; }
 		public float GetFloat(string name) { return Get(name, 0f); }
-		public void SetInt(string name, int value) { m_Props[name] = (float)value; }
-		public int GetInt(string name) { return (int)Get(name, 0f); }
 		public void SetColor(string name, Color value) { m_Props[name] = value; }
 		public Color GetColor(string name) { return Get(name, name == "_Color" ? Color.white : Color.clear); }
 		public void SetVector(string name, Vector4 value) { m_Props[name] = value; }
 		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
-		public void SetTexture(string name, Texture value) { m_Props[name] = value; }
-		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 	}
 }

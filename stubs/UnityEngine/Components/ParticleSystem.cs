@@ -22,11 +22,6 @@ namespace UnityEngine
 			public float duration { get { return m_PS.m_Duration; } set { m_PS.m_Duration = value; } }
 			public bool loop { get { return m_PS.m_Loop; } set { m_PS.m_Loop = value; } }
 			public bool playOnAwake { get { return m_PS.m_PlayOnAwake; } set { m_PS.m_PlayOnAwake = value; } }
-			public float simulationSpeed { get { return m_PS.m_SimulationSpeed; } set { m_PS.m_SimulationSpeed = value; } }
-			public MinMaxCurve startLifetime { get { return m_PS.m_StartLifetime; } set { m_PS.m_StartLifetime = value; } }
-			public MinMaxCurve startSpeed { get { return m_PS.m_StartSpeed; } set { m_PS.m_StartSpeed = value; } }
-			public MinMaxCurve startSize { get { return m_PS.m_StartSize; } set { m_PS.m_StartSize = value; } }
-			public Color startColor { get { return m_PS.m_StartColor; } set { m_PS.m_StartColor = value; } }
 		}
 
 		public struct EmissionModule
@@ -34,7 +29,6 @@ namespace UnityEngine
 			readonly ParticleSystem m_PS;
 			internal EmissionModule(ParticleSystem ps) { m_PS = ps; }
 			public bool enabled { get { return m_PS.m_EmissionEnabled; } set { m_PS.m_EmissionEnabled = value; } }
-			public MinMaxCurve rateOverTime { get { return m_PS.m_RateOverTime; } set { m_PS.m_RateOverTime = value; } }
 		}
 
 		[SerializeField] float m_Duration = 5f;
@@ -53,9 +47,6 @@ namespace UnityEngine
 		public MainModule main { get { return new MainModule(this); } }
 		public EmissionModule emission { get { return new EmissionModule(this); } }
 		public bool isPlaying { get { return m_Playing && !m_Paused; } }
-		public bool isPaused { get { return m_Paused; } }
-		public bool isStopped { get { return !m_Playing && !m_Paused; } }
-		public bool isEmitting { get { return isPlaying && m_EmissionEnabled && (m_Loop || m_Time < m_Duration); } }
 		public float time { get { return m_Time; } set { m_Time = Math.Max(0f, value); } }
 
 		ParticleSystem[] Targets(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }

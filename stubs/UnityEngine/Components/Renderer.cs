@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Renderer, SpriteRenderer and MeshRenderer (not the real engine): what a renderer
+// Stand-in for UnityEngine.Renderer and SpriteRenderer (not the real engine): what a renderer
 // shows (sprite, colour, flip, material, sorting) held as state; nothing is drawn.
 namespace UnityEngine
 {
@@ -8,11 +8,8 @@ namespace UnityEngine
 		[SerializeField] Material m_SharedMaterial;
 		bool m_Instanced;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public bool isVisible { get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; } }
-		public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; m_Instanced = false; } }
 		// As in the engine, reading material gives this renderer its own copy of the shared material.
 		public Material material
 		{
@@ -34,8 +31,5 @@ namespace UnityEngine
 		public Sprite sprite;
 		public Color color = Color.white;
 		public bool flipX;
-		public bool flipY;
 	}
-
-	public class MeshRenderer : Renderer { }
 }

@@ -8,14 +8,12 @@ using System.IO.Compression;
 namespace UnityEngine
 {
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGBAHalf = 17, RGBAFloat = 20 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
 	public class Texture : Object
 	{
 		protected int m_Width;
 		protected int m_Height;
-		public FilterMode filterMode = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
 
 		public int width { get { return m_Width; } }
@@ -38,8 +36,6 @@ namespace UnityEngine
 			m_Pixels = new Color[width * height];
 		}
 
-		public TextureFormat format { get { return m_Format; } }
-
 		Color Store(Color c)
 		{
 			switch (m_Format)
@@ -57,20 +53,10 @@ namespace UnityEngine
 			return y * m_Width + x;
 		}
 
-		public Color GetPixel(int x, int y) { return m_Pixels[Index(x, y)]; }
 		public void SetPixel(int x, int y, Color color)
 		{
 			if (x < 0 || y < 0 || x >= m_Width || y >= m_Height) return;
 			m_Pixels[y * m_Width + x] = Store(color);
-		}
-		public Color GetPixelBilinear(float u, float v)
-		{
-			float fx = u * m_Width - 0.5f, fy = v * m_Height - 0.5f;
-			int x0 = Mathf.FloorToInt(fx), y0 = Mathf.FloorToInt(fy);
-			float tx = fx - x0, ty = fy - y0;
-			Color a = Color.LerpUnclamped(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
-			Color b = Color.LerpUnclamped(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
-			return Color.LerpUnclamped(a, b, ty);
 		}
 		public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
@@ -93,10 +79,8 @@ namespace UnityEngine
 				for (int i = 0; i < blockWidth; i++)
 					m_Pixels[(y + j) * m_Width + x + i] = Store(colors[j * blockWidth + i]);
 		}
-		public Color32[] GetPixels32() { Color32[] r = new Color32[m_Pixels.Length]; for (int i = 0; i < r.Length; i++) r[i] = m_Pixels[i]; return r; }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
-		public bool Resize(int width, int height) { m_Width = width; m_Height = height; m_Pixels = new Color[width * height]; return true; }
 
 		// PNG: signature, IHDR (8-bit RGBA), one zlib IDAT (each row prefixed by filter 0, top row first), IEND.
 		public byte[] EncodeToPNG()
@@ -162,10 +146,8 @@ namespace UnityEngine
 
 		public Texture2D texture { get { return m_Texture; } }
 		public Rect rect { get { return m_Rect; } }
-		public Rect textureRect { get { return m_Rect; } }
 		// Pivot in pixels, as the engine reports it.
 		public Vector2 pivot { get { return new Vector2(m_Pivot.x * m_Rect.width, m_Pivot.y * m_Rect.height); } }
-		public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)

@@ -513,8 +513,6 @@ namespace UnityEngine
         {
             s_Invokes.Add(new Invocation { Owner = mb, Name = name, Time = UnityEngine.Time.time + Math.Max(0f, time), Repeat = repeat });
         }
-        internal static void CancelInvoke(MonoBehaviour mb, string name) { s_Invokes.RemoveAll(i => i.Owner == (object)mb && (name == null || i.Name == name)); }
-        internal static bool IsInvoking(MonoBehaviour mb, string name) { return s_Invokes.Exists(i => i.Owner == (object)mb && (name == null || i.Name == name)); }
         internal static void RunInvokes()
         {
             float now = UnityEngine.Time.time;

@@ -54,7 +54,6 @@ namespace UnityEngine
         public Scene scene { get { return SceneManager.GetActiveScene(); } }
 
         public void SetActive(bool value) { Engine.SetActive(this, value); }
-        public bool CompareTag(string tag) { return m_Tag == tag; }
 
         public T AddComponent<T>() where T : Component { return (T)Engine.AddComponent(this, typeof(T)); }
         public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType); }
@@ -107,13 +106,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-                if (includeInactive || t.m_GameObject.activeInHierarchy) list.AddRange(t.m_GameObject.GetComponents<T>());
-            return list.ToArray();
-        }
 
         List<T> Collect<T>(bool children, bool includeInactive, bool firstOnly)
         {
@@ -132,17 +124,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { Engine.SendMessage(this, methodName, null, false, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.SendMessage(this, methodName, value, true, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent) Engine.SendMessage(t.m_GameObject, methodName, value, value != null, SendMessageOptions.DontRequireReceiver);
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            var gos = new List<GameObject>();
-            Engine.CollectHierarchy(m_Transform, gos);
-            foreach (GameObject go in gos) Engine.SendMessage(go, methodName, value, value != null, SendMessageOptions.DontRequireReceiver);
-        }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 
         public static GameObject Find(string name) { return Engine.FindByName(name); }
         public static GameObject FindGameObjectWithTag(string tag) { return Engine.FindWithTag(tag); }

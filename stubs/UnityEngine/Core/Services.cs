@@ -17,15 +17,10 @@ namespace UnityEngine
         public static float time { get { return s_InFixed ? s_FixedTime : s_Time; } }
         public static float deltaTime { get { return s_InFixed ? fixedDeltaTime : s_Delta; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDelta; } }
-        public static float unscaledTime { get { return s_UnscaledTime; } }
-        public static float smoothDeltaTime { get { return s_Delta; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return s_FixedTime; } }
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
         public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
-        public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
         public static int frameCount { get { return s_Frame; } }
         internal static void Reset() { s_Time = s_UnscaledTime = s_Delta = s_UnscaledDelta = s_FixedTime = s_LevelLoadTime = 0f; s_Frame = 0; s_TimeScale = 1f; fixedDeltaTime = 0.02f; }
     }
@@ -34,25 +29,14 @@ namespace UnityEngine
     {
         public static string persistentDataPath { get { return Host.PersistentDataPath; } }
         public static string dataPath { get { return Host.DataPath; } }
-        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
         public static SystemLanguage systemLanguage { get { return Host.SystemLanguage; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static bool isFocused { get { return true; } }
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static string version { get { return "1.0"; } }
-        public static string productName { get { return "Game"; } }
-        public static string unityVersion { get { return "stand-in"; } }
         public static void Quit() { Host.QuitRequested = true; }
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 
         public static string loadedLevelName { get { return SceneManager.GetActiveScene().name; } }
-        public static int loadedLevel { get { return SceneManager.GetActiveScene().buildIndex; } }
-        public static int levelCount { get { return Engine.s_SceneOrder.Count; } }
         public static void LoadLevel(string name) { SceneManager.LoadScene(name); }
         public static void LoadLevel(int index) { SceneManager.LoadScene(index); }
         public static AsyncOperation LoadLevelAsync(string name) { return SceneManager.LoadSceneAsync(name); }
@@ -64,7 +48,6 @@ namespace UnityEngine
         bool m_Done;
         public bool isDone { get { return m_Done; } }
         public float progress { get { return m_Done ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Complete() { m_Done = true; completed?.Invoke(this); }
@@ -100,15 +83,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var r = new List<T>();
-            foreach (var kv in Host.s_Resources)
-                if ((path == "" || kv.Key.StartsWith(path.TrimEnd('/') + "/")) && kv.Value is T t) r.Add(t);
-            return r.ToArray();
-        }
-        public static void UnloadAsset(Object assetToUnload) { }
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
         internal static void ClearCache() { s_Texts.Clear(); }
     }
 
@@ -128,27 +102,9 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return s_Frame.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
         public static bool GetKey(string name) { KeyCode k; return Parse(name, out k) && GetKey(k); }
         public static bool GetKeyDown(string name) { KeyCode k; return Parse(name, out k) && GetKeyDown(k); }
-        public static bool GetKeyUp(string name) { KeyCode k; return Parse(name, out k) && GetKeyUp(k); }
         static bool Parse(string name, out KeyCode k) { return Enum.TryParse(name.Replace(" ", ""), true, out k); }
-        public static bool anyKey { get { return s_Frame.Count > 0; } }
-        public static bool anyKeyDown { get { return s_Down.Count > 0; } }
-        public static float GetAxis(string axisName) { return 0f; }
-        public static float GetAxisRaw(string axisName) { return 0f; }
-        public static bool GetButton(string buttonName) { return false; }
-        public static bool GetButtonDown(string buttonName) { return false; }
-        public static bool GetButtonUp(string buttonName) { return false; }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
-        public static int touchCount { get { return 0; } }
-        public static bool touchSupported { get { return false; } }
-        public static bool mousePresent { get { return true; } }
-        public static string inputString { get { return ""; } }
     }
 
     public enum KeyCode
@@ -176,26 +132,18 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         static void Write(string line) { Host.Write(line); }
         static string Str(object m) { return m == null ? "Null" : m.ToString(); }
         public static void Log(object message) { Write(Str(message)); }
         public static void Log(object message, Object context) { Write(Str(message)); }
-        public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args)); }
-        public static void LogWarning(object message) { Write("Warning: " + Str(message)); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Write("Error: " + Str(message)); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Write("Exception: " + exception); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
         public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + Str(message)); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
         public static void Break() { }
     }
 
@@ -224,13 +172,6 @@ namespace UnityEngine
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
-    }
 }
 
 namespace UnityEngine.SceneManagement
@@ -242,17 +183,7 @@ namespace UnityEngine.SceneManagement
         readonly string m_Name;
         internal Scene(string name) { m_Name = name ?? ""; }
         public string name { get { return m_Name ?? ""; } }
-        public int buildIndex { get { return Engine.s_SceneOrder.IndexOf(name); } }
-        public bool isLoaded { get { return !string.IsNullOrEmpty(m_Name) && m_Name == Engine.s_ActiveScene; } }
         public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
-        public bool IsValid() { return !string.IsNullOrEmpty(m_Name); }
-        public GameObject[] GetRootGameObjects()
-        {
-            var r = new List<GameObject>();
-            foreach (GameObject go in GameObject.FindObjectsOfType<GameObject>()) if (go.transform.parent == null) r.Add(go);
-            return r.ToArray();
-        }
         public static bool operator ==(Scene a, Scene b) { return a.name == b.name; }
         public static bool operator !=(Scene a, Scene b) { return a.name != b.name; }
         public override bool Equals(object o) { return o is Scene s && s == this; }
@@ -262,14 +193,12 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static int sceneCount { get { return 1; } }
-        public static int sceneCountInBuildSettings { get { return Engine.s_SceneOrder.Count; } }
         public static Scene GetActiveScene() { return new Scene(Engine.s_ActiveScene); }
         public static Scene GetSceneAt(int index)
         {
             if (index != 0) throw new ArgumentException("Index out of range: " + index);
             return GetActiveScene();
         }
-        public static Scene GetSceneByName(string name) { return name == Engine.s_ActiveScene ? GetActiveScene() : default(Scene); }
         public static Scene[] GetAllScenes() { return new[] { GetActiveScene() }; }
         public static void LoadScene(string sceneName) { Engine.RequestLoad(sceneName, null); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.RequestLoad(sceneName, null); }

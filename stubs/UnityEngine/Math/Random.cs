@@ -22,14 +22,6 @@ namespace UnityEngine
 			return min < max ? min + s_Rng.Next(max - min) : max + 1 + s_Rng.Next(min - max);
 		}
 
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				double a = s_Rng.NextDouble() * 2.0 * Math.PI, r = Math.Sqrt(s_Rng.NextDouble());
-				return new Vector2((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r));
-			}
-		}
 		public static Vector3 onUnitSphere
 		{
 			get

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Rect and Bounds (not the real engine): axis-aligned rectangles/boxes as value types.
+// Stand-in for UnityEngine.Rect (not the real engine): axis-aligned rectangles as value types.
 using System;
 using System.Globalization;
 
@@ -13,7 +13,6 @@ namespace UnityEngine
 		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 
 		public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
 
 		public float x { get { return m_XMin; } set { m_XMin = value; } }
 		public float y { get { return m_YMin; } set { m_YMin = value; } }
@@ -47,29 +46,5 @@ namespace UnityEngine
 			CultureInfo c = CultureInfo.InvariantCulture;
 			return "(x:" + x.ToString("F2", c) + ", y:" + y.ToString("F2", c) + ", width:" + width.ToString("F2", c) + ", height:" + height.ToString("F2", c) + ")";
 		}
-	}
-
-	[Serializable]
-	public struct Bounds
-	{
-		public Vector3 center;
-		public Vector3 extents;
-
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-
-		public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
-		public Vector3 min { get { return center - extents; } }
-		public Vector3 max { get { return center + extents; } }
-
-		public bool Contains(Vector3 p)
-		{
-			Vector3 lo = min, hi = max;
-			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-		}
-		public bool Intersects(Bounds o)
-		{
-			return min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
-		}
-		public override string ToString() { return "Center: " + center + ", Extents: " + extents; }
 	}
 }

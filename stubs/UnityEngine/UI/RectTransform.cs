@@ -31,11 +31,6 @@ namespace UnityEngine
 		}
 
 		// The pivot's position relative to the anchors' reference point in the parent's rect.
-		public Vector2 anchoredPosition
-		{
-			get { return (Vector2)localPosition - AnchorReference(); }
-			set { Vector2 p = AnchorReference() + value; localPosition = new Vector3(p.x, p.y, localPosition.z); }
-		}
 		Vector2 AnchorReference()
 		{
 			Rect pr = ParentRect();

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI and Canvas (not the real engine): UI components as state holders (colour, sprite,
-// fill, slider value with its change event, button click event, canvas settings); nothing is drawn.
+// slider value with its change event, button click event, canvas settings); nothing is drawn.
 using System;
 using UnityEngine.Events;
 
@@ -10,11 +10,7 @@ namespace UnityEngine
 	public class Canvas : Behaviour
 	{
 		public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-		public Camera worldCamera;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
-		public float planeDistance = 100f;
-		public float scaleFactor = 1f;
 	}
 }
 
@@ -24,10 +20,8 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] protected Color m_Color = Color.white;
 		public Material material;
-		public bool raycastTarget = true;
 
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-		public RectTransform rectTransform { get { return transform as RectTransform; } }
 	}
 
 	public class MaskableGraphic : Graphic { }
@@ -38,16 +32,11 @@ namespace UnityEngine.UI
 
 		public Sprite sprite;
 		public Type type;
-		public bool preserveAspect;
-		[SerializeField] float m_FillAmount = 1f;
-
-		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
 	}
 
 	public class Text : MaskableGraphic
 	{
 		[SerializeField] string m_Text = "";
-		public int fontSize = 14;
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
 	}
 
@@ -78,13 +67,7 @@ namespace UnityEngine.UI
 		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, false); } }
 		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, false); } }
 		public float value { get { return m_Value; } set { Set(value, true); } }
-		public float normalizedValue
-		{
-			get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value); }
-			set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-		}
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public void SetValueWithoutNotify(float input) { Set(input, false); }
 
 		// As the engine's: clamped (and rounded for whole numbers); listeners hear only real changes.
 		void Set(float input, bool notify)
