@@ -42,6 +42,9 @@ public class GameController : MonoBehaviour {
     m_PausePanel = SafeFind._GameObject("_PausePopup");
     m_MainCamera = SafeFind._GameObject("_Main Camera");
     m_GarageCamera = SafeFind._GameObject("MainGarageCamera");
+    m_FuelGauge = SafeFind._VELLENOSpineGauge("FuelGauge");
+    m_TempGauge = SafeFind._VELLENOSpineGauge("TempGauge");
+    m_HullGauge = SafeFind._VELLENOSpineGauge("HullGauge");
     m_GarageCamera.SetActive(false);
     m_PausePanel.SetActive(false);
   }
@@ -223,12 +226,15 @@ public class GameController : MonoBehaviour {
   void SetFuel(float fuel) {
     // Converts the 0..1 fraction to a percentage.
     m_Inventory["display_fuel"] = 100 * fuel;
+    m_FuelGauge.fill = fuel;
   }
 
   void SetTemp(float temp) {
+    m_TempGauge.fill = temp;
   }
 
   void SetHull(float hull) {
+    m_HullGauge.fill = hull;
   }
 
   /// <summary>

@@ -336,7 +336,7 @@ public class GarageController : MonoBehaviour {
 		double cost = (double)upgrade.m_Cost;
 
 		// Gold equal to the cost is enough. Gold is only taken when the purchase goes through.
-		if( gold >= cost )
+		if( gold >= cost && m_Inventory[ "digger_" + id + "_upgrade" ] < 7.0 )
 		{
 			OnUpGrade( id );
 			m_Inventory[ "digger_gold" ] -= cost;
@@ -384,7 +384,7 @@ public class GarageController : MonoBehaviour {
 			double gold = (double)m_Inventory[ "digger_gold" ];
 			double cost = (double)upgrade.m_Cost;
 			
-			if( gold >= cost )
+			if( gold >= cost && m_Inventory[ upgradeType ] < 7.0 )
 			{
 				OnUpGrade( m_UpgradeActive );
 				m_Inventory[ "digger_gold" ] -= cost;

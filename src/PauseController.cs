@@ -35,6 +35,9 @@ public class PauseController : MonoBehaviour {
             Debug.LogError("** Error Saving Progress!");
         }
 
+        // And the digger's cargo, as the blocks
+        GameObject.FindGameObjectWithTag("Player").GetComponent<CargoComponent>().SaveProgress();
+
         LoadingController.BeginLoad("MainMenuV2");
     }
 

@@ -176,6 +176,8 @@ public class LevelSystemsTests
             Assert.True(Digger.position.x > at.x + 0.5f && p["game_time"] > t + 0.4);
             at = Digger.position;
             p["digger_gold"] = 777;
+            p.Do("call Digger(Clone) AddCargo kd_TinSM");
+            p.Do("call Digger(Clone) AddCargo kd_TinSM");
             p.Do("call GameController OnClick 0");
             p.Do("call _PausePopup OnExitPressed");
             p.Hold("-", 0.5f);
@@ -189,6 +191,8 @@ public class LevelSystemsTests
             Assert.Equal(at.x, Digger.position.x, 3);
             Assert.Equal(777, p["digger_gold"]);
             Assert.InRange(p["game_time"], 1.4, 1.7);
+            p.Do("call Digger(Clone) SellCargo");
+            Assert.Equal(797, p["digger_gold"]);
         }
     }
 
@@ -262,9 +266,12 @@ public class LevelSystemsTests
             string debug = Text(p, "_DebugTextWindow");
             Assert.Contains("Fuel " + (int)fuel + "/600", debug);
             Assert.Contains("Hull 50/100", debug);
-            // Nothing in the first commit sets the HUD gauges' fill (GameController.SetFuel/SetTemp/SetHull never reach
-            // them): they stay at their empty pose. Reported; the gauge itself works (job 35).
-            Assert.Equal(0f, Play.Obj("FuelGauge").GetComponent<SkeletonRenderer>().skeleton.PoseTime);
+            // The gauges pose from the fractions: fuel 300 of 600, hull 50 of 100 and temperature 25 of 50 read 0.5.
+            p["digger_fuel"] = 300;
+            p["digger_temp"] = 25;
+            p.Hold("-", 0.15f);
+            foreach (string gauge in new[] { "FuelGauge", "TempGauge", "HullGauge" })
+                Near(0.5f, Play.Obj(gauge).GetComponent<SkeletonRenderer>().skeleton.PoseTime);
         }
     }
 

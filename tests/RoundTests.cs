@@ -237,7 +237,7 @@ public class RoundTests
         }
     }
 
-    // Job 7: refuel at the gas station: 40 fuel for $20 a tick up to the tank, a price flair; no gold, no fuel.
+    // Job 7: refuel at the gas station: 40 fuel for $20 a tick up to the tank, a price flair; short of gold, what it buys.
     [Fact]
     public void GasStationSellsFuelForGoldUpToTheTank()
     {
@@ -259,6 +259,10 @@ public class RoundTests
             p["digger_gold"] = 0;
             p.Hold("-", 1.5f);
             Assert.Equal(500, p["digger_fuel"]);
+            // Short of gold: $5 buys 10 fuel.
+            p["digger_gold"] = 5;
+            p.Hold("-", 1.5f);
+            Assert.Equal("digger_fuel=510\ndigger_gold=0", p.Do("show digger_fuel digger_gold"));
         }
     }
 
@@ -568,9 +572,9 @@ public class RoundTests
             Assert.Equal("digger_cargo_upgrade=7\ndigger_gold=20000", p.Do("show digger_cargo_upgrade digger_gold"));
             Assert.Equal("Max", g.m_CargoCostText.text);
             Assert.Equal("Current:\nElite\nNext:\nUltimate", g.m_CargoNoteText.text);
-            // At the cap the level stays 7, but OnBuy still charges the next row's $20000 (reported fault).
+            // At the cap the level stays 7 and nothing is charged.
             p.Do("call MainGarageCamera OnBuy cargo");
-            Assert.Equal("digger_cargo_upgrade=7\ndigger_gold=0", p.Do("show digger_cargo_upgrade digger_gold"));
+            Assert.Equal("digger_cargo_upgrade=7\ndigger_gold=20000", p.Do("show digger_cargo_upgrade digger_gold"));
             p["digger_gold"] = 10000;
             p.Do("call MainGarageCamera OnBuy coolant");
             p.Do("call MainGarageCamera OnBuy 1up");

@@ -55,8 +55,9 @@ namespace HutongGames.PlayMaker.Actions
 				float totalCost = (float)amountOfFuelToGet * FuelUnitCost.Value;
 				double gold =inventory["digger_gold"];
 
-				// Cost is capped by the gold held, but the fuel amount is not reduced to match.
+				// Cost is capped by the gold held, and the fuel amount is what that cost buys.
 				totalCost = Mathf.Min((float)gold,totalCost);
+				amountOfFuelToGet = totalCost / FuelUnitCost.Value;
 
 				if(totalCost > 0.0f)
 				{
