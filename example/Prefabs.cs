@@ -120,7 +120,8 @@ public static class Prefabs
         go.AddComponent<CoinSpawner>().m_PreFab = Coin;
 
         PlayerController pc = go.AddComponent<PlayerController>();
-        pc.rayLength = 0.35f;
+        // The probes reach the physics' contact offset past the collider: they see ground once a contact is resolved.
+        pc.rayLength = 0.31f;
         SetField(pc, "whatIsGround", (LayerMask)(LayerMask.GetMask("Terrain", "OneWayTerrain")));
 
         go.AddComponent<HealthComponent>().FireEffect = Make.Particles("FireEffect", go.transform);

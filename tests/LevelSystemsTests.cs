@@ -98,7 +98,8 @@ public class LevelSystemsTests
     }
 
     // Job 15: the countdown reaching zero is a time-over death, which an extra life does not save.
-    // Rule: Health, Fuel and Temp deaths use up an extra life and revive; TimeOver ends the round anyway.
+    // Rule: Health (a crash landing), Fuel and Temp deaths use up an extra life and revive once, at rest at the
+    // spawn; TimeOver ends the round anyway.
     [Theory]
     [InlineData("Health")]
     [InlineData("Fuel")]
@@ -109,7 +110,7 @@ public class LevelSystemsTests
         using (Play p = new Play(reason == "TimeOver" ? "Level_EmeraldDash" : "Level_Farm"))
         {
             p["digger_extra_life"] = 1;
-            if (reason == "Health") p.Do("call Digger(Clone) ApplyDamage 500");
+            if (reason == "Health") { p["digger_hull"] = 25; p.Hold("W", 4f); p.Hold("-", 4f); }
             if (reason == "Fuel") { p.Hold("S", 2.8f); p["digger_fuel"] = 0.01; p.Hold("S", 0.2f); }
             if (reason == "Temp") { p["digger_temp"] = 50; p["digger_hull"] = 0.01; p.Hold("S", 0.8f); }
             if (reason == "TimeOver") { p["game_time"] = 899.5; p.Hold("-", 1f); Assert.Equal("TimerPanel/Text: 00:00:00", Text(p, "TimerPanel")); }

@@ -1,6 +1,7 @@
 // Stand-in for the engine's 2D physics (not the real engine / Box2D): Rigidbody2D integration with gravity,
 // forces and drag; dynamic bodies pushed out of static solid colliders axis by axis; BoxCollider2D and
-// EdgeCollider2D (edges are one-way, solid from above); collision and trigger messages; raycasts; LayerMask.
+// EdgeCollider2D (solid from both sides); a contact offset within which colliders touch; collision and trigger
+// messages after the step that resolved the contact; raycasts; LayerMask.
 // Static colliders live in a spatial hash grid so thousands of blocks stay cheap.
 using System;
 using System.Collections.Generic;
@@ -231,6 +232,8 @@ namespace UnityEngine
         public static bool queriesStartInColliders = true;
 
         const float kCell = 2f, kEps = 1e-4f;
+        /// <summary>Colliders closer than this touch: the step closes the gap and stops the body (the engine's default).</summary>
+        const float kContactOffset = 0.01f;
         static readonly Dictionary<long, List<Collider2D>> s_Grid = new Dictionary<long, List<Collider2D>>();
         static readonly List<Collider2D> s_Static = new List<Collider2D>();
         static readonly List<Rigidbody2D> s_Bodies = new List<Rigidbody2D>();
@@ -407,7 +410,7 @@ namespace UnityEngine
                 float ax0, ay0, ax1, ay1; mine.WorldBox(out ax0, out ay0, out ax1, out ay1);
                 Vector2 pre = new Vector2(ax0, ay0);
                 ax0 += shift.x; ax1 += shift.x; ay0 += shift.y; ay1 += shift.y;
-                Query(Math.Min(ax0, pre.x) - kEps, Math.Min(ay0, pre.y) - kEps, ax1 + Math.Abs(shift.x) + kEps, ay1 + Math.Abs(shift.y) + kEps, cand);
+                Query(Math.Min(ax0, pre.x) - kContactOffset, Math.Min(ay0, pre.y) - kContactOffset, ax1 + Math.Abs(shift.x) + kContactOffset, ay1 + Math.Abs(shift.y) + kContactOffset, cand);
                 foreach (Collider2D k in KinematicColliders(b)) cand.Add(k);
                 float push = 0f;
                 Collider2D hitCol = null;
@@ -418,17 +421,29 @@ namespace UnityEngine
                     float p;
                     if (o is EdgeCollider2D edge)
                     {
-                        if (xAxis || delta > 0f) continue;
+                        if (xAxis) continue;
                         float h = edge.HeightAt(ax0, ax1);
-                        if (float.IsNaN(h) || pre.y < h - 0.05f || ay0 >= h) continue;
-                        p = h - ay0;
+                        if (float.IsNaN(h)) continue;
+                        if (delta < 0f)
+                        {
+                            if (pre.y < h - 0.05f || ay0 >= h + kContactOffset) continue;
+                            p = h - ay0;
+                        }
+                        else
+                        {
+                            if (pre.y + (ay1 - ay0) > h + 0.05f || ay1 <= h - kContactOffset) continue;
+                            p = h - ay1;
+                        }
                     }
                     else
                     {
-                        if (ax1 - bx0 <= kEps || bx1 - ax0 <= kEps || ay1 - by0 <= kEps || by1 - ay0 <= kEps) continue;
+                        float ex0 = ax0, ey0 = ay0, ex1 = ax1, ey1 = ay1;
+                        if (xAxis) { if (delta > 0f) ex1 += kContactOffset; else ex0 -= kContactOffset; }
+                        else { if (delta > 0f) ey1 += kContactOffset; else ey0 -= kContactOffset; }
+                        if (ex1 - bx0 <= kEps || bx1 - ex0 <= kEps || ey1 - by0 <= kEps || by1 - ey0 <= kEps) continue;
                         if (xAxis) p = delta > 0f ? bx0 - ax1 : bx1 - ax0;
                         else p = delta > 0f ? by0 - ay1 : by1 - ay0;
-                        if (Math.Sign(p) == Math.Sign(delta) || Math.Abs(p) > Math.Abs(delta) + 0.5f) continue;
+                        if ((Math.Sign(p) == Math.Sign(delta) && Math.Abs(p) > kContactOffset) || Math.Abs(p) > Math.Abs(delta) + 0.5f) continue;
                     }
                     if (hitCol == null || Math.Abs(p) > Math.Abs(push)) push = p;
                     hitCol = o;
