@@ -86,8 +86,8 @@ public static class LevelScene
         GameObject pause = Make.Obj("_PausePopup");
         pause.AddComponent<PauseController>();
         Make.Text("Title", pause.transform, "Paused").gameObject.AddComponent<LocalizeTMPro>();
-        Make.Text("ResumeButton", pause.transform, "Resume", 0f, -1f);
-        Make.Text("ExitButton", pause.transform, "Exit", 0f, -2f);
+        Make.Text("ResumeButton", pause.transform, "Resume", 0f, -1f).gameObject.AddComponent<LocalizeTMPro>();
+        Make.Text("ExitButton", pause.transform, "Exit", 0f, -2f).gameObject.AddComponent<LocalizeTMPro>();
         Make.Text("_DebugTextWindow", null);
 
         GameController gc = controller.AddComponent<GameController>();
@@ -226,6 +226,8 @@ public static class LevelScene
         g.m_TnTInfo = Make.Text("TnTInfo", st[0].transform, "Dynamite", -1f, 1f);
         g.m_ExtraFuelInfo = Make.Text("ExtraFuelInfo", st[0].transform, "Fuel Can", 1f, 1f);
         g.m_RepairCostInfo = Make.Text("RepairInfo", st[0].transform, "Repair", 3f, 1f);
+        foreach (TextMeshPro info in new[] { g.m_ExtraDiggerInfo, g.m_TnTInfo, g.m_ExtraFuelInfo, g.m_RepairCostInfo })
+            info.gameObject.AddComponent<LocalizeTMPro>();
         g.m_TnTCountText = Make.Text("TnTCount", st[0].transform, "x0", -1f, 0f);
 
         GameObject main = Make.Obj("MainCanvas", cam.transform);
@@ -338,6 +340,7 @@ public static class LevelScene
         GameObject ach = Make.Obj("Achievements");
         AchievementController ac = ach.AddComponent<AchievementController>();
         ac.m_AchievementTitleText = Make.Text("Title", ach.transform, "Achievement Unlocked!");
+        ac.m_AchievementTitleText.gameObject.AddComponent<LocalizeTMPro>();
         ac.m_AchievementText = Make.Text("Name", ach.transform, "", 0f, -1f);
 
         GameObject radio = Make.Anchored("TutorialPopup", null, 0.25f, 0.75f);
@@ -357,6 +360,7 @@ public static class LevelScene
         flair.AddComponent<ImageContainer>().m_Images = finds;
         NewDigginFlairController nf = flair.AddComponent<NewDigginFlairController>();
         nf.m_Text = Make.Text("Text", flair.transform, "New Find!", 0f, -1f);
+        nf.m_Text.gameObject.AddComponent<LocalizeTMPro>();
         nf.m_ParticleSystem = Make.Particles("Sparkles", flair.transform);
         nf.m_DigginSprite = Make.Renderer(Make.Obj("Find", flair.transform));
 
@@ -372,6 +376,7 @@ public static class LevelScene
         GameOverPopupController gop = popup.AddComponent<GameOverPopupController>();
         gop.m_PanelText = Make.UIText("PanelText", popup.transform);
         gop.m_ButtonText = Make.UIText("ButtonText", popup.transform, "OK");
+        gop.m_ButtonText.gameObject.AddComponent<LocalizeTMPro>();
     }
 }
 

@@ -113,16 +113,19 @@ public static class MenuScenes
 		mc.m_PopupNode = Panel("Popup", 0, 2, null);
 		Label("ContinueButton", mc.m_PopupNode, "Continue", true, -2f);
 		Label("NewGameButton", mc.m_PopupNode, "New Game", true, -4f);
-		// The free-play buttons (shown, locked, until their level is won): a click tries the free-play level.
-		mc.m_FarmFreePlayButton = MakeButton("FarmFreePlayButton", mc.m_Farm, () => mc.OnSelectFreeFarm("Level_FarmFreePlay")).gameObject;
-		Label("Label", mc.m_FarmFreePlayButton, "Free Play");
-		mc.m_OasisFreePlayButton = MakeButton("OasisFreePlayButton", mc.m_UnderGround, () => mc.OnSelectFreeOasis("Level_UndergroundFreePlay")).gameObject;
-		Label("Label", mc.m_OasisFreePlayButton, "Free Play");
+		// The free-play buttons: a click tries the free-play level. Over each a lock (the controller's fields) shows
+		// until the level is won; a click while locked shakes it.
+		Label("Label", MakeButton("FarmFreePlayButton", mc.m_Farm, () => mc.OnSelectFreeFarm("Level_FarmFreePlay")).gameObject, "Free Play");
+		mc.m_FarmFreePlayButton = Obj("FarmFreePlayLock", mc.m_Farm);
+		Make.Renderer(mc.m_FarmFreePlayButton, "lock");
+		Label("Label", MakeButton("OasisFreePlayButton", mc.m_UnderGround, () => mc.OnSelectFreeOasis("Level_UndergroundFreePlay")).gameObject, "Free Play");
+		mc.m_OasisFreePlayButton = Obj("OasisFreePlayLock", mc.m_UnderGround);
+		Make.Renderer(mc.m_OasisFreePlayButton, "lock");
 		ScoreCardTexts(mc.m_ScoreCard);
 
 		Obj("LevelSelect").AddComponent<LevelSelectController>();
 		GameObject invite = Obj("InviteButton", mc.m_Story, 0f, -6f);
-		Label("Label", invite, "Invite", false);
+		Label("Label", invite, "Invite");
 		invite.AddComponent<GetSocialController>();
 
 		// Decoration behaviours.

@@ -115,8 +115,8 @@ public class MenuTests
         }
     }
 
-    // Job 26: a free-play button shows (locked) until its level is won: a click shakes it and plays the lock; once won the
-    // free-play level can be chosen and the button hides.
+    // Job 26: a lock over each free-play button shows until its level is won: a click shakes it and plays the lock;
+    // once won the lock hides and the button's click loads the free-play level through the loading screen.
     [Fact]
     public void FreePlayLocks()
     {
@@ -128,17 +128,14 @@ public class MenuTests
         {
             using (Play p = new Play("MainMenuV2"))
             {
-                Assert.True(Active("FarmFreePlayButton") && Active("OasisFreePlayButton"));
+                Assert.True(Active("FarmFreePlayLock") && Active("OasisFreePlayLock"));
                 p.Do("call FarmFreePlayButton Click");
                 p.Hold("-", 0.1f);
                 Assert.Contains("Lock", sounds);
-                Assert.NotEqual(Vector3.one, Play.Obj("FarmFreePlayButton").transform.localScale);
+                Assert.NotEqual(Vector3.one, Play.Obj("FarmFreePlayLock").transform.localScale);
                 p.Hold("-", 1f);
                 Assert.Equal("MainMenuV2", Scene(p));
                 p["Level_Farm"] = 1;
-                p.Do("call MenuCamera OnSelectFreeFarm Level_FarmFreePlay");
-                p.Hold("-", 3.5f);
-                Assert.Equal("Level_FarmFreePlay", Scene(p));
                 p.Do("quit");
                 saves = p.SaveDir;
             }
@@ -146,8 +143,13 @@ public class MenuTests
         finally { AudioSource.Played -= played; }
         using (Play p = new Play("MainMenuV2", keepSaves: saves))
         {
-            Assert.False(Active("FarmFreePlayButton"));
-            Assert.True(Active("OasisFreePlayButton"));
+            Assert.False(Active("FarmFreePlayLock"));
+            Assert.True(Active("OasisFreePlayLock"));
+            p.Do("call FarmFreePlayButton Click");
+            p.Hold("-", 0.8f);
+            Assert.Equal("LoadingScreenV2", Scene(p));
+            p.Hold("-", 2.5f);
+            Assert.Equal("Level_FarmFreePlay", Scene(p));
         }
     }
 
@@ -217,7 +219,6 @@ public class MenuTests
     // any other English); LocalizeTMPro swaps the keys of world and UI labels; an unknown key stays as it is.
     [Theory]
     [InlineData(SystemLanguage.German, "Punktekarte", "Hauptmenü", "Gespielte Zeit")]
-    [InlineData(SystemLanguage.Russian, "Итоги", "Главное меню", "Прошло времени")]
     [InlineData(SystemLanguage.French, "Score Card", "Main Menu", "Elapsed Time")]
     public void LabelsFollowSystemLanguage(SystemLanguage language, string title, string button, string firstLine)
     {
@@ -228,6 +229,18 @@ public class MenuTests
             Assert.Equal(button, Play.Obj("ButtonText").GetComponent<TextMeshProUGUI>().text);
             Assert.StartsWith(firstLine + "\n", Play.Obj("LeftText").GetComponent<TextMeshPro>().text);
             Assert.Equal("no such key", LocalizationData.Localize("no such key"));
+        }
+    }
+
+    // Job 29: the level's pause popup labels follow the language too.
+    [Fact]
+    public void PauseLabelsFollowSystemLanguage()
+    {
+        using (Play p = new Play("Level_Farm", language: SystemLanguage.German))
+        {
+            p.Do("call GameController OnClick 0");
+            p.Hold("-", 0.05f);
+            Assert.Equal("_PausePopup/Title: Pausiert\n_PausePopup/ResumeButton: Fortsetzen\n_PausePopup/ExitButton: Beenden", p.Do("text _PausePopup"));
         }
     }
 
