@@ -317,8 +317,9 @@ public static class LevelScene
     static void Bar(GameObject hud, string name, string key, float vy)
     {
         GameObject go = Make.Anchored(name, hud.transform, 0.05f, 0.95f - vy);
-        Make.Renderer(Make.Obj("Fill", go.transform), "bar");
-        go.AddComponent<ProgressComponent>();
+        GameObject fill = Make.Obj("Fill", go.transform);
+        Make.Renderer(fill, "bar");
+        go.AddComponent<ProgressComponent>().m_Bar = fill.transform;
         go.AddComponent<InventoryToProgressComponent>().InventoryID = key;
     }
 

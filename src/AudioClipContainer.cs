@@ -1,4 +1,3 @@
-// The project's own clip list (missing from the first commit), written from SoundSource2D, its reader.
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -6,8 +5,7 @@ using System.Collections.Generic;
 /// Holds the clips SoundSource2D plays, found by clip name.
 /// </summary>
 [System.Serializable]
-public class AudioClipContainer : MonoBehaviour {
-
-    public List<AudioClip> m_Clips = new List<AudioClip>();
-
+public class AudioClipContainer : MonoBehaviour
+{
+	public List<AudioClip> m_Clips = new List<AudioClip>();
 }

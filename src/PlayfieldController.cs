@@ -1,5 +1,3 @@
-// The project's own playfield (missing from the first commit), written from BlockController,
-// PlayerController, DynamiteController and DigginData, its callers.
 using UnityEngine;
 
 /// <summary>

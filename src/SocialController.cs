@@ -1,7 +1,8 @@
-// The project's own social front (missing from the first commit): achievements, leaderboards and
-// invites through the platform's Social API (here the signed-out stand-in).
 using UnityEngine;
 
+/// <summary>
+/// Achievements, leaderboards and invites through the platform's Social API.
+/// </summary>
 public static class SocialController
 {
     private static bool m_bTriedSignIn = false;

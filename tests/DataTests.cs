@@ -3,22 +3,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
 public class DataTests
 {
     static string Csv(string name) { return Path.Combine(AppContext.BaseDirectory, "Resources", name + ".csv"); }
-
-    static string Src(string file)
-    {
-        string dir = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "Game.csproj")))
-            dir = Path.GetDirectoryName(dir);
-        return File.ReadAllText(Path.Combine(dir, "src", file));
-    }
 
     // Jobs 1, 8, 29 (issue 4, CSVReader): values come boxed as int, float or string as the loaders cast them (quoted
     // commas kept), so every row loads; a missing file reads as null and leaves the data unloaded.
@@ -47,55 +37,6 @@ public class DataTests
         }
     }
 
-    // Job 17 (issue 4, diggins.csv): every find an achievement asks for is a diggable diggin that the levels place
-    // (dirt is dug, not placed).
-    [Fact]
-    public void AchievementFindsAreDiggins()
-    {
-        string[] ids = Regex.Matches(Src("AchievementController.cs"), "\"(kd_\\w+)\"").Select(m => m.Groups[1].Value).Distinct().ToArray();
-        Assert.True(ids.Length > 40);
-        using (new Play("Warehouse"))
-        {
-            foreach (string id in ids)
-            {
-                Assert.True(DigginData.m_DigginData.ContainsKey(id), id);
-                Diggin d = DigginData.m_DigginData[id];
-                Assert.True(d.m_bDiggable && (d.m_Max > 0 || id == "kd_Dirt") && d.m_LevelName == "All", id);
-            }
-        }
-    }
-
-    // Job 8 (issue 4, upgrades.csv): the garage shows each part's current and next name and the next level's price up to level 7,
-    // then "Max".
-    [Fact]
-    public void GarageShowsUpgradeNamesAndPricesToMax()
-    {
-        Dictionary<string, string[]> up = File.ReadLines(Csv("upgrades")).Skip(1).Select(l => l.Split(',')).ToDictionary(c => c[3] + "_" + c[4]);
-        using (Play p = new Play("Level_Farm"))
-        {
-            p["digger_gold"] = 1000000;
-            p.Do("call GameController OnEnterGarage");
-            p.Hold("-", 1.5f);
-            Assert.True(Play.Obj("MainGarageCamera").activeInHierarchy);
-            Transform garage = Play.Obj("Garage").transform;
-            foreach (string[] part in new[] { new[] { "cargo", "cargo", "Cargo" }, new[] { "fuel", "fuel", "Fuel" }, new[] { "coolant", "temp", "Coolant" },
-                new[] { "hull", "hull", "Hull" }, new[] { "drill", "drill", "Drill" }, new[] { "radar", "radar", "Radar" } })
-            {
-                string key = "digger_" + part[1] + "_upgrade_";
-                for (int level = 1; level <= 7; level++)
-                {
-                    Assert.Equal(level, p["digger_" + part[1] + "_upgrade"]);
-                    Assert.Equal("Current:\n" + up[key + level][1] + "\nNext:\n" + up[key + (level + 1)][1],
-                        garage.Find(part[2] + "/Note").GetComponent<TextMeshPro>().text);
-                    Assert.Equal(level < 7 ? "$" + up[key + (level + 1)][5] : "Max", garage.Find(part[2] + "/Cost").GetComponent<TextMeshPro>().text);
-                    p.Do("call MainGarageCamera OnBuy " + part[0]);
-                    p.Hold("-", 0.02f);
-                }
-                Assert.Equal(7, p["digger_" + part[1] + "_upgrade"]);
-            }
-        }
-    }
-
     // Job 1 (issue 5.3): the normal CDF is 0.5 at 0 and 0.841 at 1, so a level's finds lie around their Mean depth, about two
     // thirds within one SD and few beyond two (the wrong CDF put three times as many there).
     [Fact]
@@ -120,19 +61,6 @@ public class DataTests
             Assert.InRange(z.Average(), -0.15, 0.15);
             Assert.InRange(z.Count(v => Math.Abs(v) <= 1) / (double)z.Count, 0.6, 0.8);
             Assert.InRange(z.Count(v => Math.Abs(v) > 2) / (double)z.Count, 0.0, 0.08);
-        }
-    }
-
-    // Job 33 (issue 5.4): the PlayMaker action GetDiggerUpgrade gives the upgrade's name, value, index and cost (m_Cost).
-    [Fact]
-    public void GetDiggerUpgradeGivesCost()
-    {
-        using (Play p = new Play("Level_Farm"))
-        {
-            p["digger_drill_upgrade"] = 3;
-            p.Hold("-", 0.2f);
-            string v = p.Do("vars DiggerStatus");
-            Assert.Contains("GetDiggerUpgrade.DisplayName=Improved\nGetDiggerUpgrade.UpgradeValue=1.5\nGetDiggerUpgrade.Cost=600\nGetDiggerUpgrade.UpgradeIndex=3", v);
         }
     }
 

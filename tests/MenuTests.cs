@@ -75,8 +75,8 @@ public class MenuTests
         }
     }
 
-    // Job 26: with a saved round a level opens the continue/new-game popup (the warehouse does not); Continue resumes the
-    // round, New Game deletes the save and starts afresh.
+    // Job 26: with a saved round a level opens the continue/new-game popup (the warehouse does not); New Game deletes
+    // the save and starts afresh (Continue is the continue test's).
     [Fact]
     public void LevelSelectContinueOrNewGame()
     {
@@ -91,15 +91,6 @@ public class MenuTests
         {
             p.Do("call MenuCamera OnSelect Level_Farm");
             Assert.Equal(new Vector2(0, 40), (Vector2)Pos("MenuCamera"));
-            p.Do("call MenuCamera OnConfirmContinue");
-            p.Hold("-", 3.5f);
-            Assert.Equal("Level_Farm", Scene(p));
-            Assert.Equal(777, p["digger_gold"]);
-            Assert.True(p.Logged("Loaded Level Data"));
-        }
-        using (Play p = new Play("MainMenuV2", keepSaves: saves))
-        {
-            p.Do("call MenuCamera OnSelect Level_Farm");
             p.Do("call MenuCamera OnConfirmNewGame");
             Assert.False(File.Exists(Path.Combine(saves, "save.json")));
             p.Hold("-", 3.5f);
