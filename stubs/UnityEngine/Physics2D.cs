@@ -10,12 +10,10 @@ namespace UnityEngine
 {
     public enum ForceMode2D { Force = 0, Impulse = 1 }
     public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-    [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7 }
 
     public struct LayerMask
     {
         int m_Mask;
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
         public static int NameToLayer(string layerName) { return Host.LayerIndex(layerName); }
@@ -34,27 +32,19 @@ namespace UnityEngine
         public float drag;
         public float gravityScale = 1f;
         public float inertia;
-        public bool simulated = true;
+        public bool freezeRotation;
         public RigidbodyType2D bodyType;
-        public RigidbodyConstraints2D constraints;
         internal Vector2 m_Force;
         internal bool m_Registered;
         internal readonly List<Collider2D> m_Colliders = new List<Collider2D>();
 
         public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
-        public bool freezeRotation
-        {
-            get { return (constraints & RigidbodyConstraints2D.FreezeRotation) != 0; }
-            set { constraints = value ? constraints | RigidbodyConstraints2D.FreezeRotation : constraints & ~RigidbodyConstraints2D.FreezeRotation; }
-        }
         public Vector2 position
         {
             get { Vector3 p = transform.position; return new Vector2(p.x, p.y); }
             set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
         }
-        public float rotation { get { return transform.eulerAngles.z; } set { transform.rotation = Quaternion.Euler(0f, 0f, value); } }
 
-        public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
             if (mode == ForceMode2D.Impulse) velocity += force / Mathf.Max(mass, 1e-4f);
@@ -63,13 +53,12 @@ namespace UnityEngine
 
         protected internal override void EngineAwake() { Physics2D.AddBody(this); }
         protected internal override void EngineDestroy() { Physics2D.RemoveBody(this); }
-        internal bool Live { get { return !m_Destroyed && simulated && m_Registered && m_GameObject.m_InScene && m_GameObject.activeInHierarchy; } }
+        internal bool Live { get { return !m_Destroyed && m_Registered && m_GameObject.m_InScene && m_GameObject.activeInHierarchy; } }
     }
 
     public abstract class Collider2D : Behaviour
     {
         [SerializeField] bool m_IsTrigger;
-        [SerializeField] Vector2 m_Offset;
         internal Rigidbody2D m_Body;
         internal bool m_Registered, m_InGrid;
         internal float m_MinX, m_MinY, m_MaxX, m_MaxY;   // cached world box (static colliders)
@@ -77,14 +66,13 @@ namespace UnityEngine
         internal int m_Stamp;
 
         public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-        public Vector2 offset { get { return m_Offset; } set { m_Offset = value; Changed(); } }
         public Rigidbody2D attachedRigidbody { get { return m_Body != null ? m_Body : (m_GameObject == null ? null : m_GameObject.GetComponentInParent<Rigidbody2D>()); } }
 
         internal void Changed() { if (m_InGrid) Physics2D.MarkDirty(this); }
         internal bool Live { get { return !m_Destroyed && m_Enabled && m_Registered && m_GameObject.m_InScene && m_GameObject.activeInHierarchy; } }
         internal abstract void WorldBox(out float minX, out float minY, out float maxX, out float maxY);
         /// <summary>Ray entry distance along the unit direction, or -1.</summary>
-        internal abstract float RayCast(Vector2 o, Vector2 d, float max, out Vector2 normal);
+        internal abstract float RayCast(Vector2 o, Vector2 d, float max);
 
         protected internal override void EngineAwake() { m_GameObject.m_ColliderCount++; Physics2D.AddCollider(this); }
         protected internal override void EngineDestroy() { if (m_Registered) { m_GameObject.m_ColliderCount--; Physics2D.RemoveCollider(this); } }
@@ -98,31 +86,27 @@ namespace UnityEngine
         internal override void WorldBox(out float minX, out float minY, out float maxX, out float maxY)
         {
             Transform t = transform;
-            Vector3 c = t.TransformPoint(new Vector3(offset.x, offset.y, 0f));
+            Vector3 c = t.position;
             Vector3 s = t.lossyScale;
             float hx = Math.Abs(m_Size.x * s.x) * 0.5f, hy = Math.Abs(m_Size.y * s.y) * 0.5f;
             float z = t.eulerAngles.z;
             if (Math.Abs(Mathf.DeltaAngle(z, 90f)) < 45f || Math.Abs(Mathf.DeltaAngle(z, 270f)) < 45f) { float k = hx; hx = hy; hy = k; }
             minX = c.x - hx; maxX = c.x + hx; minY = c.y - hy; maxY = c.y + hy;
         }
-        internal override float RayCast(Vector2 o, Vector2 d, float max, out Vector2 normal)
+        internal override float RayCast(Vector2 o, Vector2 d, float max)
         {
             float x0, y0, x1, y1; WorldBox(out x0, out y0, out x1, out y1);
-            normal = Vector2.zero;
             float tmin = 0f, tmax = max;
-            bool inside = o.x >= x0 && o.x <= x1 && o.y >= y0 && o.y <= y1;
-            if (inside) { normal = -d; return 0f; }
-            if (!Slab(o.x, d.x, x0, x1, ref tmin, ref tmax, new Vector2(-1f, 0f), ref normal)) return -1f;
-            if (!Slab(o.y, d.y, y0, y1, ref tmin, ref tmax, new Vector2(0f, -1f), ref normal)) return -1f;
+            if (!Slab(o.x, d.x, x0, x1, ref tmin, ref tmax)) return -1f;
+            if (!Slab(o.y, d.y, y0, y1, ref tmin, ref tmax)) return -1f;
             return tmin;
         }
-        static bool Slab(float o, float d, float lo, float hi, ref float tmin, ref float tmax, Vector2 n, ref Vector2 normal)
+        static bool Slab(float o, float d, float lo, float hi, ref float tmin, ref float tmax)
         {
             if (Math.Abs(d) < 1e-9f) return o >= lo && o <= hi;
             float t1 = (lo - o) / d, t2 = (hi - o) / d;
-            Vector2 n1 = n;
-            if (t1 > t2) { float k = t1; t1 = t2; t2 = k; n1 = -n; }
-            if (t1 > tmin) { tmin = t1; normal = n1; }
+            if (t1 > t2) { float k = t1; t1 = t2; t2 = k; }
+            if (t1 > tmin) tmin = t1;
             if (t2 < tmax) tmax = t2;
             return tmin <= tmax;
         }
@@ -135,7 +119,7 @@ namespace UnityEngine
 
         internal Vector2 WorldPoint(int i)
         {
-            Vector3 p = transform.TransformPoint(new Vector3(m_Points[i].x + offset.x, m_Points[i].y + offset.y, 0f));
+            Vector3 p = transform.TransformPoint(new Vector3(m_Points[i].x, m_Points[i].y, 0f));
             return new Vector2(p.x, p.y);
         }
         internal override void WorldBox(out float minX, out float minY, out float maxX, out float maxY)
@@ -162,9 +146,9 @@ namespace UnityEngine
             }
             return best;
         }
-        internal override float RayCast(Vector2 o, Vector2 d, float max, out Vector2 normal)
+        internal override float RayCast(Vector2 o, Vector2 d, float max)
         {
-            float best = -1f; normal = Vector2.zero;
+            float best = -1f;
             for (int i = 0; i + 1 < m_Points.Length; i++)
             {
                 Vector2 a = WorldPoint(i), b = WorldPoint(i + 1), e = b - a;
@@ -174,8 +158,6 @@ namespace UnityEngine
                 float t = (ao.x * e.y - ao.y * e.x) / den, u = (ao.x * d.y - ao.y * d.x) / den;
                 if (t < 0f || t > max || u < 0f || u > 1f || (best >= 0f && t >= best)) continue;
                 best = t;
-                Vector2 n = new Vector2(-e.y, e.x).normalized;
-                normal = Vector2.Dot(n, d) > 0f ? -n : n;
             }
             return best;
         }
@@ -206,30 +188,20 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         /// <summary>This object's own collider.</summary>
         public Collider2D otherCollider { get; internal set; }
-        public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
         /// <summary>This side's velocity minus the other side's velocity at impact.</summary>
         public Vector2 relativeVelocity { get; internal set; }
-        public bool enabled { get { return true; } }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
-        public float fraction { get; internal set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public static class Physics2D
     {
-        public const int DefaultRaycastLayers = -5;
-        public static Vector2 gravity = new Vector2(0f, -9.81f);
-        public static bool queriesHitTriggers = true;
-        public static bool queriesStartInColliders = true;
+        public static readonly Vector2 gravity = new Vector2(0f, -9.81f);
 
         const float kCell = 2f, kEps = 1e-4f;
         /// <summary>Colliders closer than this touch: the step closes the gap and stops the body (the engine's default).</summary>
@@ -324,7 +296,6 @@ namespace UnityEngine
         internal static void ResetAll()
         {
             s_Grid.Clear(); s_Static.Clear(); s_Bodies.Clear(); s_Dirty.Clear(); s_Contacts.Clear(); s_Triggers.Clear();
-            gravity = new Vector2(0f, -9.81f); queriesHitTriggers = true; queriesStartInColliders = true;
         }
 
         /// <summary>Live static colliders whose box overlaps the given box (deduplicated).</summary>
@@ -373,8 +344,6 @@ namespace UnityEngine
                 Vector2 v = b.velocity + gravity * (b.gravityScale * dt) + b.m_Force * (dt / Mathf.Max(b.mass, 1e-4f));
                 b.m_Force = Vector2.zero;
                 if (b.drag > 0f) v *= 1f / (1f + b.drag * dt);
-                if ((b.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0f;
-                if ((b.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0f;
                 Vector2 impact = v;
                 Vector3 p3 = b.transform.position;
                 Vector2 pos = new Vector2(p3.x, p3.y);
@@ -541,37 +510,25 @@ namespace UnityEngine
         }
 
         // ---- queries ----
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers); }
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction, distance, DefaultRaycastLayers); }
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
-            RaycastHit2D[] all = RaycastAll(origin, direction, distance, layerMask, minDepth, maxDepth);
+            RaycastHit2D[] all = RaycastAll(origin, direction, distance, layerMask);
             return all.Length > 0 ? all[0] : default(RaycastHit2D);
         }
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction) { return RaycastAll(origin, direction, float.PositiveInfinity, DefaultRaycastLayers); }
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance) { return RaycastAll(origin, direction, distance, DefaultRaycastLayers); }
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             Refresh();
             var result = new List<RaycastHit2D>();
-            float len = direction.magnitude;
-            if (len < 1e-9f) return result.ToArray();
-            Vector2 d = direction / len;
-            float max = float.IsInfinity(distance) ? 1e5f : Math.Max(0f, distance);
-            Vector2 end = origin + d * max;
+            Vector2 end = origin + direction * distance;
             var cand = new List<Collider2D>();
             Query(Math.Min(origin.x, end.x), Math.Min(origin.y, end.y), Math.Max(origin.x, end.x), Math.Max(origin.y, end.y), cand);
             foreach (Rigidbody2D b in s_Bodies) if (b.Live) foreach (Collider2D c in b.m_Colliders) if (c.Live) cand.Add(c);
             foreach (Collider2D c in cand)
             {
                 if (((layerMask >> c.m_GameObject.layer) & 1) == 0) continue;
-                if (c.isTrigger && !queriesHitTriggers) continue;
-                float z = c.transform.position.z;
-                if (z < minDepth || z > maxDepth) continue;
-                Vector2 n;
-                float t = c.RayCast(origin, d, max, out n);
-                if (t < 0f || (t == 0f && !queriesStartInColliders && c is BoxCollider2D)) continue;
-                result.Add(new RaycastHit2D { collider = c, distance = t, point = origin + d * t, normal = n, fraction = max > 0f ? t / max : 0f });
+                float t = c.RayCast(origin, direction, distance);
+                if (t < 0f) continue;
+                result.Add(new RaycastHit2D { collider = c, distance = t });
             }
             result.Sort((a, b) => a.distance.CompareTo(b.distance));
             return result.ToArray();
