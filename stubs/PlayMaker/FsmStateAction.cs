@@ -47,7 +47,6 @@ namespace HutongGames.PlayMaker
             if (fsmEvent == null || string.IsNullOrEmpty(fsmEvent.Name)) return;
             LastEventName = fsmEvent.Name;
             Debug.Log("FSM " + (GameObject == null ? "" : GameObject.name) + "/" + Name + ": event " + fsmEvent.Name);
-            if (FsmComponent != null) FsmComponent.EventSent(fsmEvent.Name);
         }
     }
 }
@@ -60,16 +59,6 @@ public class PlayMakerFSM : MonoBehaviour
     public string FsmName = "FSM";
     public List<HutongGames.PlayMaker.FsmStateAction> m_Actions = new List<HutongGames.PlayMaker.FsmStateAction>();
     public bool m_Loop;
-    /// <summary>
-    /// The name of the last event an action sent, and how many were sent.
-    /// </summary>
-    public string m_LastEvent;
-    public int m_EventCount;
-
-    /// <summary>
-    /// Raised for every event any FSM's actions send (fsm, event name), for the host.
-    /// </summary>
-    public static event Action<PlayMakerFSM, string> OnEventSent;
 
     HutongGames.PlayMaker.Fsm m_Fsm;
     bool m_Started;
@@ -158,12 +147,5 @@ public class PlayMakerFSM : MonoBehaviour
         {
             if (a != null) a.OnExit();
         }
-    }
-
-    internal void EventSent(string name)
-    {
-        m_LastEvent = name;
-        m_EventCount++;
-        if (OnEventSent != null) OnEventSent(this, name);
     }
 }

@@ -18,7 +18,6 @@ namespace HutongGames.PlayMaker
     public class FsmBool : NamedVariable
     {
         public bool Value;
-        public static implicit operator FsmBool(bool value) { return new FsmBool { Value = value }; }
         public override string ToString() { return Value.ToString(); }
     }
 
@@ -46,7 +45,6 @@ namespace HutongGames.PlayMaker
     public class FsmObject : NamedVariable
     {
         public UnityEngine.Object Value;
-        public static implicit operator FsmObject(UnityEngine.Object value) { return new FsmObject { Value = value }; }
         public override string ToString() { return Value == null ? "None" : Value.name; }
     }
 

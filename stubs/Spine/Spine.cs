@@ -9,7 +9,6 @@ namespace Spine
 {
     public class Event
     {
-        public string Name;
     }
 
     /// <summary>

@@ -11,13 +11,11 @@ namespace TMPro
 
 		// As the package's: null is stored as an empty string.
 		public virtual string text { get { return m_text; } set { m_text = value ?? ""; } }
-		public float alpha { get { return color.a; } set { Color c = color; c.a = value; color = c; } }
 	}
 
 	// World-space text (drawn by a mesh renderer in the package).
 	public class TextMeshPro : TMP_Text
 	{
-		public int sortingOrder;
 	}
 
 	// Canvas text.

@@ -41,17 +41,6 @@ public class TrashMan : MonoBehaviour
         return pool.Spawn(prefab, position, rotation);
     }
 
-    public static GameObject spawn(GameObject prefab, Vector3 position, Quaternion rotation)
-    {
-        TrashMan pool = Instance;
-        if (pool == null || prefab == null)
-        {
-            Debug.LogError("TrashMan: no pool to spawn " + (prefab == null ? "null" : prefab.name));
-            return null;
-        }
-        return pool.Spawn(prefab, position, rotation);
-    }
-
     GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation)
     {
         List<GameObject> copies;

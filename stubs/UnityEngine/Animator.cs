@@ -26,9 +26,6 @@ namespace UnityEngine
         internal float m_Time, m_Length, m_Speed;
         public bool IsName(string name) { return name == m_Name || name == "Base." + m_Name || name == "Base Layer." + m_Name; }
         public float normalizedTime { get { return m_Length > 0f ? m_Time / m_Length : 0f; } }
-        public float length { get { return m_Length; } }
-        public float speed { get { return m_Speed; } }
-        public bool loop { get { return true; } }
     }
 
     public struct AnimatorClipInfo
@@ -48,9 +45,7 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
         readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-        readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
         readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
-        readonly HashSet<string> m_Triggers = new HashSet<string>();
         string m_State;
         float m_StateTime;
         readonly Dictionary<string, AnimationClip> m_Clips = new Dictionary<string, AnimationClip>();
@@ -58,12 +53,10 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { m_Bools[name] = value; }
         public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) { m_Floats[name] = value; }
         public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
 
         public string CurrentState { get { return m_State ?? (runtimeAnimatorController != null ? runtimeAnimatorController.DefaultState : ""); } }
         public bool IsInTransition(int layerIndex) { return false; }
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { ChangeState(stateName); m_StateTime = normalizedTime * Length(stateName); }
 
         float Length(string state)
         {

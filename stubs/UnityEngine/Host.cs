@@ -15,8 +15,6 @@ namespace UnityEngine
         /// <summary>Every Debug.Log* line (also written to the console unless EchoToConsole is false).</summary>
         public static event Action<string> Log;
         public static bool EchoToConsole { get; set; } = true;
-        /// <summary>Called each frame between the Animator ticks and LateUpdate (for tween runners and the like).</summary>
-        public static event Action BeforeLateUpdate;
         public static bool QuitRequested { get; set; }
 
         internal static void Write(string line)
@@ -121,7 +119,6 @@ namespace UnityEngine
                 Engine.RunInvokes();
                 Engine.RunCoroutines(Engine.CoPhase.Update);
                 Engine.Tick(Engine.Phase.Engine);
-                BeforeLateUpdate?.Invoke();
                 Engine.Tick(Engine.Phase.Late);
                 Engine.RunCoroutines(Engine.CoPhase.EndOfFrame);
                 Engine.FlushDestroys(true);
@@ -129,13 +126,6 @@ namespace UnityEngine
                 Engine.FlushDestroys(false);
             }
             finally { Engine.s_InFrame = false; }
-        }
-
-        /// <summary>Frames at 60 per second for that much (unscaled) time.</summary>
-        public static void Run(float seconds)
-        {
-            int frames = (int)Math.Round(seconds * 60f);
-            for (int i = 0; i < frames && !QuitRequested; i++) Frame(1f / 60f);
         }
 
         /// <summary>Every scene GameObject, inactive ones included (no prefabs, nothing destroyed).</summary>

@@ -35,7 +35,6 @@ namespace UnityEngine
 
 		public AudioClip clip { get { return m_Clip; } set { if (m_Clip != value) { m_Clip = value; m_Playing = m_Paused = false; m_Time = 0f; } } }
 		public bool isPlaying { get { return (m_Playing && !m_Paused) || m_OneShotLeft > 0f; } }
-		public float time { get { return m_Time; } set { m_Time = m_Clip == null ? 0f : Mathf.Clamp(value, 0f, m_Clip.length); } }
 
 		public void Play()
 		{

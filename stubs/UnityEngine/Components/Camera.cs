@@ -11,7 +11,6 @@ namespace UnityEngine
 		public bool orthographic = true;
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
-		public float depth;
 		public DepthTextureMode depthTextureMode;
 		[SerializeField] float m_Aspect = -1f;
 

@@ -12,11 +12,7 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static Color color = Color.white;
-		public static int depth;
-		// What the last DrawTexture call covered and with which tint (the fades draw a tinted full-screen quad).
-		public static Rect lastDrawRect;
-		public static Color lastDrawColor;
-		public static void DrawTexture(Rect position, Texture image) { lastDrawRect = position; lastDrawColor = color; }
+		public static void DrawTexture(Rect position, Texture image) { }
 	}
 
 	public static class Gizmos

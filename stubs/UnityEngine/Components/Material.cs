@@ -22,13 +22,10 @@ namespace UnityEngine
 		}
 
 		public Shader shader { get; set; }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
 		T Get<T>(string n, T fallback) { return m_Props.TryGetValue(n, out object v) && v is T t ? t : fallback; }
 		public void SetFloat(string name, float value) { m_Props[name] = value; }
 		public float GetFloat(string name) { return Get(name, 0f); }
-		public void SetColor(string name, Color value) { m_Props[name] = value; }
-		public Color GetColor(string name) { return Get(name, name == "_Color" ? Color.white : Color.clear); }
 		public void SetVector(string name, Vector4 value) { m_Props[name] = value; }
 		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
 	}

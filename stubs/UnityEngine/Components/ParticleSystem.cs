@@ -15,15 +15,6 @@ namespace UnityEngine
 			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
 		}
 
-		public struct MainModule
-		{
-			readonly ParticleSystem m_PS;
-			internal MainModule(ParticleSystem ps) { m_PS = ps; }
-			public float duration { get { return m_PS.m_Duration; } set { m_PS.m_Duration = value; } }
-			public bool loop { get { return m_PS.m_Loop; } set { m_PS.m_Loop = value; } }
-			public bool playOnAwake { get { return m_PS.m_PlayOnAwake; } set { m_PS.m_PlayOnAwake = value; } }
-		}
-
 		public struct EmissionModule
 		{
 			readonly ParticleSystem m_PS;
@@ -36,15 +27,10 @@ namespace UnityEngine
 		[SerializeField] bool m_PlayOnAwake = true;
 		[SerializeField] float m_SimulationSpeed = 1f;
 		[SerializeField] MinMaxCurve m_StartLifetime = 5f;
-		[SerializeField] MinMaxCurve m_StartSpeed = 5f;
-		[SerializeField] MinMaxCurve m_StartSize = 1f;
-		[SerializeField] Color m_StartColor = Color.white;
 		[SerializeField] bool m_EmissionEnabled = true;
-		[SerializeField] MinMaxCurve m_RateOverTime = 10f;
 		bool m_Playing, m_Paused;
 		float m_Time;
 
-		public MainModule main { get { return new MainModule(this); } }
 		public EmissionModule emission { get { return new EmissionModule(this); } }
 		public bool isPlaying { get { return m_Playing && !m_Paused; } }
 		public float time { get { return m_Time; } set { m_Time = Math.Max(0f, value); } }
@@ -60,7 +46,6 @@ namespace UnityEngine
 				ps.m_Paused = false;
 			}
 		}
-		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren) { foreach (ParticleSystem ps in Targets(withChildren)) { ps.m_Playing = ps.m_Paused = false; ps.m_Time = 0f; } }
 		public void Pause() { Pause(true); }
 		public void Pause(bool withChildren) { foreach (ParticleSystem ps in Targets(withChildren)) { ps.m_Playing = true; ps.m_Paused = true; } }

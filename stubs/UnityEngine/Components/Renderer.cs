@@ -4,12 +4,10 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		[SerializeField] bool m_Enabled = true;
 		[SerializeField] Material m_SharedMaterial;
 		bool m_Instanced;
 		public int sortingOrder;
 
-		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		// As in the engine, reading material gives this renderer its own copy of the shared material.
 		public Material material
 		{

@@ -8,13 +8,11 @@ using System.IO.Compression;
 namespace UnityEngine
 {
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGBAHalf = 17, RGBAFloat = 20 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
 	public class Texture : Object
 	{
 		protected int m_Width;
 		protected int m_Height;
-		public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
 
 		public int width { get { return m_Width; } }
 		public int height { get { return m_Height; } }
@@ -26,7 +24,6 @@ namespace UnityEngine
 		TextureFormat m_Format;
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true, false) { }
-		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
 		{
 			if (width <= 0 || height <= 0) throw new ArgumentException("Texture dimensions must be positive");
@@ -45,12 +42,6 @@ namespace UnityEngine
 				case TextureFormat.RGB24: c.a = 1f; break;
 			}
 			return (Color32)c;
-		}
-		int Index(int x, int y)
-		{
-			if (wrapMode == TextureWrapMode.Clamp) { x = Mathf.Clamp(x, 0, m_Width - 1); y = Mathf.Clamp(y, 0, m_Height - 1); }
-			else { x = ((x % m_Width) + m_Width) % m_Width; y = ((y % m_Height) + m_Height) % m_Height; }
-			return y * m_Width + x;
 		}
 
 		public void SetPixel(int x, int y, Color color)
@@ -80,7 +71,6 @@ namespace UnityEngine
 					m_Pixels[(y + j) * m_Width + x + i] = Store(colors[j * blockWidth + i]);
 		}
 		public void Apply() { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 
 		// PNG: signature, IHDR (8-bit RGBA), one zlib IDAT (each row prefixed by filter 0, top row first), IEND.
 		public byte[] EncodeToPNG()
@@ -140,14 +130,8 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		Texture2D m_Texture;
-		Rect m_Rect;
-		Vector2 m_Pivot;
-		float m_PixelsPerUnit = 100f;
 
 		public Texture2D texture { get { return m_Texture; } }
-		public Rect rect { get { return m_Rect; } }
-		// Pivot in pixels, as the engine reports it.
-		public Vector2 pivot { get { return new Vector2(m_Pivot.x * m_Rect.width, m_Pivot.y * m_Rect.height); } }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
@@ -157,9 +141,6 @@ namespace UnityEngine
 				throw new ArgumentException("Could not create sprite: rect is outside the texture");
 			Sprite s = new Sprite();
 			s.m_Texture = texture;
-			s.m_Rect = rect;
-			s.m_Pivot = pivot;
-			s.m_PixelsPerUnit = pixelsPerUnit;
 			return s;
 		}
 	}

@@ -6,8 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform m_Parent;
@@ -78,7 +76,6 @@ namespace UnityEngine
             UpdateWorld();
             return m_WorldPosition + m_WorldRotation * new Vector3(m_LossyScale.x * p.x, m_LossyScale.y * p.y, m_LossyScale.z * p.z);
         }
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             UpdateWorld();
@@ -94,7 +91,6 @@ namespace UnityEngine
         }
 
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-        public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == this || p == m_Parent) { if (p == m_Parent && p != null) { } return; }

@@ -10,7 +10,6 @@ namespace UnityEngine
 		static int s_Seed;
 
 		public static void InitState(int seed) { s_Seed = seed; s_Rng = new System.Random(seed); }
-		public static int seed { get { return s_Seed; } set { InitState(value); } }
 
 		// 0..1 inclusive, as the engine's value.
 		public static float value { get { return (float)(s_Rng.Next(0, 16777217) / 16777216.0); } }

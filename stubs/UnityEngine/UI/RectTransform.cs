@@ -29,13 +29,5 @@ namespace UnityEngine
 				return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
 			}
 		}
-
-		// The pivot's position relative to the anchors' reference point in the parent's rect.
-		Vector2 AnchorReference()
-		{
-			Rect pr = ParentRect();
-			Vector2 a = new Vector2(Mathf.Lerp(anchorMin.x, anchorMax.x, pivot.x), Mathf.Lerp(anchorMin.y, anchorMax.y, pivot.y));
-			return pr.position + Vector2.Scale(pr.size, a);
-		}
 	}
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
 	public class Canvas : Behaviour
 	{
 		public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-		public int sortingOrder;
 	}
 }
 
@@ -28,10 +27,7 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
-
 		public Sprite sprite;
-		public Type type;
 	}
 
 	public class Text : MaskableGraphic
