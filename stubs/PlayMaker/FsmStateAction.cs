@@ -31,7 +31,6 @@ namespace HutongGames.PlayMaker
         public string Name { get; private set; }
         public PlayMakerFSM FsmComponent { get; private set; }
         public GameObject GameObject { get { return FsmComponent == null ? null : FsmComponent.gameObject; } }
-        public string LastEventName { get; private set; }
 
         public Fsm(PlayMakerFSM owner, string name)
         {
@@ -40,12 +39,11 @@ namespace HutongGames.PlayMaker
         }
 
         /// <summary>
-        /// Sends an event (a null event is ignored): logged and recorded on the component.
+        /// Sends an event (a null event is ignored): logged.
         /// </summary>
         public void Event(FsmEvent fsmEvent)
         {
             if (fsmEvent == null || string.IsNullOrEmpty(fsmEvent.Name)) return;
-            LastEventName = fsmEvent.Name;
             Debug.Log("FSM " + (GameObject == null ? "" : GameObject.name) + "/" + Name + ": event " + fsmEvent.Name);
         }
     }

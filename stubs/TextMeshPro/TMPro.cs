@@ -1,5 +1,5 @@
-// Stand-in for TextMeshPro (TMPro, not the real package): text components as state holders (text, colour,
-// alpha); nothing is laid out or drawn.
+// Stand-in for TextMeshPro (TMPro, not the real package): text components as state holders (text,
+// colour); nothing is laid out or drawn.
 using UnityEngine;
 using UnityEngine.UI;
 

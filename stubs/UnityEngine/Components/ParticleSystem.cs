@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.ParticleSystem (not the real engine): no particles are simulated; the system keeps
-// its play state and playback time (advanced each frame in scaled time), and the main/emission modules are
-// views onto its settings, as the engine's module structs are.
+// its play state and playback time (advanced each frame in scaled time), and the emission module is a
+// view onto its settings, as the engine's module structs are.
 using System;
 
 namespace UnityEngine

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Mathf (not the real engine): float maths as the engine defines it
-// (Round is to-even like System.Math.Round, Lerp clamps).
+// (Round is to-even like System.Math.Round).
 using System;
 
 namespace UnityEngine

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Quaternion (not the real engine): rotations with the engine's Euler convention
-// (Z, then X, then Y, in degrees), eulerAngles in 0..360, and == as "dot product close to 1".
+// (Z, then X, then Y, in degrees), and eulerAngles in 0..360.
 using System;
 using System.Globalization;
 

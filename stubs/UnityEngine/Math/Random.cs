@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Random (not the real engine): the engine's static random source; Range(int, int)
-// excludes max, Range(float, float) includes it; InitState/seed make runs repeatable.
+// excludes max, Range(float, float) includes it; InitState makes runs repeatable.
 using System;
 
 namespace UnityEngine

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Events (not the real engine): persistent-free UnityEvent/UnityEvent<T0> with
-// AddListener/RemoveListener/Invoke, as UI buttons and sliders use them. Also declares the empty
+// AddListener/Invoke, as UI buttons and sliders use them. Also declares the empty
 // UnityEngine.EventSystems namespace that scripts name in `using`.
 using System.Collections.Generic;
 
