@@ -281,10 +281,10 @@ public static class LevelScene
             sr.m_AnimationDurations.Add(1f);
             g.AddComponent<VELLENOSpineGauge>().fillAnimationName = "fill";
         }
-        // Two ItemText objects: WinConditionController's Start hides the first (the panel's backdrop); in item mode
-        // its Update finds the other (the count) by tag and shows "found/needed" on it.
-        Make.Renderer(Make.Anchored("ItemPanel", hud.transform, 0.5f, 0.85f, "ItemText"), "itempanel");
-        Make.Text("Text", Make.Anchored("ItemCount", hud.transform, 0.5f, 0.85f, "ItemText").transform);
+        // The item panel: WinConditionController's Start hides it; in item mode its Update shows it with "found/needed".
+        GameObject itemPanel = Make.Anchored("ItemPanel", hud.transform, 0.5f, 0.85f, "ItemText");
+        Make.Renderer(itemPanel, "itempanel");
+        Make.Text("Text", itemPanel.transform);
         Make.Text("Text", Make.Anchored("TimerPanel", hud.transform, 0.5f, 0.9f, "TimerText").transform);
         Make.Obj("_FPSCounter", hud.transform).AddComponent<_FPSCounter>();
 

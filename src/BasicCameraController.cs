@@ -16,10 +16,11 @@ public class BasicCameraController : MonoBehaviour {
 	void LateUpdate() {
 
 		// The player is looked up again each frame until found. While it is missing,
-		// m_LookAtTarget stays null and the accesses below will throw.
+		// the camera stays where it is.
 		if(m_LookAtTarget == null) {
 			GameObject lookAtObj = GameObject.FindGameObjectWithTag("Player");
 			SetLookAtTarget(lookAtObj);
+			if(m_LookAtTarget == null) return;
 		}
 
 		// Camera's rect
@@ -95,10 +96,10 @@ public class BasicCameraController : MonoBehaviour {
 		// called.
 		m_Camera = GetComponent<Camera>();
 
-		Gizmos.color = new Color(0.0f, 180.0f, 180.0f, 128.0f);
+		Gizmos.color = new Color(0.0f, 180.0f / 255.0f, 180.0f / 255.0f, 128.0f / 255.0f);
 		Gizmos.DrawWireCube(rect.center, rect.size);
 	
-		Gizmos.color = new Color(0.0f, 200.0f, 0.0f, 128.0f);
+		Gizmos.color = new Color(0.0f, 200.0f / 255.0f, 0.0f, 128.0f / 255.0f);
 		Gizmos.DrawWireCube(boundsRect.center, boundsRect.size);
 
 		Gizmos.color = Color.red;

@@ -161,6 +161,9 @@ public class BlockController : MonoBehaviour
                 if (prefab == null)
                 {
                     Debug.Log("Error could not find prefab for diggin [" + type + "]");
+                    // The cell is left as plain dirt.
+                    m_diggins.Remove(n);
+                    prefab = Resources.Load("EmptyBlock");
                 }
                 GameObject obj = (GameObject)Instantiate(prefab);
                 t = obj.transform;
@@ -575,7 +578,7 @@ public class BlockController : MonoBehaviour
         int lp= Mathf.Min(size - sp,m_digginCount); //Loop Count
 
         //Diggins
-        for(int r = 1; r < lp; r++)
+        for(int r = 0; r < lp; r++)
         {
             int n = idxs[sp+r];
             Diggin diggin = DigginData.GetRandomDigginAtDepth(n,m_DigginSet);
@@ -634,7 +637,7 @@ public class BlockController : MonoBehaviour
                         xx = (int)UnityEngine.Random.Range(1, m_size.x);
                         int y = Mathf.RoundToInt((float)DigginData.NormalRand(diggin.m_Mean, diggin.m_Stdv));
 
-                        if (y < 1 || y > m_size.y) continue;
+                        if (y < 1 || y >= m_size.y) continue;
 
                         yy = y;
                         break;
@@ -671,7 +674,7 @@ public class BlockController : MonoBehaviour
         {
             for (int x = 0; x < m_size.x; x++)
             {
-                contents[x, 199] = "kd_Blocking";
+                contents[x, (int)m_size.y - 1] = "kd_Blocking";
             }
         }
 
@@ -780,7 +783,7 @@ public class BlockController : MonoBehaviour
                 {
                     int x = key;
                     int y = (int)m_size.y - 1;
-                    if(x > m_size.x)
+                    if(x >= m_size.x)
                         break;
 
                     int nidx = above.GetIndex(x, y);
@@ -802,9 +805,10 @@ public class BlockController : MonoBehaviour
                     else
                     {
                         nidx = above.GetIndex(x - 1, y);
-                        if (above.m_tunnels.TryGetValue(nidx, out nflag))
+                        if (x > 0 && above.m_tunnels.TryGetValue(nidx, out nflag))
                         {
                             above.m_tunnels[ nidx ] = nflag | TileBottomRight;
+                            if (above.m_loaded) above.UpdateTunnelPrefab(nidx);
                             m_tunnels[key] = m_tunnels[key] | TileTopLeft;
                         }
 
@@ -813,6 +817,7 @@ public class BlockController : MonoBehaviour
                         {
 
                             above.m_tunnels[ nidx ] = nflag | TileBottomLeft;
+                            if (above.m_loaded) above.UpdateTunnelPrefab(nidx);
                             m_tunnels[key] = m_tunnels[key] | TileTopRight;
                         }
                     }
@@ -835,12 +840,14 @@ public class BlockController : MonoBehaviour
                     if(m_tunnels.TryGetValue(nidx,out nflag))
                     {
                         above.m_tunnels[ key ] = above.m_tunnels[ key ]| TileBottomLeft;
+                        if(above.m_loaded) above.UpdateTunnelPrefab(key);
                         m_tunnels[nidx] = nflag | TileTopRight;
                     }
                     nidx = GetIndex(x + 1, 0);
-                    if(m_tunnels.TryGetValue(nidx,out nflag))
+                    if(x + 1 < m_size.x && m_tunnels.TryGetValue(nidx,out nflag))
                     {
                         above.m_tunnels[ key ] = above.m_tunnels[ key ]| TileBottomRight;
+                        if(above.m_loaded) above.UpdateTunnelPrefab(key);
                         m_tunnels[nidx] = nflag | TileTopLeft;
                     }
                 }
@@ -977,10 +984,11 @@ public class BlockController : MonoBehaviour
         if(gc.GetGameOver())
             return false;
 
-        string persistentDataPath = Application.persistentDataPath + "/save.json";
+        // The top layer saves to save.json and any other layer to a file named after it.
+        string persistentDataPath = Application.persistentDataPath + (isRootBlock() ? "/save.json" : "/save_" + name + ".json");
 
-        // CreateText overwrites any earlier save. One file holds the state for whatever level is
-        // loaded.
+        // CreateText overwrites any earlier save. One file holds this layer's state for whatever
+        // level is loaded.
         StreamWriter sw = File.CreateText(persistentDataPath);
 
         if(sw != null)
@@ -1009,7 +1017,7 @@ public class BlockController : MonoBehaviour
 
     bool Deserialize()
     {
-        string persistentDataPath = Application.persistentDataPath + "/save.json";
+        string persistentDataPath = Application.persistentDataPath + (isRootBlock() ? "/save.json" : "/save_" + name + ".json");
 
         if(!File.Exists(persistentDataPath))
         {
@@ -1020,8 +1028,13 @@ public class BlockController : MonoBehaviour
 
         string text = string.Empty;
         text = sr.ReadToEnd();
+        sr.Close();
 
-        saveData sd= Newtonsoft.Json.JsonConvert.DeserializeObject<saveData>(text);
+        // An empty or cut-off file (a save interrupted after CreateText) counts as no save.
+        saveData sd = null;
+        try { sd = Newtonsoft.Json.JsonConvert.DeserializeObject<saveData>(text); } catch (Newtonsoft.Json.JsonException) { }
+        if (sd == null)
+            return false;
 
         m_diggins = sd.m_diggins;
         // The loaded dictionaries replace the current ones, and m_tunnels stays sorted as
@@ -1031,7 +1044,6 @@ public class BlockController : MonoBehaviour
         m_DiggerLocation = sd.m_DiggerLocation;
         m_DigginSet = sd.m_DigginSet;
         ClockController.SetRawGameTime(sd.m_time);
-        sr.Close();
         return true;
     }
     void Awake()

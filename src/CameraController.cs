@@ -181,10 +181,11 @@ public class CameraController : MonoBehaviour
 	public void CameraFadeIn(System.Action callback)
 	{		
 		targetColor = Color.clear;
-		// Assigning replaces the callback of any fade still running.
+		// Assigning replaces the callback of any fade still running, and that fade is stopped.
 		Finished = callback;
 
-		StartCoroutine(Fade());
+		StopCoroutine("Fade");
+		StartCoroutine("Fade");
 	}
 	
 	public void CameraFadeOut(System.Action callback)
@@ -192,7 +193,8 @@ public class CameraController : MonoBehaviour
 		targetColor = Color.black;
 		Finished = callback;
 
-		StartCoroutine(Fade());
+		StopCoroutine("Fade");
+		StartCoroutine("Fade");
 	}
 	
 	IEnumerator Fade()
@@ -227,9 +229,9 @@ public class CameraController : MonoBehaviour
 	void OnDrawGizmos()
 	{
 		m_Camera = GetComponent<Camera>();
-		Gizmos.color = new Color( 0, 180, 180, 128 );
+		Gizmos.color = new Color( 0, 180 / 255f, 180 / 255f, 128 / 255f );
 		Gizmos.DrawWireCube(rect.center, rect.size);
-		Gizmos.color = new Color( 100, 200, 0, 128 );
+		Gizmos.color = new Color( 100 / 255f, 200 / 255f, 0, 128 / 255f );
 		Gizmos.DrawWireCube(boundsRect.center, boundsRect.size);
 		Gizmos.color = Color.red;
 		Gizmos.DrawWireSphere (m_Camera.ViewportToWorldPoint (new Vector3(0.0f, 0.5f, 0.25f)), 0.25f);

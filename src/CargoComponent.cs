@@ -270,13 +270,17 @@ public class CargoComponent : MonoBehaviour
             StreamReader sr = File.OpenText(filePath);
             string fileData = String.Empty;
             fileData = sr.ReadToEnd();
-			cargoSaveData sd = JsonConvert.DeserializeObject<cargoSaveData>(fileData);
+            sr.Close();
+			// An empty or cut-off file (a save interrupted after CreateText) counts as no save.
+			cargoSaveData sd = null;
+			try { sd = JsonConvert.DeserializeObject<cargoSaveData>(fileData); } catch (JsonException) { }
+			if (sd == null)
+				return false;
 
             // This replaces the whole cargo with the saved counts. When no file exists, it returns
             // false and leaves the cargo as it was.
             m_Cargo = sd.m_diggins;
 
-            sr.Close();
             bResult = true;
         }
 		

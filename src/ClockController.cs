@@ -43,7 +43,7 @@ public class ClockController : MonoBehaviour
 		if (!(bool)m_Inventory)
 		{
 			GameObject playerInventoryObj = GameObject.FindGameObjectWithTag("Inventory");
-			m_Inventory = playerInventoryObj.GetComponent<Inventory>();
+			m_Inventory = playerInventoryObj != null ? playerInventoryObj.GetComponent<Inventory>() : null;
 			if (m_Inventory == null)
 			{
 				return;

@@ -37,7 +37,8 @@ public class DiggerSoundController : MonoBehaviour
 		if(m_Player == null)
 		{
 			//Try and find the object with the tag player and assign it to m_Player
-			m_Player = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
+			GameObject playerObj = GameObject.FindGameObjectWithTag("Player");
+			m_Player = playerObj != null ? playerObj.GetComponent<PlayerController>() : null;
 			
 			//If the above fails do not attmept to do anything
 			if(m_Player == null)

@@ -17,11 +17,15 @@ public class Diggin
 	public float		m_Mean;
 	public float	    m_Stdv;
 	/// <summary>
-	/// The loader first fills these with depth limits and then overwrites them with Min and Max
-	/// counts.
+	/// The Min and Max counts placed by GenDiggins.
 	/// </summary>
 	public float		m_Min;
 	public float		m_Max;
+	/// <summary>
+	/// The depth limits used by GetRandomDigginAtDepth.
+	/// </summary>
+	public float		m_MinDepth;
+	public float		m_MaxDepth;
 
 	public bool			m_bDiggable;			// can dig through						
 

@@ -115,10 +115,8 @@ public class DigginData  : MonoBehaviour
 						diggin.m_bDiggable = false;
 					}
 					
-					// These depth values are replaced a few lines below by the Min and Max
-					// columns.
-					diggin.m_Min = (int)loadPickData[i]["min_depth"];
-					diggin.m_Max = (int)loadPickData[i]["max_depth"];
+					diggin.m_MinDepth = (int)loadPickData[i]["min_depth"];
+					diggin.m_MaxDepth = (int)loadPickData[i]["max_depth"];
 					
 					diggin.m_LevelName = (string)loadPickData[i]["levelName"];
 
@@ -258,7 +256,7 @@ public class DigginData  : MonoBehaviour
 		{
 			var diggin = GetDigginByIndex(i);
 			
-			if (depth >= diggin.m_Min && depth <= diggin.m_Max)
+			if (depth >= diggin.m_MinDepth && depth <= diggin.m_MaxDepth)
 			{
 				if( diggin.m_LevelName == "All" || diggin.m_LevelName == level)
 				{

@@ -47,7 +47,7 @@ public class DigginInfoController : MonoBehaviour
 			string name		= i.sprite.name;
 			string x	= name.Substring( 5);
 			// Only finds the player owns at least one of open the panel.
-			if ( m_Inventory[x] > 0) {
+			if ( m_Inventory != null && m_Inventory[x] > 0) {
 				OpenInfoPanel( x);
 			} else {
 				Debug.Log("User doesnt have any ["+x+"]");

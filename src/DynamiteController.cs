@@ -133,7 +133,7 @@ public class DynamiteController : MonoBehaviour
         }
     }
 
-    void OnEnabled()
+    void OnEnable()
     {
         m_FuseTime = 3.0f;
     }

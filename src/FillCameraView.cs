@@ -54,7 +54,7 @@ public class FillCameraView : MonoBehaviour
         Vector3 Bottomleft = m_Camera.ViewportToWorldPoint(new Vector3(0, 0, 0));
         Vector3 TopRight = m_Camera.ViewportToWorldPoint(new Vector3(1, 1, 0));
 
-        m_Size = new Vector3(Bottomleft.x - TopRight.x, Bottomleft.y - TopRight.y, 1);
+        m_Size = new Vector3(TopRight.x - Bottomleft.x, TopRight.y - Bottomleft.y, 1);
 
         transform.position = m_Camera.ViewportToWorldPoint(m_Position);
         transform.localScale = m_Size;

@@ -71,7 +71,9 @@ public class GameController : MonoBehaviour {
     // Looked up each frame until found, so the inventory may be created after this object.
     if (!m_Inventory) {
       GameObject inv = GameObject.FindGameObjectWithTag("Inventory");
-      m_Inventory = inv.GetComponent<Inventory>();
+      if (inv != null) {
+        m_Inventory = inv.GetComponent<Inventory>();
+      }
     }
     if (!m_ScreenDebugLog) {
       GameObject dl = GameObject.Find("_DebugTextWindow");
@@ -84,7 +86,7 @@ public class GameController : MonoBehaviour {
       if (device.Action2.WasPressed) {
         OnUseExtraFuel();
       }
-      if (device.Action3.WasPressed) {
+      if (device.Action3.WasPressed && m_Player != null) {
         PlayerController pc = m_Player.gameObject.GetComponent<PlayerController>();
         // Dynamite cannot be dropped while the player is digging.
         if (!pc.IsDigging()) {
@@ -126,7 +128,7 @@ public class GameController : MonoBehaviour {
     m_ScreenDebugLog.text = string.Empty;
     m_ScreenDebugLog.color = Color.yellow;
     string text = string.Empty;
-    if (m_ShowDebug) {
+    if (m_ShowDebug && m_Inventory != null) {
       text += "\n";
       text += "Gold " + m_Inventory["digger_gold"];
       text += "\n";

@@ -452,7 +452,7 @@ public class GarageController : MonoBehaviour {
 			SoundSource2D.PlaySound("Upgrade");
 			
 			m_Inventory[ "digger_extra_life" ] += 1.0f;
-			m_Inventory[ "digger_gold" ] += m_ExtraLifeCost;
+			m_Inventory[ "digger_gold" ] -= m_ExtraLifeCost;
 		}
 
 		m_bDirty = true;
@@ -467,7 +467,7 @@ public class GarageController : MonoBehaviour {
 			SoundSource2D.PlaySound("Upgrade");
 			
 			m_Inventory[ "digger_dynamite" ] += 1.0f;
-			m_Inventory[ "digger_gold" ] += m_DynamiteCost;
+			m_Inventory[ "digger_gold" ] -= m_DynamiteCost;
 		}
 		
 		m_bDirty = true;
@@ -482,7 +482,7 @@ public class GarageController : MonoBehaviour {
 			SoundSource2D.PlaySound("Upgrade");
 			
 			m_Inventory[ "digger_extrafuel" ] += 1.0f;
-			m_Inventory[ "digger_gold" ] += m_ExtraFuelCost;
+			m_Inventory[ "digger_gold" ] -= m_ExtraFuelCost;
 		}
 		
 		m_bDirty = true;

@@ -40,8 +40,8 @@ public class HealthComponent : MonoBehaviour
 	{
 		float health = (float)m_Inventory["digger_hull"];
 		health += heal;
-		// Healing caps at a fixed 100 rather than the upgraded maximum, then rounds up.
-		m_Inventory["digger_hull"] = Mathf.Ceil(Mathf.Min(100, health));
+		// Healing caps at the maximum set by the hull upgrade, then rounds up.
+		m_Inventory["digger_hull"] = Mathf.Ceil(Mathf.Min(DiggerUpgrades.GetUpgradeValueByItem("digger_hull_upgrade"), health));
 	}
 
 	public void ApplyDamage(float damage)

@@ -439,13 +439,17 @@ public class Inventory : MonoBehaviour {
         string sJSON = string.Empty;
 
         sJSON = sr.ReadToEnd();
-        inventorySaveData isd = Newtonsoft.Json.JsonConvert.DeserializeObject<inventorySaveData>(sJSON);
+        sr.Close();
+        // An empty or cut-off file (a save interrupted after CreateText) counts as no save, so the
+        // defaults are written.
+        inventorySaveData isd = null;
+        try { isd = Newtonsoft.Json.JsonConvert.DeserializeObject<inventorySaveData>(sJSON); } catch (Newtonsoft.Json.JsonException) { }
+        if (isd == null) return false;
 
         // Both tables are replaced wholesale, and keys missing from the file read as 0.
         m_max = isd.m_max;
         m_table = isd.m_table;
 
-        sr.Close();
         return true;
     }
 

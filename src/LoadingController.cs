@@ -106,9 +106,10 @@ public class LoadingController : MonoBehaviour
     public void CameraFadeIn(System.Action callback)
     {
         targetColor = UnityEngine.Color.clear;
-        // Replaces any callback still pending from an earlier fade.
+        // Replaces any callback still pending from an earlier fade, and stops that fade.
         Finished = callback;
-        StartCoroutine(Fade());
+        StopCoroutine("Fade");
+        StartCoroutine("Fade");
     }
     /// <summary>
     /// Camera fader Out.
@@ -117,7 +118,8 @@ public class LoadingController : MonoBehaviour
     {
         targetColor = UnityEngine.Color.black;
         Finished = callback;
-        StartCoroutine(Fade());
+        StopCoroutine("Fade");
+        StartCoroutine("Fade");
     }
 
     IEnumerator Fade()

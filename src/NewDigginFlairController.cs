@@ -44,6 +44,7 @@ public class NewDigginFlairController : MonoBehaviour {
 
     // Update is called once per frame
     void LateUpdate() {
+        if(m_bPaused) return;
         Delay += Time.deltaTime;
 
         // The fade-in waits 0.25 s after StartNewDiggin, which resets Delay, so the new sprite is

@@ -140,8 +140,10 @@ public class ReadTexture : MonoBehaviour
     			{
     				if ( palCols[ p] == col)
     				{
-    					// Keeps the source alpha, so the ramp's alpha is never written out.
+    					// Keeps the source alpha, so the ramp's alpha is never written out. The first
+    					// match ends the search, so the grey is not matched again.
     					col = new Color( paletteCols[ p].r, paletteCols[ p].g, paletteCols[ p].b, col.a);
+    					break;
     				}
     			}
     		}

@@ -133,8 +133,10 @@ public class WinConditionController : MonoBehaviour
 		}
 		else if(m_Mode == Modes.kItemTarget)
 		{
-	   		// Searched every frame in item mode. Progress shows as found/needed, e.g. "3/5".
-	   		m_ItemPanel = GameObject.FindGameObjectWithTag ("ItemText");
+	   		// Searched until found in item mode; Start keeps the panel it hid. Progress shows as
+	   		// found/needed, e.g. "3/5".
+	   		if(m_ItemPanel==null)
+	   			m_ItemPanel = GameObject.FindGameObjectWithTag ("ItemText");
 			if(m_ItemPanel!=null)
 			{
 				m_ItemPanel.SetActive(true);

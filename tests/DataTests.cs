@@ -37,6 +37,21 @@ public class DataTests
         }
     }
 
+    // Rule (job 1, the uniform generator): a random find at a depth is one whose min_depth..max_depth holds it.
+    [Fact]
+    public void RandomFindAtDepthKeepsToItsDepthRange()
+    {
+        using (Play p = new Play("Warehouse"))
+        {
+            Dictionary<string, Dictionary<string, object>> rows = CSVReader.Read("diggins").ToDictionary(r => (string)r["ID"]);
+            for (int depth = 0; depth < 199; depth += 15)
+            {
+                Dictionary<string, object> row = rows[DigginData.GetRandomDigginAtDepth(depth * 32, "Farm").m_ID];
+                Assert.InRange(depth, (int)row["min_depth"], (int)row["max_depth"]);
+            }
+        }
+    }
+
     // Job 1 (issue 5.3): the normal CDF is 0.5 at 0 and 0.841 at 1, so a level's finds lie around their Mean depth, about two
     // thirds within one SD and few beyond two (the wrong CDF put three times as many there).
     [Fact]

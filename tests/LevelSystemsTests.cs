@@ -35,6 +35,11 @@ public class LevelSystemsTests
             p["digger_hull"] = 20;
             p.Hold("-", 0.1f);
             Assert.True(fire.isPlaying);
+            // Healing stops at the upgraded hull's maximum (150 at level 3).
+            p["digger_hull_upgrade"] = 3;
+            p.Do("call Digger(Clone) ApplyHealth 200");
+            Assert.Equal(150, p["digger_hull"]);
+            p["digger_hull"] = 20;
             p.Do("call Digger(Clone) ApplyDamage 30");
             Assert.True(p.Logged("*** Death by Health"));
             Assert.True(Play.Find<GameController>().GetGameOver());
@@ -87,7 +92,7 @@ public class LevelSystemsTests
             p[key] = target;
             p.Hold("-", 0.2f);
             if (key == "kd_Emerald")
-                Assert.Equal("ItemCount/Text: 5/5", Text(p, "ItemCount"));
+                Assert.Equal("ItemPanel/Text: 5/5", Text(p, "ItemPanel"));
             bool wins = clock != null;
             Assert.Equal(wins, p.Logged("You WIN!"));
             Assert.Equal(wins ? 1 : 0, p[level]);
@@ -410,6 +415,35 @@ public class LevelSystemsTests
             Near(Digger.position.x - 0.3f, Pos("Exhaust").x);
             Near(Digger.position.y + 0.2f, Pos("Exhaust").y);
             Assert.Equal(Digger.position + new Vector3(-0.1f, 0.1f, 0f), Pos("Thrust"));
+            // A fade asked for while another runs replaces it: one callback, at the normal pace.
+            CameraController cc = Play.Find<CameraController>();
+            int outs = 0, ins = 0;
+            cc.CameraFadeOut(() => outs++);
+            p.Hold("-", 0.1f);
+            cc.CameraFadeIn(() => ins++);
+            p.Hold("-", 0.1f);
+            Assert.True(cc.currentColor.a > 0.1f);
+            p.Hold("-", 3f);
+            Assert.Equal(new[] { 0, 1 }, new[] { outs, ins });
+        }
+    }
+
+    // Rule: the clock and the game controller look the Inventory up again each frame while it is missing (here
+    // destroyed), and a follow camera waits for a Player; none of them throws meanwhile.
+    [Fact]
+    public void PerFrameLookupsWaitForMissingObjects()
+    {
+        using (Play p = new Play("Level_Farm"))
+        {
+            UnityEngine.Object.Destroy(p.Inv.gameObject);
+            p.Hold("-", 0.2f);
+            Assert.DoesNotContain(p.Log, l => l.Contains("at ClockController.Update") || l.Contains("at GameController.Update"));
+        }
+        using (Play p = new Play("PalTest"))
+        {
+            new GameObject("FollowCamera").AddComponent<Camera>().gameObject.AddComponent<BasicCameraController>();
+            p.Hold("-", 0.1f);
+            Assert.DoesNotContain(p.Log, l => l.Contains("at BasicCameraController"));
         }
     }
 
@@ -441,6 +475,7 @@ public class LevelSystemsTests
                 "GetDigginData.Diggable=True" })
                 Assert.Contains(s, v);
             Assert.Contains("GetGameController.result=GameController", p.Do("vars GameControllerFSM"));
+            Assert.False(Play.Obj("GameControllerFSM").GetComponent<PlayMakerFSM>().Active);
         }
     }
 

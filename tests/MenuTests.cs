@@ -34,6 +34,14 @@ public class MenuTests
             Assert.True(p.Logged("Scene Level_Farm Loaded"));
             // OnLoadingFinished reached MessageToPlayer: the level's radio message.
             Assert.Contains("earn $10000", p.Do("text MrFarmer"));
+            // A fade asked for while another runs replaces it: its callback runs once.
+            LoadingController lc = UnityEngine.Object.FindObjectOfType<LoadingController>();
+            int outs = 0, ins = 0;
+            lc.CameraFadeOut(() => outs++);
+            p.Hold("-", 0.1f);
+            lc.CameraFadeIn(() => ins++);
+            p.Hold("-", 3f);
+            Assert.Equal(new[] { 0, 1 }, new[] { outs, ins });
         }
     }
 
@@ -306,6 +314,17 @@ public class MenuTests
             Assert.Equal(new byte[] { 255, 255, 255, 255 }, pal[3, 0]);
             Assert.Equal(new byte[] { 0, 0, 0, 0 }, pal[4, 0]);
             Assert.True(p.Logged("Pal Count 4"));
+            // Red takes index 0, whose grey is black: a later black still takes its own index 1.
+            Texture2D redBlack = new Texture2D(2, 1);
+            redBlack.SetPixel(0, 0, Color.red);
+            redBlack.SetPixel(1, 0, Color.black);
+            ReadTexture rb = new GameObject("RedBlack").AddComponent<ReadTexture>();
+            rb.sourceTex = redBlack;
+            rb.sourceRect = new Rect(0, 0, 2, 1);
+            p.Hold("-", 0.05f);
+            src = ReadPng(Path.Combine(dir, "Source.png"));
+            Assert.Equal(new byte[] { 0, 0, 0, 255 }, src[0, 0]);
+            Assert.Equal(new byte[] { 1, 1, 1, 255 }, src[1, 0]);
 
             File.Delete(Path.Combine(dir, "Source.png"));
             Texture2D many = new Texture2D(17, 17);

@@ -113,6 +113,64 @@ public class RoundTests
         }
     }
 
+    // Rule (jobs 1, 2): in a playfield of two 50-row layers each layer's bottom row is bedrock, and each layer saves
+    // its cells to a file of its own and gets them back on continuing.
+    [Fact]
+    public void LayersKeepTheirOwnBottomRowAndSaves()
+    {
+        CommandConsole.Setup();
+        Host.RegisterScene("TwoLayers", () =>
+        {
+            LevelScene.Build(LevelScene.Levels[0]);
+            GameObject field = GameObject.FindGameObjectWithTag("PlayField");
+            field.GetComponent<PlayfieldController>().m_size = new Vector2(W, 50);
+            BlockController top = field.GetComponentInChildren<BlockController>();
+            top.transform.localPosition = new Vector3(W * 0.5f, -25f, 0f);
+            GameObject below = new GameObject("Blocks2");
+            below.transform.parent = field.transform;
+            below.transform.localPosition = new Vector3(W * 0.5f, -75f, 0f);
+            BlockController b = below.AddComponent<BlockController>();
+            b.m_TunnelSet = top.m_TunnelSet;
+            b.m_holeCount = top.m_holeCount;
+        });
+        Func<List<Dictionary<int, string>>> layers = () => UnityEngine.Object.FindObjectsOfType<BlockController>().OrderBy(l => l.name)
+            .Select(l => new Dictionary<int, string>(F<Dictionary<int, string>>(l, "m_diggins"))).ToList();
+        string dir;
+        List<Dictionary<int, string>> finds;
+        using (Play p = new Play("TwoLayers"))
+        {
+            dir = p.SaveDir;
+            finds = layers();
+            Assert.Equal(2, finds.Count);
+            Assert.All(finds, f => Assert.All(Enumerable.Range(49 * W, W), i => Assert.Equal("kd_Blocking", f[i])));
+            Assert.NotEqual(File.ReadAllText(Path.Combine(dir, "save.json")), File.ReadAllText(Path.Combine(dir, "save_Blocks2.json")));
+        }
+        using (Play p = new Play("TwoLayers", dir))
+        {
+            Assert.True(p.Logged("Loaded Level Data"));
+            Assert.Equal(finds, layers());
+        }
+    }
+
+    // Rule (jobs 2, 20): an empty or cut-off inv.json or cargo.json (a save cut short) counts as no save: the inventory
+    // starts from its defaults and the level continues with an empty hold.
+    [Fact]
+    public void EmptyOrCutOffSavesCountAsNone()
+    {
+        string dir;
+        using (Play p = Start())
+            dir = p.SaveDir;
+        File.WriteAllText(Path.Combine(dir, "inv.json"), "{\"m_table\":{\"digger_gold\":");
+        File.WriteAllText(Path.Combine(dir, "cargo.json"), "");
+        using (Play p = new Play("Level_Farm", dir))
+        {
+            Assert.True(p.Logged("Loaded Level Data"));
+            Assert.False(p.Logged("Exception:"));
+            Assert.Equal(0.75, p["options_music_volume"]);
+            Assert.Equal(0, Cargo.GetCargoUsed());
+        }
+    }
+
     // Job 3: drive, turn, thrust and fall with the keyboard profile; the depth follows the digger.
     [Fact]
     public void DriveTurnThrustFallAndDepthFollowsDigger()
@@ -237,12 +295,14 @@ public class RoundTests
         }
     }
 
-    // Job 7: refuel at the gas station: 40 fuel for $20 a tick up to the tank, a price flair; short of gold, what it buys.
+    // Job 7: refuel at the gas station: 40 fuel for $20 a tick up to the tank, a price flair and the FSM's bound cost
+    // variable; short of gold, what it buys.
     [Fact]
     public void GasStationSellsFuelForGoldUpToTheTank()
     {
         using (Play p = Start())
         {
+            HutongGames.PlayMaker.FsmInt cost = ((HutongGames.PlayMaker.Actions.TickGasStation)Play.Obj("GasStation").GetComponent<PlayMakerFSM>().m_Actions[0]).CostThisTick;
             p["digger_fuel"] = 300;
             p.Hold("D", 7);
             Assert.InRange(Pos.x, 28f, 32f);
@@ -250,8 +310,9 @@ public class RoundTests
             Assert.True(p["digger_fuel"] > 300);
             Assert.Equal(300 - p["digger_fuel"], 2 * (p["digger_gold"] - 200));
             Assert.Contains("$20", Flairs());
+            Assert.Equal(20, cost.Value);
             Assert.True(p.Logged("event FuelPurchased"));
-            p.Hold("-", 5);
+            p.Hold("-", 11);
             Assert.Equal(600, p["digger_fuel"]);
             Assert.Equal(50, p["digger_gold"]);
             Assert.Contains("$10", Flairs());
@@ -261,7 +322,7 @@ public class RoundTests
             Assert.Equal(500, p["digger_fuel"]);
             // Short of gold: $5 buys 10 fuel.
             p["digger_gold"] = 5;
-            p.Hold("-", 1.5f);
+            p.Hold("-", 2f);
             Assert.Equal("digger_fuel=510\ndigger_gold=0", p.Do("show digger_fuel digger_gold"));
         }
     }

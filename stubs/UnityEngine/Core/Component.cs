@@ -59,5 +59,6 @@ namespace UnityEngine
             if (e == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             return Engine.StartCoroutine(this, e, methodName);
         }
+        public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.m_MethodName == methodName); }
     }
 }

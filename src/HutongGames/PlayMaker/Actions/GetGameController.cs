@@ -20,8 +20,9 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnEnter()
 		{		
-			// Throws if no object carries the tag; the action never calls Finish.
+			// Throws if no object carries the tag.
 			result.Value = GameObject.FindGameObjectWithTag("GameController").GetComponent<global::GameController>();	
+			Finish();
 		}
 	
 		public override void OnUpdate()

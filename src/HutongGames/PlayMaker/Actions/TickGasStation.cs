@@ -19,8 +19,7 @@ namespace HutongGames.PlayMaker.Actions
         private FsmFloat FuelUnitCost = 0.5f;
 
         /// <summary>
-        /// The delay is not reset anywhere shown, so after the first tick it stays at or below
-        /// zero.
+        /// Reset when a tick finishes, so each tick waits its own delay.
         /// </summary>
         private float delay = 1.0f;
 
@@ -62,7 +61,7 @@ namespace HutongGames.PlayMaker.Actions
 				if(totalCost > 0.0f)
 				{
 					// Rounded up so a fractional cost such as 2.1 takes 3 gold.
-					CostThisTick = (int)Mathf.Ceil(totalCost);
+					CostThisTick.Value = (int)Mathf.Ceil(totalCost);
 					inventory["digger_gold"] -= CostThisTick.Value;
 
 					currFuel +=  amountOfFuelToGet;
@@ -73,6 +72,7 @@ namespace HutongGames.PlayMaker.Actions
 					Fsm.Event(PurchaseEvent);
 				}
 
+                delay = 1.0f;
                 Finish();
 			}
 
