@@ -117,7 +117,7 @@ public class BlockController : MonoBehaviour
         // local (-1.5, 99.5), the top-left cell centre.
         loc.y = m_size.y - (int)loc.y;
 
-        Transform t = Instantiate(m_TunnelSet[TunnelTable[flag]]) as Transform;
+        Transform t = Instantiate(m_TunnelSet[TunnelTable[flag]]);
         t.parent = transform;
 
         t.localPosition = (loc - topleft + half);

@@ -40,7 +40,7 @@ public class ClockController : MonoBehaviour
 	{
 		// The inventory is looked up again whenever the cached one is gone, e.g. after a scene
 		// change destroyed it.
-		if (!(bool)m_Inventory)
+		if (!m_Inventory)
 		{
 			GameObject playerInventoryObj = GameObject.FindGameObjectWithTag("Inventory");
 			m_Inventory = playerInventoryObj != null ? playerInventoryObj.GetComponent<Inventory>() : null;

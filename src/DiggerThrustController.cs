@@ -107,7 +107,7 @@ public class DiggerThrustController : MonoBehaviour
 				//Get the Inventory object from our scene
 				Inventory inventory = GameObject.FindGameObjectWithTag("Inventory").GetComponent<Inventory>();
                 //Get the volume the user wants and bind it between 0 and 1
-                m_AudioSource.volume = Mathf.Max(0.0f,Mathf.Min(1.0f, (float)inventory["options_sfx_volume"])); ;
+                m_AudioSource.volume = Mathf.Max(0.0f,Mathf.Min(1.0f, (float)inventory["options_sfx_volume"]));
 
                 // Runs per particle system, so with none the Thrust flag and volume are never set.
                 m_PlayerAnimator.SetBool("Thrust", true);

@@ -60,8 +60,8 @@ public class DiggerUpgrades : MonoBehaviour
 					newUpgrade.m_Name = (string)upgradePoints [i] ["name"];
 					newUpgrade.m_Value = float.Parse(upgradePoints [i] ["value"].ToString());
 					newUpgrade.m_InventoryKey = (string)upgradePoints [i] ["inv_key"];
-					newUpgrade.m_UpgradeIndex = (int)int.Parse(upgradePoints [i] ["index"].ToString());
-					newUpgrade.m_Cost = (int)int.Parse(upgradePoints [i] ["cost"].ToString());
+					newUpgrade.m_UpgradeIndex = int.Parse(upgradePoints [i] ["index"].ToString());
+					newUpgrade.m_Cost = int.Parse(upgradePoints [i] ["cost"].ToString());
 					// Rows are keyed as inv_key + "_" + index, e.g. "digger_hull_upgrade_2"; a
 					// repeated key throws on Add.
 					m_UpgradeData.Add (newUpgrade.m_InventoryKey + "_" + newUpgrade.m_UpgradeIndex, newUpgrade);

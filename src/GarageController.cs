@@ -332,7 +332,7 @@ public class GarageController : MonoBehaviour {
 		// for example "temp" rather than "coolant".
 		DiggerUpgrade upgrade = DiggerUpgrades.GetUpgradeByItem( "digger_" + id + "_upgrade", true );
 
-		double gold = (double)m_Inventory[ "digger_gold" ];
+		double gold = m_Inventory[ "digger_gold" ];
 		double cost = (double)upgrade.m_Cost;
 
 		// Gold equal to the cost is enough. Gold is only taken when the purchase goes through.
@@ -381,7 +381,7 @@ public class GarageController : MonoBehaviour {
 
 			DiggerUpgrade upgrade = DiggerUpgrades.GetUpgradeByItem( upgradeType, true );
 			
-			double gold = (double)m_Inventory[ "digger_gold" ];
+			double gold = m_Inventory[ "digger_gold" ];
 			double cost = (double)upgrade.m_Cost;
 			
 			if( gold >= cost && m_Inventory[ upgradeType ] < 7.0 )
@@ -411,7 +411,7 @@ public class GarageController : MonoBehaviour {
 	public void OnBuyRepair()
 	{
 		Debug.Log("OnBuyRepair");
-		double gold = (double)m_Inventory[ "digger_gold" ];
+		double gold = m_Inventory[ "digger_gold" ];
 		int repairCost = (int)GetRepairCost();
 		// Units are capped by both the gold available and the units missing. For example, 20 gold
 		// buys 6 units, and with 11 missing that is 6 units for 18 gold.
@@ -438,7 +438,7 @@ public class GarageController : MonoBehaviour {
 
 	public void OnBuyOneUp()
 	{
-		double gold = (double)m_Inventory[ "digger_gold" ];
+		double gold = m_Inventory[ "digger_gold" ];
 
 		// Only one extra life can be held. At 1 or more the purchase is refused before any gold
 		// check.
@@ -460,7 +460,7 @@ public class GarageController : MonoBehaviour {
 	
 	public void OnBuyDynamite()
 	{
-		double gold = (double)m_Inventory[ "digger_gold" ];
+		double gold = m_Inventory[ "digger_gold" ];
 		
 		if( gold >= m_DynamiteCost )
 		{
@@ -475,7 +475,7 @@ public class GarageController : MonoBehaviour {
 	
 	public void OnBuyExtraFuel()
 	{
-		double gold = (double)m_Inventory[ "digger_gold" ];
+		double gold = m_Inventory[ "digger_gold" ];
 		
 		if( gold >= m_ExtraFuelCost )
 		{

@@ -37,10 +37,10 @@ public class LocalizationData : MonoBehaviour
 		}
 		else if (instance != this)
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 			return;
 		}
-		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+		DontDestroyOnLoad(gameObject);
 		// Only Ukrainian, German and Russian device languages are picked up; any other setting
 		// uses English.
 		switch (Application.systemLanguage)

@@ -9,13 +9,13 @@ public class LocalizeTMPro : MonoBehaviour
 	private void Start()
 	{
 		TextMeshPro component = GetComponent<TextMeshPro>();
-		if ((bool)component)
+		if (component)
 		{
 			component.text = LocalizationData.Localize(component.text);
 			return;
 		}
 		TextMeshProUGUI component2 = GetComponent<TextMeshProUGUI>();
-		if ((bool)component2)
+		if (component2)
 		{
 			component2.text = LocalizationData.Localize(component2.text);
 		}

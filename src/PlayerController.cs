@@ -38,7 +38,7 @@ public class PlayerController : MonoBehaviour
 
 	public float rayLength = 0.26f;
 
-    [HeaderAttribute("DEBUG")]
+    [Header("DEBUG")]
     public bool m_IsGrounded = false;
 
     public bool m_IsFacingLeft = true;

@@ -65,7 +65,7 @@ public class ReceiveDigginEffectMgr : MonoBehaviour {
         {
             // Placed 5 units toward the camera on z and given sorting order 2 so it draws above
             // the playfield. The prefab needs a SpriteRenderer.
-            GameObject gatherDiggin = (GameObject)Instantiate(prefab , position + new Vector3(0 , 0 , -5), Quaternion.identity);
+            GameObject gatherDiggin = Instantiate(prefab , position + new Vector3(0 , 0 , -5), Quaternion.identity);
             SpriteRenderer sprite = gatherDiggin.GetComponent<SpriteRenderer>();
             sprite.sortingOrder = 2;
 

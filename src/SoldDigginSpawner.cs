@@ -19,7 +19,7 @@ public class SoldDigginSpawner : MonoBehaviour
 		string text = amount + " X " + value + " = $" + (amount * value);
 		foreach (Texture tex in m_ImageContainer.m_Images) {
 			if (tex.name == "icon_" + id) {
-				GameObject effect = (GameObject)Instantiate (m_EffectPrefab, transform.position, Quaternion.identity);
+				GameObject effect = Instantiate (m_EffectPrefab, transform.position, Quaternion.identity);
 				effect.name = "SoldDigginSpawner (" + id + ")";
 
 				DigginSoldText soldText = effect.GetComponent<DigginSoldText> ();

@@ -180,7 +180,7 @@ public class WinConditionController : MonoBehaviour
 						sec = requiredTime - m_Inventory["game_time"];
 						// Clamped at zero. Reaching zero reports a TimeOver death once, guarded by
 						// m_bLoseReported.
-						sec = (double)Mathf.Max(0,(float)sec);
+						sec = Mathf.Max(0,(float)sec);
 				    	if (sec == 0.0f && m_bLoseReported == false)
 				    	{
 				    		Debug.Log("!!! TimeOver Death !!!");
@@ -216,7 +216,7 @@ public class WinConditionController : MonoBehaviour
 		}
 	}
 	
-	public WinConditionController.Modes GetGameMode()
+	public Modes GetGameMode()
 	{
 		return m_Mode;
 	}
