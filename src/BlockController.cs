@@ -294,7 +294,7 @@ public class BlockController : MonoBehaviour
                 // correctly.
                 if (up == null)
                 {
-                    flag |= (128  | 2 | 1);
+                    flag |= (TileTopLeft | TileTopRight | TileTop);
                     off +=3;
                     continue;
                 }
@@ -797,10 +797,10 @@ public class BlockController : MonoBehaviour
                         // so the tunnel above takes this cell's side openings as diagonals plus
                         // Bottom. The next statement does the reverse: 64 << 1 = 128 and 4 >> 1 =
                         // 2, plus Top.
-                        above.m_tunnels[ nidx ] =  nflag | ((flag & TileLeft) >> 1) | ((flag & 4) << 1) | TileBottom;
+                        above.m_tunnels[ nidx ] =  nflag | ((flag & TileLeft) >> 1) | ((flag & TileRight) << 1) | TileBottom;
                         above.UpdateTunnelPrefab(nidx);
 
-                        m_tunnels[key] = flag | ((nflag & TileLeft) << 1) | ((nflag & 4) >> 1) | 1;
+                        m_tunnels[key] = flag | ((nflag & TileLeft) << 1) | ((nflag & TileRight) >> 1) | TileTop;
                     }
                     else
                     {

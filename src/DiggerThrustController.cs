@@ -86,7 +86,7 @@ public class DiggerThrustController : MonoBehaviour
             // Atan2 with x first measures the angle from straight up; the constant converts
             // radians to degrees.
             float angleRad = Mathf.Atan2(dir.x, dir.y);
-            float angleDeg = 57.29578f * angleRad;
+            float angleDeg = Mathf.Rad2Deg * angleRad;
             // Tilt is clamped to ±45 degrees.
             diggerThrustRotation = Mathf.Min(45.0f, Mathf.Max(-45.0f, angleDeg));
 

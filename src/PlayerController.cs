@@ -183,7 +183,7 @@ public class PlayerController : MonoBehaviour
         {
             // Negated inputs make straight down 0 degrees: input (0,-1) gives 0, (1,0) gives -90,
             // (0,1) gives 180.
-            diggerInputRotation = Mathf.Atan2(-directionInput.x, -directionInput.y) * 57.295779513082320876798154814105f;
+            diggerInputRotation = Mathf.Atan2(-directionInput.x, -directionInput.y) * Mathf.Rad2Deg;
             m_Animator.SetFloat("DiggerDirectionAngle", diggerInputRotation);
         }
 
@@ -205,7 +205,7 @@ public class PlayerController : MonoBehaviour
             float ang = Mathf.Atan2(tmpVec.y, tmpVec.x);
             // Dig path angle shifted by -90. A dig to the right gives -90 and faces right, a dig
             // to the left gives 90 and faces left, and downward digs keep the current facing.
-            float angDeg = ang * 57.295779513082320876798154814105f - 90;
+            float angDeg = ang * Mathf.Rad2Deg - 90;
             
             if(!m_Animator.GetBool("DiggingDown"))
             {
