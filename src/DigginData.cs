@@ -129,15 +129,10 @@ public class DigginData  : MonoBehaviour
 					
 					diggin.m_Info = (string)loadPickData[i]["description"];
 					
-					var Mean = (int)loadPickData[i]["Mean"];
-					var Stdv = (int)loadPickData[i]["SD"];
-					var Min = (int)loadPickData[i]["Min"];
-					var Max = (int)loadPickData[i]["Max"];
-					
-					diggin.m_Mean = Mean;
-					diggin.m_Stdv = Stdv;
-					diggin.m_Min = Min;
-					diggin.m_Max = Max;
+					diggin.m_Mean = (int)loadPickData[i]["Mean"];
+					diggin.m_Stdv = (int)loadPickData[i]["SD"];
+					diggin.m_Min = (int)loadPickData[i]["Min"];
+					diggin.m_Max = (int)loadPickData[i]["Max"];
 					
 					
 					// A repeated ID throws here and aborts the rest of the load with the flag

@@ -105,8 +105,7 @@ public class GameController : MonoBehaviour {
       SetScore((int)m_Inventory["digger_score"]);
       // Fuel as a fraction of tank capacity. 300 out of 600 gives 0.5, which SetFuel turns into
       // 50.
-      float fv = (float)m_Inventory["digger_fuel"] / DiggerUpgrades.GetUpgradeValueByItem("digger_fuel_upgrade");
-      m_FuelTarget = fv;
+      m_FuelTarget = (float)m_Inventory["digger_fuel"] / DiggerUpgrades.GetUpgradeValueByItem("digger_fuel_upgrade");
       SetFuel(m_FuelTarget);
       SetTemp((float)m_Inventory["digger_temp"] / DiggerUpgrades.GetUpgradeValueByItem("digger_temp_upgrade"));
       SetHull((float)m_Inventory["digger_hull"] / DiggerUpgrades.GetUpgradeValueByItem("digger_hull_upgrade"));

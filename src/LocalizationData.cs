@@ -83,20 +83,13 @@ public class LocalizationData : MonoBehaviour
 				// Every row needs an ID column and all seven language columns, or the lookup
 				// throws.
 				localizationItem.m_ID = (string)list[i]["ID"];
-				string text = (string)list[i]["english"];
-				localizationItem.m_Text.Add("eng", text);
-				string text2 = (string)list[i]["french"];
-				localizationItem.m_Text.Add("fre", text2);
-				string text3 = (string)list[i]["italian"];
-				localizationItem.m_Text.Add("ita", text3);
-				string text4 = (string)list[i]["german"];
-				localizationItem.m_Text.Add("ger", text4);
-				string text5 = (string)list[i]["spanish"];
-				localizationItem.m_Text.Add("spa", text5);
-				string text6 = (string)list[i]["russian"];
-				localizationItem.m_Text.Add("rus", text6);
-				string text7 = (string)list[i]["ukrainian"];
-				localizationItem.m_Text.Add("ukr", text7);
+				localizationItem.m_Text.Add("eng", (string)list[i]["english"]);
+				localizationItem.m_Text.Add("fre", (string)list[i]["french"]);
+				localizationItem.m_Text.Add("ita", (string)list[i]["italian"]);
+				localizationItem.m_Text.Add("ger", (string)list[i]["german"]);
+				localizationItem.m_Text.Add("spa", (string)list[i]["spanish"]);
+				localizationItem.m_Text.Add("rus", (string)list[i]["russian"]);
+				localizationItem.m_Text.Add("ukr", (string)list[i]["ukrainian"]);
 				// With duplicate IDs the first row wins; later rows are logged and dropped.
 				if (m_Data.ContainsKey(localizationItem.m_ID))
 				{

@@ -58,9 +58,7 @@ namespace HutongGames.PlayMaker.Actions
 				return;
 			}
 			
-			float value = (float)inventory[inventoryItem.Value];
-			
-			result.Value = value;
+			result.Value = (float)inventory[inventoryItem.Value];
 		}
 	}
 }
