@@ -379,12 +379,12 @@ public class BlockController : MonoBehaviour
         if(y >= m_size.y) return false;
 
         int i = GetIndex(x,y);
-        string diggins = null;
+        string digginName = null;
         // A cell with no diggin is plain dirt and diggable. An unknown diggin name is treated as
         // not diggable.
-        if(!m_diggins.TryGetValue(i,out diggins)) return true;
+        if(!m_diggins.TryGetValue(i,out digginName)) return true;
 
-        Diggin diggin = DigginData.GetDigginByName(diggins);
+        Diggin diggin = DigginData.GetDigginByName(digginName);
         if(diggin != null)
         {
             return diggin.m_bDiggable;
@@ -399,8 +399,8 @@ public class BlockController : MonoBehaviour
         int y = - (int)loc.y;
 
         int i = GetIndex(x,y);
-        string diggins = null;
-        if(!m_diggins.TryGetValue(i,out diggins))
+        string digginName = null;
+        if(!m_diggins.TryGetValue(i,out digginName))
         {                     
             return;
         }
@@ -420,7 +420,7 @@ public class BlockController : MonoBehaviour
 
         double iComboDig = inv["bComboDig"];
 
-        float p = Mathf.Max(1.0f, location.y);
+        float depth = Mathf.Max(1.0f, location.y);
 
 
         int inc = 0;
@@ -441,7 +441,7 @@ public class BlockController : MonoBehaviour
 
             // Score grows with depth and combo. At row 7 with combo 3 this is 100 * 7 * 3 = 2100.
             // Rows 0 and 1 both count as depth 1.
-            inc = (int)(100f * p * iComboDig);
+            inc = (int)(100f * depth * iComboDig);
             inv.Add("digger_score", inc);
 
 
@@ -496,8 +496,8 @@ public class BlockController : MonoBehaviour
         int y = - (int)loc.y;
 
         int i = GetIndex(x,y);
-        string diggins = null;
-        if(!m_diggins.TryGetValue(i,out diggins))
+        string digginName = null;
+        if(!m_diggins.TryGetValue(i,out digginName))
         {
             inv.Increment("kd_Dirt");
 
@@ -513,7 +513,7 @@ public class BlockController : MonoBehaviour
         DestroyTilesAtIndex(i);
 
         //Add Diggin to Cargo!
-        Diggin diggin = DigginData.GetDigginByName(diggins);
+        Diggin diggin = DigginData.GetDigginByName(digginName);
         GameObject oPlayer = GameObject.FindGameObjectWithTag("Player");
         CargoComponent cc = oPlayer.GetComponent<CargoComponent>();
         PlayerController pc = oPlayer.GetComponent<PlayerController>();
@@ -535,7 +535,7 @@ public class BlockController : MonoBehaviour
             UpdateScore(true, new Vector2(x,y));
 
             //Pop the object to where the block was destroyed
-            pc.PlayCollectDigginEffect(loc, diggins, false);
+            pc.PlayCollectDigginEffect(loc, digginName, false);
 
 
         }
@@ -545,7 +545,7 @@ public class BlockController : MonoBehaviour
 
             UpdateScore(false, new Vector2(x, y));
 
-            pc.PlayCollectDigginEffect(loc, diggins, true);
+            pc.PlayCollectDigginEffect(loc, digginName, true);
         }
     }
 
@@ -823,13 +823,13 @@ public class BlockController : MonoBehaviour
                     }
                 }
 
-                int [] m_keys = new int[above.m_tunnels.Count];
-                above.m_tunnels.Keys.CopyTo(m_keys,0);
+                int [] aboveKeys = new int[above.m_tunnels.Count];
+                above.m_tunnels.Keys.CopyTo(aboveKeys,0);
                 // Walks the layer above from its highest index down, so its bottom row comes
                 // first; the loop stops at the first key above that row.
-                for(int i = m_keys.Length - 1; i >= 0; i--)
+                for(int i = aboveKeys.Length - 1; i >= 0; i--)
                 {
-                    int key = m_keys[i];
+                    int key = aboveKeys[i];
                     int x,y;
                     above.GetCoord(key, out x, out y);
                     if(y < m_size.y - 1)

@@ -60,8 +60,8 @@ public class CameraController : MonoBehaviour
 		if (m_LookAtTarget == null )
 		{
 			// Searched again every frame until a Player-tagged object exists.
-			GameObject	goCamera = GameObject.FindGameObjectWithTag("Player");
-			SetLookAtTarget( goCamera );
+			GameObject	goPlayer = GameObject.FindGameObjectWithTag("Player");
+			SetLookAtTarget( goPlayer );
 		}
 
 		// Early out if we don't have a target
@@ -120,7 +120,7 @@ public class CameraController : MonoBehaviour
 		float		offsetX = currentPosition.x-vHalfCameraSizeLeft.x;
 		
 		float		top =  savedRectCenter.y + savedRectSize.y/2.0f;
-		float		botom = savedRectCenter.y - savedRectSize.y/2.0f;
+		float		bottom = savedRectCenter.y - savedRectSize.y/2.0f;
 		float		offsetY = currentPosition.y-vHalfCameraSizeTop.y;
 		
         // Left is clamped before right, so when rect is narrower than the view, the right edge
@@ -141,9 +141,9 @@ public class CameraController : MonoBehaviour
             currentPosition.y = top + offsetY;
         }
 
-		if (currentPosition.y + offsetY < botom)
+		if (currentPosition.y + offsetY < bottom)
         {
-            currentPosition.y = botom - offsetY;
+            currentPosition.y = bottom - offsetY;
         }
 
 		transform.position = currentPosition + new Vector3( targetXOffset, targetYOffset, 0);

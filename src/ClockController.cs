@@ -100,13 +100,13 @@ public class ClockController : MonoBehaviour
 	/// Hours are not wrapped at 24, so 90061 seconds gives "25:01:01"; values of 100 hours or more
 	/// print three digits.
 	/// </summary>
-	public static string BuildTimeStringFromRaw(double secconds)
+	public static string BuildTimeStringFromRaw(double totalSeconds)
 	{
-		int hours = (int)Mathf.Floor((float)secconds / 3600);
-		int minuts = ((int)Mathf.Floor((float)secconds / 60) % 60);
-		int seconds = ((int)Mathf.Floor((float)secconds) % 60);
+		int hours = (int)Mathf.Floor((float)totalSeconds / 3600);
+		int minutes = ((int)Mathf.Floor((float)totalSeconds / 60) % 60);
+		int seconds = ((int)Mathf.Floor((float)totalSeconds) % 60);
 		string hrsStr = (hours < 10) ? "0" + hours.ToString() : hours.ToString();
-		string minStr = (minuts < 10) ? "0" + minuts.ToString() : minuts.ToString();
+		string minStr = (minutes < 10) ? "0" + minutes.ToString() : minutes.ToString();
 		string secStr = (seconds < 10) ? "0" + seconds.ToString() : seconds.ToString();
 		string str_time = hrsStr + ":" + minStr + ":" + secStr;
 		return str_time;

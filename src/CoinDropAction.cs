@@ -26,12 +26,12 @@ public class CoinDropAction : MonoBehaviour
 	{
 		if (m_Camera == null)
 		{
-			GameObject gcObj = GameObject.FindGameObjectWithTag("MainCamera");
-			if (gcObj == null)
+			GameObject cameraObj = GameObject.FindGameObjectWithTag("MainCamera");
+			if (cameraObj == null)
 			{
 				return;
 			}
-			m_Camera = gcObj.GetComponent<Camera>();
+			m_Camera = cameraObj.GetComponent<Camera>();
 		}
 
 		delay -= Time.deltaTime;

@@ -92,10 +92,10 @@ public class DiggerThrustController : MonoBehaviour
 
             //This is for anything sticking, we will need this for the particle
             transform.rotation = Quaternion.AngleAxis(diggerThrustRotation, Vector3.back);
-            Vector3 localThursterRotation = transform.rotation.eulerAngles;
+            Vector3 localThrusterRotation = transform.rotation.eulerAngles;
             // The extra 90 degrees turns the emitter to face along the computed thrust direction.
-            localThursterRotation.z += 90;//In Euler angles
-            transform.localEulerAngles = localThursterRotation;
+            localThrusterRotation.z += 90;//In Euler angles
+            transform.localEulerAngles = localThrusterRotation;
 
             foreach (ParticleSystem p in m_ThrustParticleSystems) 
 			{

@@ -473,21 +473,21 @@ public class DigginData  : MonoBehaviour
 	//=========================================================================
 	public static double CumNormalDist(double z)
 	{
-		double ax;
-		double axx;
-		double axxx;
-		double axxxx;
-		double axxxxx;
-		double axxxxxx;
+		double p;
+		double b5;
+		double b4;
+		double b3;
+		double b2;
+		double b1;
 		double K;
 		double ExpValue;
 
-		ax = 0.2316419;
-		axx = 1.330274429;
-		axxx = -1.821255978;
-		axxxx = 1.781477937;
-		axxxxx = -0.356563782;
-		axxxxxx = 0.31938153;
+		p = 0.2316419;
+		b5 = 1.330274429;
+		b4 = -1.821255978;
+		b3 = 1.781477937;
+		b2 = -0.356563782;
+		b1 = 0.31938153;
 
 		// Outside ±6 the CDF is returned as exactly 0 or 1.
 		if(z > 6.0)
@@ -497,15 +497,15 @@ public class DigginData  : MonoBehaviour
 
 		if(z >= 0.0)
 		{
-			K = 1.0 / (1.0 + ax * z);
-			ExpValue = Mathf.Exp((float)(-z * z / 2)) * ((((K * axx + axxx) * K + axxxx) * K + axxxxx) * K + axxxxxx);
+			K = 1.0 / (1.0 + p * z);
+			ExpValue = Mathf.Exp((float)(-z * z / 2)) * ((((K * b5 + b4) * K + b3) * K + b2) * K + b1);
 
 			return 1.0 - 0.39894228 * ExpValue * K;
 		}
 
 		// Negative z uses the symmetry of the normal curve, returning the lower tail directly.
-		K = 1.0 / (1.0 - ax * z);
-		ExpValue = Mathf.Exp((float)(-z * z / 2)) * ((((K * axx + axxx) * K + axxxx) * K + axxxxx) * K + axxxxxx);
+		K = 1.0 / (1.0 - p * z);
+		ExpValue = Mathf.Exp((float)(-z * z / 2)) * ((((K * b5 + b4) * K + b3) * K + b2) * K + b1);
 
 		return 0.39894228 * ExpValue * K;
 	}

@@ -45,12 +45,12 @@ public class DigginInfoController : MonoBehaviour
 		var i	= b.GetComponent<Image>();
 		if (i != null) {
 			string name		= i.sprite.name;
-			string x	= name.Substring( 5);
+			string digginID	= name.Substring( 5);
 			// Only finds the player owns at least one of open the panel.
-			if ( m_Inventory != null && m_Inventory[x] > 0) {
-				OpenInfoPanel( x);
+			if ( m_Inventory != null && m_Inventory[digginID] > 0) {
+				OpenInfoPanel( digginID);
 			} else {
-				Debug.Log("User doesnt have any ["+x+"]");
+				Debug.Log("User doesnt have any ["+digginID+"]");
 			}
 
 		}
@@ -70,8 +70,8 @@ public class DigginInfoController : MonoBehaviour
             Info.text = LocalizationData.Localize(d.m_Info);
             if (m_Inventory != null)
             {
-                int num = (int)m_Inventory[d.m_ID];
-                Count.text = "<b>" + num + "</b> " + LocalizationData.Localize("Found");
+                int foundCount = (int)m_Inventory[d.m_ID];
+                Count.text = "<b>" + foundCount + "</b> " + LocalizationData.Localize("Found");
             }
             else
             {
@@ -99,12 +99,12 @@ public class DigginInfoController : MonoBehaviour
             // The material lookup is independent of the texture lookup, so either can be missing
             // while the panel still opens.
             result = false;
-            foreach (Material materail in m_MaterialContainer.m_Materials)
+            foreach (Material material in m_MaterialContainer.m_Materials)
             {
-                if (materail.name.ToLower() == d.m_ID.ToLower())
+                if (material.name.ToLower() == d.m_ID.ToLower())
                 {
                     result = true;
-                    Diggin.material = materail;
+                    Diggin.material = material;
                     break;
                 }
             }

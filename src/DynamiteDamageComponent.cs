@@ -26,17 +26,17 @@ public class DynamiteDamageComponent : MonoBehaviour
         
         Vector3 DirectionVector = DiggerPosition - DynamitePosition;
         
-        float DistanceFromDynamite = (RadiusOfBlast - DirectionVector.magnitude);
+        float BlastFactor = (RadiusOfBlast - DirectionVector.magnitude);
         
-        DistanceFromDynamite = Mathf.Max(0, DistanceFromDynamite);
+        BlastFactor = Mathf.Max(0, BlastFactor);
         
         // If the player stands exactly on the dynamite, the direction is zero, so no push is
         // applied but damage still is.
         Vector3 normalized = DirectionVector.normalized;
 
-        digger_2d.AddForce(new Vector2(normalized.x, normalized.y) * Strangth * DistanceFromDynamite, ForceMode2D.Impulse);
+        digger_2d.AddForce(new Vector2(normalized.x, normalized.y) * Strangth * BlastFactor, ForceMode2D.Impulse);
 
 
-        Digger.GetComponent<HealthComponent>().ApplyDamage(Damage * DistanceFromDynamite);        
+        Digger.GetComponent<HealthComponent>().ApplyDamage(Damage * BlastFactor);        
     }
 }

@@ -53,8 +53,8 @@ public class HealthComponent : MonoBehaviour
 		// The hull tutorial message goes out to every GameObject only on the first damage.
 		if (m_Inventory["show_hull_tutorial"] <= 0)
 		{
-			Object[] go = GameObject.FindObjectsOfType(typeof(GameObject));
-			foreach (GameObject g in go)
+			Object[] objs = GameObject.FindObjectsOfType(typeof(GameObject));
+			foreach (GameObject g in objs)
 			{
 				g.SendMessage("OnTutorialHull", SendMessageOptions.DontRequireReceiver);
 			}

@@ -22,7 +22,7 @@ public class LocalizationData : MonoBehaviour
 
 	public static kContryCode ContryCode = kContryCode.English;
 
-	public static bool m_bUpgradeDataLoaded = false;
+	public static bool m_bLocalizationDataLoaded = false;
 
 	public static string FileToLoad = "localizationTable";
 
@@ -65,31 +65,31 @@ public class LocalizationData : MonoBehaviour
 	private static void LoadData()
 	{
 		// Loads once per run. A failed read leaves the flag false.
-		if (m_bUpgradeDataLoaded)
+		if (m_bLocalizationDataLoaded)
 		{
 			return;
 		}
-		List<Dictionary<string, object>> list = CSVReader.Read(FileToLoad);
-		if (list == null)
+		List<Dictionary<string, object>> rows = CSVReader.Read(FileToLoad);
+		if (rows == null)
 		{
 			Debug.LogError("Error loading localizationTable.csv");
 			return;
 		}
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < rows.Count; i++)
 		{
 			LocalizationItem localizationItem = new LocalizationItem();
 			if (localizationItem != null)
 			{
 				// Every row needs an ID column and all seven language columns, or the lookup
 				// throws.
-				localizationItem.m_ID = (string)list[i]["ID"];
-				localizationItem.m_Text.Add("eng", (string)list[i]["english"]);
-				localizationItem.m_Text.Add("fre", (string)list[i]["french"]);
-				localizationItem.m_Text.Add("ita", (string)list[i]["italian"]);
-				localizationItem.m_Text.Add("ger", (string)list[i]["german"]);
-				localizationItem.m_Text.Add("spa", (string)list[i]["spanish"]);
-				localizationItem.m_Text.Add("rus", (string)list[i]["russian"]);
-				localizationItem.m_Text.Add("ukr", (string)list[i]["ukrainian"]);
+				localizationItem.m_ID = (string)rows[i]["ID"];
+				localizationItem.m_Text.Add("eng", (string)rows[i]["english"]);
+				localizationItem.m_Text.Add("fre", (string)rows[i]["french"]);
+				localizationItem.m_Text.Add("ita", (string)rows[i]["italian"]);
+				localizationItem.m_Text.Add("ger", (string)rows[i]["german"]);
+				localizationItem.m_Text.Add("spa", (string)rows[i]["spanish"]);
+				localizationItem.m_Text.Add("rus", (string)rows[i]["russian"]);
+				localizationItem.m_Text.Add("ukr", (string)rows[i]["ukrainian"]);
 				// With duplicate IDs the first row wins; later rows are logged and dropped.
 				if (m_Data.ContainsKey(localizationItem.m_ID))
 				{
@@ -105,7 +105,7 @@ public class LocalizationData : MonoBehaviour
 				Debug.LogError("Error");
 			}
 		}
-		m_bUpgradeDataLoaded = true;
+		m_bLocalizationDataLoaded = true;
 	}
 
 	public static void ChangeContry(kContryCode contryCode)

@@ -8,16 +8,16 @@ public class LocalizeTMPro : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
-		TextMeshPro component = GetComponent<TextMeshPro>();
-		if (component)
+		TextMeshPro textMesh = GetComponent<TextMeshPro>();
+		if (textMesh)
 		{
-			component.text = LocalizationData.Localize(component.text);
+			textMesh.text = LocalizationData.Localize(textMesh.text);
 			return;
 		}
-		TextMeshProUGUI component2 = GetComponent<TextMeshProUGUI>();
-		if (component2)
+		TextMeshProUGUI textMeshUGUI = GetComponent<TextMeshProUGUI>();
+		if (textMeshUGUI)
 		{
-			component2.text = LocalizationData.Localize(component2.text);
+			textMeshUGUI.text = LocalizationData.Localize(textMeshUGUI.text);
 		}
 	}
 }

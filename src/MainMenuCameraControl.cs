@@ -443,10 +443,10 @@ public class MainMenuCameraControl : MonoBehaviour
 			return;
 
 		// GUI.color is restored afterwards so later OnGUI drawing is not tinted.
-		Color newLibraryOop = GUI.color;
+		Color oldColor = GUI.color;
 		GUI.color = currentColor;
 		GUI.DrawTexture(new Rect(0.0f, 0.0f, Screen.width, Screen.height), CameraController.WhiteTexture);
-		GUI.color = newLibraryOop;
+		GUI.color = oldColor;
 	}
 
 	#endregion

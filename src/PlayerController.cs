@@ -97,8 +97,8 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     private void UpdateClipMaterial()
     {
-        SpriteRenderer spriteRener = gameObject.GetComponent<SpriteRenderer>();
-        if (spriteRener != null)
+        SpriteRenderer spriteRenderer = gameObject.GetComponent<SpriteRenderer>();
+        if (spriteRenderer != null)
         {
             string animClipName = GetCurrentAnimationClipName();
 
@@ -108,7 +108,7 @@ public class PlayerController : MonoBehaviour
             {
                 if (clip.name == animClipName)
                 {
-                    spriteRener.material = m_Materials[index];
+                    spriteRenderer.material = m_Materials[index];
                     break;
                 }
 
@@ -477,13 +477,13 @@ public class PlayerController : MonoBehaviour
 		{
 			inventory["show_drill_tutorial"] = 1;
 
-            Object[] tempComponents = FindObjectsOfType(typeof(GameObject));
+            Object[] objs = FindObjectsOfType(typeof(GameObject));
 
-			foreach (GameObject aComponent in tempComponents) 
+			foreach (GameObject g in objs) 
 			{
 				// Sent to every GameObject in the scene; objects without an OnTutorialDrill
 				// handler raise no error.
-				aComponent.SendMessage("OnTutorialDrill", SendMessageOptions.DontRequireReceiver);
+				g.SendMessage("OnTutorialDrill", SendMessageOptions.DontRequireReceiver);
 			}
 		}
 

@@ -47,8 +47,8 @@ public class RadarComponent : MonoBehaviour
 		if (percent >= 1 && m_Inventory["show_radar_tutorial"] == 0)
 		{
 			m_Inventory["show_radar_tutorial"] = 1;
-			Object[] go = GameObject.FindObjectsOfType(typeof(GameObject));
-			foreach (GameObject g in go)
+			Object[] objs = GameObject.FindObjectsOfType(typeof(GameObject));
+			foreach (GameObject g in objs)
 			{
 				g.SendMessage("OnTutorialRadar", SendMessageOptions.DontRequireReceiver);
 			}

@@ -23,10 +23,10 @@ public class ReadTexture : MonoBehaviour
         else 
         {
 			Color outCol= Color.black;
-			float fHarp = H * 6;
-  			int	iHarp = Mathf.FloorToInt(fHarp);
+			float fSector = H * 6;
+  			int	iSector = Mathf.FloorToInt(fSector);
 
-  			float f = fHarp - iHarp;
+  			float f = fSector - iSector;
     
     		float p = V * (1-S);
     		float q = V * (1-S*f);
@@ -35,7 +35,7 @@ public class ReadTexture : MonoBehaviour
     		// Cases 1 to 6 are hue sectors 0 to 5. Case 0 catches H just below 0 and case 7
     		// catches H = 1, each wrapped to the neighbouring sector. Any other H leaves black.
     		// Example: H = 0.5 gives sector 3, f = 0, so (p, V, V).
-    		switch (iHarp+1 )
+    		switch (iSector+1 )
     		{
       			case 0:
      					outCol.r = V;
@@ -121,12 +121,12 @@ public class ReadTexture : MonoBehaviour
     	}
     	
     	//Create a useless Pal
-    	float hue = 1f/maxPalColors ;
+    	float greyStep = 1f/maxPalColors ;
     	// Index i becomes grey i/256. Index 0 is black and index 255 is about 0.996, so red * 256
     	// recovers the palette index.
     	for (int i= 0; i < maxPalColors; i++)
     	{
-    		Color col = new Color( i*hue, i * hue, i * hue, i * hue);
+    		Color col = new Color( i*greyStep, i * greyStep, i * greyStep, i * greyStep);
     		paletteCols.Add(col);
     	}
     	

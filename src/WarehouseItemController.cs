@@ -8,7 +8,7 @@ public class WarehouseItemController : MonoBehaviour
 	void Start ()
 	{
 		Image img = GetComponent<Image>();
-		Inventory i = GetInventory();
+		Inventory inventory = GetInventory();
 		string name = img.sprite.name;
 		// The inventory key is the sprite name without its first five characters. Shorter names
 		// throw.
@@ -19,14 +19,14 @@ public class WarehouseItemController : MonoBehaviour
 				newImage = m_NewImage.GetComponent<Image>();
 			}
 		// With no tagged Inventory, the colours are left unchanged.
-		if(i!=null)
+		if(inventory!=null)
 		{
 			// Owned items show at full colour and missing ones nearly black. A zero "_seen" count
 			// gives a white badge, otherwise red.
-			if(i[keyValue]> 0)
+			if(inventory[keyValue]> 0)
 			{
 				img.color = Color.white;
-				if(i[keyValue+"_seen"] <= 0)
+				if(inventory[keyValue+"_seen"] <= 0)
 				{
 					if(newImage != null)
 					newImage.color = Color.white;

@@ -42,7 +42,7 @@ namespace HutongGames.PlayMaker.Actions
 			double currFuel = inventory["digger_fuel"];
 
 			double maxFuel = DiggerUpgrades.GetUpgradeValueByItem("digger_fuel_upgrade");
-            double fuelLevel = inventory["digger_fuel_upgrade"];
+            double fuelUpgradeLevel = inventory["digger_fuel_upgrade"];
 
             delay -= Time.deltaTime;
 
@@ -50,7 +50,7 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				// Fuel per tick grows with the upgrade level but never exceeds the space left,
 				// e.g. 40 × 2 = 80 capped to 30 if 30 remain.
-				double amountOfFuelToGet = Mathf.Min(AmountOfFuelPerTick.Value * (float)fuelLevel, (float)(maxFuel - currFuel));
+				double amountOfFuelToGet = Mathf.Min(AmountOfFuelPerTick.Value * (float)fuelUpgradeLevel, (float)(maxFuel - currFuel));
 				float totalCost = (float)amountOfFuelToGet * FuelUnitCost.Value;
 				double gold =inventory["digger_gold"];
 
