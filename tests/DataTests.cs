@@ -1,4 +1,4 @@
-// The data files and the project's mended gaps (issues 4 and 5), through the loaders and the levels that use them.
+// The data files and the loaders and generators that read them, through the levels that use them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,7 +10,7 @@ public class DataTests
 {
     static string Csv(string name) { return Path.Combine(AppContext.BaseDirectory, "Resources", name + ".csv"); }
 
-    // Jobs 1, 8, 29 (issue 4, CSVReader): values come boxed as int, float or string as the loaders cast them (quoted
+    // Values come boxed as int, float or string as the loaders cast them (quoted
     // commas kept), so every row loads; a missing file reads as null and leaves the data unloaded.
     [Fact]
     public void CsvValuesTypedForTheLoaders()
@@ -37,7 +37,7 @@ public class DataTests
         }
     }
 
-    // Rule (job 1, the uniform generator): a random find at a depth is one whose min_depth..max_depth holds it.
+    // A random find at a depth is one whose min_depth..max_depth holds it.
     [Fact]
     public void RandomFindAtDepthKeepsToItsDepthRange()
     {
@@ -52,7 +52,7 @@ public class DataTests
         }
     }
 
-    // Job 1 (issue 5.3): the normal CDF is 0.5 at 0 and 0.841 at 1, so a level's finds lie around their Mean depth, about two
+    // The normal CDF is 0.5 at 0 and 0.841 at 1, so a level's finds lie around their Mean depth, about two
     // thirds within one SD and few beyond two (the wrong CDF put three times as many there).
     [Fact]
     public void FindsPlacedByNormalDistribution()
@@ -79,7 +79,7 @@ public class DataTests
         }
     }
 
-    // Jobs 18, 22 (issue 5.5): the radar tutorial (vision at its floor, depth 10) and the drill tutorial (slow dig) both show in one round.
+    // The radar tutorial (vision at its floor, depth 10) and the drill tutorial (slow dig) both show in one round.
     [Fact]
     public void RadarAndDrillTutorialsBothShow()
     {

@@ -1,4 +1,5 @@
-// Level systems (jobs 13-24, 33-35) played through the example host, and the rules they rest on.
+// Level systems (hull, death and revive, win modes, pause, achievements, radio, HUD, saves, clock, radar, sounds,
+// camera, PlayMaker actions, platforms, small behaviours) played through the example host, and the rules they rest on.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,7 +19,7 @@ public class LevelSystemsTests
     static void DriveRightTo(Play p, float x) { for (int i = 0; i < 200 && Digger.position.x < x; i++) p.Hold("D", 0.05f); }
     static void DigDownTo(Play p, float depth) { for (int i = 0; i < 60 && p["digger_depth"] < depth; i++) p.Hold("S", 0.5f); }
 
-    // Job 13: a hard landing costs 25 hull and sends the hull tutorial; fire below a quarter hull; hull 0 kills.
+    // A hard landing costs 25 hull and sends the hull tutorial; fire below a quarter hull; hull 0 kills.
     [Fact]
     public void HullImpactFireTutorialAndDeath()
     {
@@ -46,7 +47,7 @@ public class LevelSystemsTests
         }
     }
 
-    // Job 14 (and 24, fades): an extra life revives at the spawn with half fuel and hull; without one the round
+    // An extra life revives at the spawn with half fuel and hull; without one the round
     // ends: saves deleted, game-over banner, camera fades out and the score card loads.
     [Fact]
     public void ReviveWithExtraLifeElseGameOverToScoreCard()
@@ -73,7 +74,7 @@ public class LevelSystemsTests
         }
     }
 
-    // Job 15: each mode's target reached in time wins once: level marked complete, best time kept, saves deleted,
+    // Each mode's target reached in time wins once: level marked complete, best time kept, saves deleted,
     // "You Win"; free play never wins and hides the clock; the item panel counts found/needed.
     [Theory]
     [InlineData("Level_Farm", "digger_gold", 10000, "00:00:01")]
@@ -102,7 +103,7 @@ public class LevelSystemsTests
         }
     }
 
-    // Job 15: the countdown reaching zero is a time-over death, which an extra life does not save.
+    // The countdown reaching zero is a time-over death, which an extra life does not save.
     // Rule: Health (a crash landing), Fuel and Temp deaths use up an extra life and revive once, at rest at the
     // spawn; TimeOver ends the round anyway.
     [Theory]
@@ -141,7 +142,7 @@ public class LevelSystemsTests
         }
     }
 
-    // Rule (job 15 leaderboard): a win keeps the lower of the stored and the new time.
+    // A win keeps the lower of the stored and the new time.
     [Theory]
     [InlineData(0.5, 0.5)]
     [InlineData(100, -1)]
@@ -157,7 +158,7 @@ public class LevelSystemsTests
         }
     }
 
-    // Job 16: pause freezes play and the clock, resume goes on; exit saves inventory and level and goes to the menu.
+    // Pause freezes play and the clock, resume goes on; exit saves inventory and level and goes to the menu.
     // Rule: the saved level restores the digger's place, the clock and the inventory.
     [Fact]
     public void PauseResumeExitSavesAndRestores()
@@ -202,7 +203,7 @@ public class LevelSystemsTests
         }
     }
 
-    // Job 17: a dirt tier and a collection set each award once, pop up and are reported; one tier per change.
+    // A dirt tier and a collection set each award once, pop up and are reported; one tier per change.
     [Fact]
     public void AchievementsTiersSetsPopupAndReport()
     {
@@ -230,7 +231,7 @@ public class LevelSystemsTests
         }
     }
 
-    // Job 18: the level's message comes over the radio when loading ends and goes with the radio clip (6 s);
+    // The level's message comes over the radio when loading ends and goes with the radio clip (6 s);
     // a tutorial swaps the speaking farmer.
     [Fact]
     public void RadioLevelMessageThenTutorial()
@@ -246,7 +247,7 @@ public class LevelSystemsTests
         }
     }
 
-    // Job 19: HUD counters, bars, item buttons and debug overlay follow the inventory while digging.
+    // HUD counters, bars, item buttons and debug overlay follow the inventory while digging.
     [Fact]
     public void HudFollowsTheRound()
     {
@@ -281,7 +282,7 @@ public class LevelSystemsTests
         }
     }
 
-    // Job 20: autosave of inventory and level when their timers run out (then every 300 s); save on focus loss and quit.
+    // Autosave of inventory and level when their timers run out (then every 300 s); save on focus loss and quit.
     [Fact]
     public void AutosaveAndSaveOnFocusLossAndQuit()
     {
@@ -306,7 +307,7 @@ public class LevelSystemsTests
         }
     }
 
-    // Job 21: the game clock runs from the end of loading, stops while paused, goes on when resumed, and shows as
+    // The game clock runs from the end of loading, stops while paused, goes on when resumed, and shows as
     // HH:MM:SS on the timer and the debug overlay; hours are not wrapped.
     [Fact]
     public void GameClockAndTimeStrings()
@@ -328,7 +329,7 @@ public class LevelSystemsTests
         }
     }
 
-    // Jobs 22, 23, 24: digging down dims the radar fog to the bought radar's floor (read near the surface) and sends
+    // Digging down dims the radar fog to the bought radar's floor (read near the surface) and sends
     // the radar tutorial; the tracks are swapped in, surface music fades out and underground music in; drill sound;
     // the camera follows down inside its bounds and the dig dust sits under the drill.
     [Fact]
@@ -363,7 +364,7 @@ public class LevelSystemsTests
         }
     }
 
-    // Job 23: sounds by name at the sfx volume (button, engine, thrust); menu music plays in the menu at the music
+    // Sounds by name at the sfx volume (button, engine, thrust); menu music plays in the menu at the music
     // volume and is paused once a level has loaded.
     [Fact]
     public void SoundsAtSfxVolumeAndMenuMusic()
@@ -399,7 +400,7 @@ public class LevelSystemsTests
         finally { AudioSource.Played -= heard; }
     }
 
-    // Job 24: the camera follows the digger through its dead zone, clamped at the level's left edge; HUD objects
+    // The camera follows the digger through its dead zone, clamped at the level's left edge; HUD objects
     // stay at their viewport points; exhaust and thrust sit beside the digger (the shake is the dynamite test's).
     [Fact]
     public void CameraFollowAnchoredUiEffectsAndShake()
@@ -447,7 +448,7 @@ public class LevelSystemsTests
         }
     }
 
-    // Job 33: the PlayMaker actions read the digger (digging, on ground, speed), an upgrade's row, a find's data,
+    // The PlayMaker actions read the digger (digging, on ground, speed), an upgrade's row, a find's data,
     // an inventory value and the game controller.
     [Fact]
     public void PlayMakerActionsReadTheGame()
@@ -479,7 +480,7 @@ public class LevelSystemsTests
         }
     }
 
-    // Job 34: the one-way platform is passed from below, stood on, dropped through holding down, and is solid
+    // The one-way platform is passed from below, stood on, dropped through holding down, and is solid
     // again once the digger leaves it upward.
     [Fact]
     public void OneWayPlatformDropThroughAndSolidAgain()
@@ -503,7 +504,7 @@ public class LevelSystemsTests
         }
     }
 
-    // Job 35: the level's small behaviours: windmill rotation, chimney particle toggle, FPS counter, UI mesh scale,
+    // The level's small behaviours: windmill rotation, chimney particle toggle, FPS counter, UI mesh scale,
     // a sale's flair text, coin jump and sold text rise.
     [Fact]
     public void LevelSmallBehaviours()
@@ -538,7 +539,7 @@ public class LevelSystemsTests
         }
     }
 
-    // Job 35: the menu's small behaviours: gear and cog turn, the warehouse light orbits, the dirt scrolls.
+    // The menu's small behaviours: gear and cog turn, the warehouse light orbits, the dirt scrolls.
     [Fact]
     public void MenuSmallBehaviours()
     {

@@ -1,4 +1,4 @@
-// Menu, loading, options, warehouse, localization, level select, game-over, palette and invite jobs, played through the example.
+// Menu, loading, options, warehouse, localization, level select, game-over, palette and invite, played through the example.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,7 +17,7 @@ public class MenuTests
 
     static bool Active(string name) { return Play.Obj(name).activeInHierarchy; }
 
-    // Job 25: a level chosen in the menu fades out, loads behind the loading screen, and loading's end reaches the new scene.
+    // A level chosen in the menu fades out, loads behind the loading screen, and loading's end reaches the new scene.
     [Fact]
     public void SceneChangeGoesThroughLoadingScreen()
     {
@@ -45,7 +45,7 @@ public class MenuTests
         }
     }
 
-    // Job 26: the camera eases between panels (a missing neighbour does nothing), Controls jumps; Options and back;
+    // The camera eases between panels (a missing neighbour does nothing), Controls jumps; Options and back;
     // the score card shows the totals.
     [Fact]
     public void MainMenuPanelsOptionsAndScoreCard()
@@ -83,7 +83,7 @@ public class MenuTests
         }
     }
 
-    // Job 26: with a saved round a level opens the continue/new-game popup (the warehouse does not); New Game deletes
+    // With a saved round a level opens the continue/new-game popup (the warehouse does not); New Game deletes
     // the save and starts afresh (Continue is the continue test's).
     [Fact]
     public void LevelSelectContinueOrNewGame()
@@ -114,7 +114,7 @@ public class MenuTests
         }
     }
 
-    // Job 26: a lock over each free-play button shows until its level is won: a click shakes it and plays the lock;
+    // A lock over each free-play button shows until its level is won: a click shakes it and plays the lock;
     // once won the lock hides and the button's click loads the free-play level through the loading screen.
     [Fact]
     public void FreePlayLocks()
@@ -152,7 +152,7 @@ public class MenuTests
         }
     }
 
-    // Job 27: the option sliders start at the stored volumes, store what is dragged, the sounds follow, and Back saves.
+    // The option sliders start at the stored volumes, store what is dragged, the sounds follow, and Back saves.
     [Fact]
     public void OptionsVolumesStoredAndSaved()
     {
@@ -180,7 +180,7 @@ public class MenuTests
         }
     }
 
-    // Job 28: owned finds show in full colour with a "new" badge (white unseen, red seen), missing ones dark; an owned find's
+    // Owned finds show in full colour with a "new" badge (white unseen, red seen), missing ones dark; an owned find's
     // button opens its info panel, a missing one's does not; Back closes it; the warehouse's back returns to the menu.
     [Fact]
     public void WarehouseShowsOwnedFinds()
@@ -214,7 +214,7 @@ public class MenuTests
         }
     }
 
-    // Job 29 (and issue 4's German table): the system language picks the table's column (German, Russian and Ukrainian;
+    // The system language picks the table's column (German, Russian and Ukrainian;
     // any other English); LocalizeTMPro swaps the keys of world and UI labels; an unknown key stays as it is.
     [Theory]
     [InlineData(SystemLanguage.German, "Punktekarte", "Hauptmenü", "Gespielte Zeit")]
@@ -231,7 +231,7 @@ public class MenuTests
         }
     }
 
-    // Job 29: the level's pause popup labels follow the language too.
+    // The level's pause popup labels follow the language too.
     [Fact]
     public void PauseLabelsFollowSystemLanguage()
     {
@@ -243,7 +243,7 @@ public class MenuTests
         }
     }
 
-    // Job 30: LevelSelectController loads the named scene at once; an empty name loads "Main" (the menu).
+    // LevelSelectController loads the named scene at once; an empty name loads "Main" (the menu).
     [Theory]
     [InlineData("Level_Underground", "Level_Underground")]
     [InlineData("\"\"", "Main")]
@@ -257,7 +257,7 @@ public class MenuTests
         }
     }
 
-    // Job 31: the popup tells each way the round ended; its button leaves for the score card after a win, else (the score
+    // The popup tells each way the round ended; its button leaves for the score card after a win, else (the score
     // card's own button) for the menu; the banner slides in from the left with "Game Over" or "You Win".
     [Fact]
     public void GameOverPopupAndBanner()
@@ -293,7 +293,7 @@ public class MenuTests
         }
     }
 
-    // Job 32: ReadTexture writes the region's palette indices as Source.png and its colours as Pal.png; more than 256
+    // ReadTexture writes the region's palette indices as Source.png and its colours as Pal.png; more than 256
     // colours writes nothing.
     [Fact]
     public void ReadTextureWritesSourceAndPalette()
@@ -367,7 +367,7 @@ public class MenuTests
         return px;
     }
 
-    // Job 36: the invite button hides itself while the social service (signed out here) is unavailable.
+    // The invite button hides itself while the social service (signed out here) is unavailable.
     [Fact]
     public void InviteButtonHiddenWithoutSocialService()
     {

@@ -1,4 +1,4 @@
-// Round jobs 1-12 (new round, continue, drive, dig, cargo, sell, gas station, garage, dynamite, fuel can, fuel,
+// Rounds (new round, continue, drive, dig, cargo, sell, gas station, garage, dynamite, fuel can, fuel,
 // temperature) played through the example's commands, then the rules they rest on.
 using System;
 using System.Collections.Generic;
@@ -41,7 +41,7 @@ public class RoundTests
     public static void Dig(Play p, string key, float press = 0.1f) { p.Hold(key, press); p.Hold("-", 2.1f); }
     public static int Count(Play p, string part) { return p.Log.Count(l => l.Contains(part)); }
 
-    // Job 1: new round: the level is generated and built, the digger spawned, the inventory reset, saves written.
+    // New round: the level is generated and built, the digger spawned, the inventory reset, saves written.
     [Fact]
     public void NewRoundGeneratesLevelSpawnsDiggerResetsInventoryAndSaves()
     {
@@ -76,7 +76,7 @@ public class RoundTests
         }
     }
 
-    // Job 2: continue from save.json and cargo.json through the main menu's Continue.
+    // Continue from save.json and cargo.json through the main menu's Continue.
     [Fact]
     public void ContinueRestoresLevelDiggerCargoAndInventory()
     {
@@ -113,7 +113,7 @@ public class RoundTests
         }
     }
 
-    // Rule (jobs 1, 2): in a playfield of two 50-row layers each layer's bottom row is bedrock, and each layer saves
+    // In a playfield of two 50-row layers each layer's bottom row is bedrock, and each layer saves
     // its cells to a file of its own and gets them back on continuing.
     [Fact]
     public void LayersKeepTheirOwnBottomRowAndSaves()
@@ -152,7 +152,7 @@ public class RoundTests
         }
     }
 
-    // Rule (jobs 2, 20): an empty or cut-off inv.json or cargo.json (a save cut short) counts as no save: the inventory
+    // An empty or cut-off inv.json or cargo.json (a save cut short) counts as no save: the inventory
     // starts from its defaults and the level continues with an empty hold.
     [Fact]
     public void EmptyOrCutOffSavesCountAsNone()
@@ -171,7 +171,7 @@ public class RoundTests
         }
     }
 
-    // Job 3: drive, turn, thrust and fall with the keyboard profile; the depth follows the digger.
+    // Drive, turn, thrust and fall with the keyboard profile; the depth follows the digger.
     [Fact]
     public void DriveTurnThrustFallAndDepthFollowsDigger()
     {
@@ -207,7 +207,7 @@ public class RoundTests
         }
     }
 
-    // Job 4: dig down, left and right: tunnels and their masks, finds into cargo, score and combos, new-find flair, counters.
+    // Dig down, left and right: tunnels and their masks, finds into cargo, score and combos, new-find flair, counters.
     [Fact]
     public void DigDownLeftRightCollectsScoresAndLinksTunnels()
     {
@@ -243,7 +243,7 @@ public class RoundTests
         }
     }
 
-    // Job 5: full cargo: the cargo tutorial one slot before full, "Cargo Full!" on the filling find, later finds lost.
+    // Full cargo: the cargo tutorial one slot before full, "Cargo Full!" on the filling find, later finds lost.
     [Fact]
     public void FullCargoWarnsAndLosesTheFind()
     {
@@ -271,7 +271,7 @@ public class RoundTests
         }
     }
 
-    // Job 6: sell cargo: SellCargoItem sells one stack, SellCargo the rest; gold, sold flair and coins.
+    // Sell cargo: SellCargoItem sells one stack, SellCargo the rest; gold, sold flair and coins.
     [Fact]
     public void SellCargoItemAndSellCargoPayGoldWithFlairAndCoins()
     {
@@ -295,7 +295,7 @@ public class RoundTests
         }
     }
 
-    // Job 7: refuel at the gas station: 40 fuel for $20 a tick up to the tank, a price flair and the FSM's bound cost
+    // Refuel at the gas station: 40 fuel for $20 a tick up to the tank, a price flair and the FSM's bound cost
     // variable; short of gold, what it buys.
     [Fact]
     public void GasStationSellsFuelForGoldUpToTheTank()
@@ -327,7 +327,7 @@ public class RoundTests
         }
     }
 
-    // Job 8: the barn opens the garage when the digger stops inside; stations, purchases, labels, exit resumes.
+    // The barn opens the garage when the digger stops inside; stations, purchases, labels, exit resumes.
     [Fact]
     public void GarageOpensFromBarnBuysAndResumes()
     {
@@ -375,7 +375,7 @@ public class RoundTests
         }
     }
 
-    // Job 9: dynamite: Q drops a stick, the fuse blows the cells around it, shakes the camera, hurts and pushes the digger.
+    // Dynamite: Q drops a stick, the fuse blows the cells around it, shakes the camera, hurts and pushes the digger.
     [Fact]
     public void DynamiteBlastsCellsShakesCameraHurtsAndPushesDigger()
     {
@@ -410,7 +410,7 @@ public class RoundTests
         }
     }
 
-    // Job 10: the extra fuel can (E) adds 250 up to the tank; a full tank refuses it.
+    // The extra fuel can (E) adds 250 up to the tank; a full tank refuses it.
     [Fact]
     public void ExtraFuelCanAdds250UpToTheTank()
     {
@@ -432,7 +432,7 @@ public class RoundTests
         }
     }
 
-    // Job 11: fuel burns by state (nothing at the surface or idle, 10/s digging, 3.3/s flying); low-fuel warning and tutorial.
+    // Fuel burns by state (nothing at the surface or idle, 10/s digging, 3.3/s flying); low-fuel warning and tutorial.
     [Fact]
     public void FuelBurnsByStateAndWarnsWhenLow()
     {
@@ -463,7 +463,7 @@ public class RoundTests
         }
     }
 
-    // Job 12: temperature follows depth, drilling heats it, overheating warns (tutorial, smoke) and costs hull.
+    // Temperature follows depth, drilling heats it, overheating warns (tutorial, smoke) and costs hull.
     [Fact]
     public void TemperatureFollowsDepthDrillingHeatsAndOverheatHurts()
     {
@@ -491,7 +491,7 @@ public class RoundTests
         }
     }
 
-    // Jobs 11, 12: death by fuel (burnt to 0) and by heat (hull burnt to 0): once, game over, saves deleted.
+    // Death by fuel (burnt to 0) and by heat (hull burnt to 0): once, game over, saves deleted.
     [Theory]
     [InlineData("Fuel")]
     [InlineData("Temp")]
@@ -518,7 +518,7 @@ public class RoundTests
         }
     }
 
-    // Jobs 1, 4, 9: every tunnel's mask names exactly its tunnel neighbours (row 0 also opens to the sky), generated
+    // Every tunnel's mask names exactly its tunnel neighbours (row 0 also opens to the sky), generated
     // or dug, in the middle, at the side walls and next to earlier tunnels; its piece follows the mask.
     [Fact]
     public void TunnelMasksMatchNeighboursEverywhere()
@@ -554,7 +554,7 @@ public class RoundTests
         }
     }
 
-    // Job 4: combos: a find scores 100 x depth row (at least 1) x combo and raises the combo; dirt scores 10 and
+    // Combos: a find scores 100 x depth row (at least 1) x combo and raises the combo; dirt scores 10 and
     // drops it to 1; a find with no combo running scores 10; the record keeps the combo a dig was scored at.
     [Fact]
     public void DigCombosScoreByDepthAndReset()
@@ -578,7 +578,7 @@ public class RoundTests
         }
     }
 
-    // Jobs 5, 6: cargo limits: the upgrade sets the room (re-read within 0.25 s), a full or over-full hold refuses,
+    // Cargo limits: the upgrade sets the room (re-read within 0.25 s), a full or over-full hold refuses,
     // selling an empty hold pays nothing.
     [Fact]
     public void CargoLimitsFollowTheUpgrade()
@@ -607,7 +607,7 @@ public class RoundTests
         }
     }
 
-    // Job 8: garage prices and caps: gold equal to the price buys, less is refused; a bought tank or hull is full;
+    // Garage prices and caps: gold equal to the price buys, less is refused; a bought tank or hull is full;
     // level 7 is the cap ("Max"); coolant buys the temp upgrade; one extra life at most; repair is limited by gold.
     [Fact]
     public void GaragePricesAndCaps()
