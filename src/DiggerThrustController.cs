@@ -66,22 +66,22 @@ public class DiggerThrustController : MonoBehaviour
                                    m_PlayerAnimator.GetFloat("InputY"),
                                    0.0f);    
 
-        bool isUp = false; 
+        bool isNotUp = false; 
 
         // Both branches test the same |angle| < 135 range, so thrust shows only when the direction
         // angle is 135 degrees or more from zero.
         if (directionAngle < 0.0f)
         {
             if (Mathf.Abs(directionAngle) < 135.0f) 
-                isUp = true;
+                isNotUp = true;
         }
         else
         {
             if (directionAngle< 135.0f) 
-                isUp = true;
+                isNotUp = true;
         }
 
-        if (isUp == false)
+        if (isNotUp == false)
         {
             // Atan2 with x first measures the angle from straight up; the constant converts
             // radians to degrees.
